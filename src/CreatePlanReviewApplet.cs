@@ -531,7 +531,9 @@ namespace Welririx.CDR.Planning
             if (objPlanReview != null)
             {
                 VContext.Session[SessionPopupSource] = VContext.SourceID;
-                result = base.CallChildApplet("Welririx.CDR.Planning.PlanFilterCodePopupApplet", new EventDelegate(this.PopupClosed), CDRFilterCodeGroupType.ReviewResult, objPlanReview.ReviewType.ReviewTypeKey, objReviewResult.Code);
+                IReviewCollection objReviews = (IReviewCollection)NewComponent("Welririx.CDR.Planning.ReviewCollection");
+                objReviews.Add(objPlanReview);
+                result = base.CallChildApplet("Welririx.CDR.Planning.PlanReviewResultCodePopupApplet", new EventDelegate(this.PopupClosed), objReviewResult, objReviews);
             }
             return result;
         }

@@ -757,8 +757,10 @@ namespace Welririx.CDR.Planning
                 // receives the chosen code. PopupClosed removes it after use.
                 VContext.Session[SessionPopupSource] = VContext.SourceID;
 
-                result = CallChildApplet("Welririx.CDR.Planning.PlanFilterCodePopupApplet", new EventDelegate(PopupClosed),
-                    new object[] { CDRFilterCodeGroupType.ReviewResultCode, currReview.ReviewType.ReviewTypeKey, currReviewResult.Code });
+                IReviewCollection currReviews = (IReviewCollection)NewComponent("Welririx.CDR.Planning.ReviewCollection");
+                currReviews.Add(currReview);
+                result = CallChildApplet("Welririx.CDR.Planning.PlanReviewResultCodePopupApplet", new EventDelegate(PopupClosed),
+                    currReviewResult, currReviews);
             }
 
             return result;
@@ -974,7 +976,7 @@ namespace Welririx.CDR.Planning
                 // and shows every message at once.
                 if (currReview.ReviewResult.Code.Trim() != "")
                 {
-                    bool check = CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, CDRFilterCodeGroupType.ReviewResultCode, currReview.ReviewType.ReviewTypeKey,
+                    bool check = CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, CDRFilterCodeGroupType.ReviewResult, currReview.ReviewType.ReviewTypeKey,
                         currReview.ReviewResult.Code, CurrentUser);
                     if (check == false)
                     {
@@ -1026,7 +1028,7 @@ namespace Welririx.CDR.Planning
 
                         //Pop up the schedule re-review dialog for results that require 
                         //a schedule re review
-                        if (res.IsSuccess && currReview.ReviewResult.ResultAction == PlanningReviewResultAction.RequestRevision)
+                        if (res.IsSuccess && currReview.ReviewResult.ResultAction == PlanningReviewResultAction.ReReview)
                         {
                             res = OpenModalWindow(PagePath + "/PlanReReview.aspx", 500, 636, "Schedule Re-Review");
                             SaveStateValue("CurrentPage", "PlanReReview.aspx");

@@ -40,7 +40,7 @@ namespace Welririx.CDR.Planning
 
         // Review
         private const string m_PlanReReview = "ReReview";
-        private const string m_PlanComplianceInfo = "ReviewCodeViolation";
+        private const string m_PlanComplianceInfo = "ReviewProblem";
         private const string M_ReviewProblemInfo = "ReviewProblems";
 
         private const string UPDATED = "Updated";
@@ -326,7 +326,7 @@ namespace Welririx.CDR.Planning
                 {
                     // Turns page validation off for this load so the swap into the grid view is
                     // not blocked by validation.
-                    PageValidationMode = PageValidationMode.No;
+                    PageValidationMode = PageValidationMode.None;
 
                     if (DisplayViolations)
                     {
@@ -380,7 +380,7 @@ namespace Welririx.CDR.Planning
         }
 
         /// <summary>
-        /// Save flow: the Reschedule and AutoResolve results open a second form and return early,
+        /// Save flow: the ReReview and Resolve results open a second form and return early,
         /// so the result is recorded later by OnReReviewOkay or OnResolveOkay. Any other result is
         /// recorded here for each review the user has rights to.
         /// </summary>
@@ -416,14 +416,14 @@ namespace Welririx.CDR.Planning
                     // entirely and leaves the window open.
                     if (compToUpdate.ReviewResult.Code.Length > 0 && compToUpdate.ReviewResult.Code.CompareTo(" ") != 0)
                     {
-                        if (compToUpdate.ReviewResult.ResultAction == PlanningReviewResultAction.Reschedule)
+                        if (compToUpdate.ReviewResult.ResultAction == PlanningReviewResultAction.ReReview)
                         {
                             result = OpenModalWindow(PagePath + "/PlanReReview.aspx", 500, 636, "Reschedule Review");
                             SaveStateValue("CurrentPage", "PlanReReview.aspx");
                             return result;
 
                         }
-                        else if (compToUpdate.ReviewResult.ResultAction == PlanningReviewResultAction.AutoResolve)
+                        else if (compToUpdate.ReviewResult.ResultAction == PlanningReviewResultAction.Resolve)
                         {
                             // Despite its name, bHasSuccessOperation only means that at least one
                             // review still has open problems.
@@ -463,7 +463,7 @@ namespace Welririx.CDR.Planning
                             // Checks that the chosen result code is permitted for this review
                             // type. Reviews that fail are listed for the user rather than stopping
                             // the loop.
-                            if (CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, Welririx.CDR.CDRFilterCodeGroupType.PlanningReviewResultCodePermissions,
+                            if (CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, Welririx.CDR.CDRFilterCodeGroupType.ReviewResult,
                                 rv.ReviewType.ReviewTypeKey, compToUpdate.ReviewResult.Code, CurrentUser))
                             {
                                 string strAppType = rv.ReviewType.ApplicationType.ApplicationType;
@@ -641,7 +641,7 @@ namespace Welririx.CDR.Planning
                             foreach (IReview rv in collection)
                             {
                                 rv.ProcessCollectionsRecursively = true;
-                                if (CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, Welririx.CDR.CDRFilterCodeGroupType.PlanningReviewResultCodePermissions,
+                                if (CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, Welririx.CDR.CDRFilterCodeGroupType.ReviewResult,
                                     rv.ReviewType.ReviewTypeKey, compliance.ReviewResult.Code, CurrentUser))
                                 {
                                     string strAppType = rv.ReviewType.ApplicationType.ApplicationType;
@@ -715,7 +715,7 @@ namespace Welririx.CDR.Planning
                     foreach (IReview rv in collection)
                     {
                         rv.ProcessCollectionsRecursively = true;
-                        if (CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, Welririx.CDR.CDRFilterCodeGroupType.PlanningReviewResultCodePermissions,
+                        if (CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, Welririx.CDR.CDRFilterCodeGroupType.ReviewResult,
                                 rv.ReviewType.ReviewTypeKey, compliance.ReviewResult.Code, CurrentUser))
                         {
                             string strAppType = rv.ReviewType.ApplicationType.ApplicationType;

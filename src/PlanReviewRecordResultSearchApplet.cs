@@ -34,10 +34,10 @@ namespace Welririx.CDR.Planning
         public override Result InitView()
         {
             DBOperativeCollection searchCriteria = new DBOperativeCollection();
-            searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.EqualTo, " "));
+            searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.Equal, " "));
  
             if (CurrentUser.Employee.EmployeeID != " ")
-                searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.AssignedTo.EmployeeID", ComparisonOperator.EqualTo, CurrentUser.Employee.EmployeeID.ToString()));
+                searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.AssignedTo.EmployeeID", ComparisonOperator.Equal, CurrentUser.Employee.EmployeeID.ToString()));
 
             return base.InitView(true, PagePath + "/PlanReviewRecordResultSearch.ascx", searchCriteria);
         }
@@ -50,11 +50,11 @@ namespace Welririx.CDR.Planning
         {
             DBOperativeCollection searchCriteria = new DBOperativeCollection();
 
-            searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.PlanningApplication.PlanningApplicationKey", ComparisonOperator.EqualTo, key));
-            searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.EqualTo, " "));
+            searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.PlanningApplication.PlanningApplicationKey", ComparisonOperator.Equal, key));
+            searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.Equal, " "));
 
             if (CurrentUser.Employee.EmployeeID != " ")
-                searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.AssignedTo.EmployeeID", ComparisonOperator.EqualTo, CurrentUser.Employee.EmployeeID.ToString()));
+                searchCriteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.AssignedTo.EmployeeID", ComparisonOperator.Equal, CurrentUser.Employee.EmployeeID.ToString()));
       
             return base.InitView(false, true, PagePath + "/PlanReviewRecordResultSearch.ascx", searchCriteria);
         }
@@ -72,8 +72,8 @@ namespace Welririx.CDR.Planning
             DBOperativeCollection criteria = new DBOperativeCollection();
             
             criteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.IsNull));
-            criteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.EqualTo, ""));
-            criteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.EqualTo, " "));
+            criteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.Equal, ""));
+            criteria.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult.Code", ComparisonOperator.Equal, " "));
 
             whereCriteria.Add(new IDOpNestCollection(criteria, Concatinator.Or, Concatinator.And));
             

@@ -423,7 +423,7 @@ namespace Welririx.CDR.Planning
                             }   
 
                             //Date effective checkbox filter
-                            string sIncludeInactive = GetDecoratedName("cbEffectiveOnly");
+                            string sIncludeInactive = GetDecoratedName("ckEffectiveOnly");
                             // A missing checkbox counts as checked, so only effective codes are
                             // shown by default.
                             if (sIncludeInactive == null || (bool)GetControlValue(sIncludeInactive))

@@ -215,15 +215,15 @@ namespace Welririx.CDR.Planning
                     whereReviewType1.Add(new IDOperativeByCommonID(strQIDPrefix,
                         strReviewType + ".EffectiveDate", ComparisonOperator.IsNull, "null"));
                     whereReviewType1.Add(new IDOperativeByCommonID(strQIDPrefix,
-                        strReviewType + ".EffectiveDate", ComparisonOperator.LessOrEqual, ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(whereReviewType1, Concatinator.OR, Concatinator.AND));
+                        strReviewType + ".EffectiveDate", ComparisonOperator.LessThanOrEqual, ServerApplication.GetDateToday()));
+                    wheres.Add(new IDOpNestCollection(whereReviewType1, Concatinator.Or, Concatinator.And));
 
                     DBOperativeCollection whereReviewType2 = new DBOperativeCollection();
                     whereReviewType2.Add(new IDOperativeByCommonID(strQIDPrefix,
                         strReviewType + ".ExpireDate", ComparisonOperator.IsNull, "null"));
                     whereReviewType2.Add(new IDOperativeByCommonID(strQIDPrefix,
                         strReviewType + ".ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(whereReviewType2, Concatinator.OR, Concatinator.AND));
+                    wheres.Add(new IDOpNestCollection(whereReviewType2, Concatinator.Or, Concatinator.And));
                 }
 
                 result = base.PerformSearch(wheres, substitute);

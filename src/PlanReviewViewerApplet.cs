@@ -1761,7 +1761,7 @@ namespace Welririx.CDR.Planning
             // when both that path and the matching status-code path grant the right.
             string basePath = "CDR/Planning/Application Types/" + apType + "/Review/" + inspType + "/View Review/Action Menu/";
             bool bState = CurrentUser.HaveAccRight(basePath + "Record Results", "CDR/Planning/Status Codes/Review/View Review/Action Menu/Record Results/Status/" + objReview.PlanningApplication.PlanApplicationStatus.Code);
-            result += Page.AddCommand(new CmdSetActionButtonCommandsVisibility("btAction", true, "mcProjRecordResults", bState));
+            result += Page.AddCommand(new CmdSetActionButtonCommandsVisibility("btAction", true, "mcPlanRecordResults", bState));
 
             return result;
         }
