@@ -64,15 +64,24 @@ namespace Welririx.Core.Business
 	}
 
 	/// <summary>Base of every business component. Strings are never null; keys of 1 or less mean "no record".</summary>
-	public abstract class Component : IComponent
+	public abstract class Component : IComponent, IUserOwned
 	{
+		/// <summary>The child collections made so far, by property name (dropped when the component is loaded again).</summary>
+		internal Dictionary<string, object> ChildCollections = new Dictionary<string, object>();
+
 		protected Component()
 		{
 			ComponentMap.InitNew(this);
 		}
 
-		/// <summary>The signed-in user the component was made for (may be null).</summary>
-		public object User { get; set; }
+		object user;
+
+		/// <summary>The signed-in user the component was made for (may be null); handed on to its related components.</summary>
+		public object User
+		{
+			get { return user; }
+			set { user = value; ComponentMap.SetUserOfRelated(this, value); }
+		}
 
 		public virtual object PrimaryKey
 		{
@@ -95,7 +104,7 @@ namespace Welririx.Core.Business
 		public virtual Result Update() { return ComponentStore.Update(this); }
 		public virtual Result Insert() { return ComponentStore.Insert(this); }
 		public virtual Result Delete() { return ComponentStore.Delete(this); }
-		public virtual Result Clear() { ComponentMap.InitNew(this); IsLoaded = false; return Result.Success; }
+		public virtual Result Clear() { ComponentMap.InitNew(this); IsLoaded = false; ChildCollections = new Dictionary<string, object>(); return Result.Success; }
 
 		/// <summary>The child collection of a [Children] property: loaded on first use, and again after a reload of the owner.</summary>
 		protected T Children<T>(string propertyName) where T : class { return ComponentStore.Children<T>(this, propertyName); }
@@ -110,9 +119,14 @@ namespace Welririx.Core.Business
 	}
 
 	/// <summary>Base of every business collection. [Column] properties on a collection are filters that Load() applies when set.</summary>
-	public abstract class ComponentCollection<T> : IComponentCollection, IEnumerable<T> where T : class, IComponent
+	public abstract class ComponentCollection<T> : IComponentCollection, IComponent, IUserOwned, IChildCollection, IEnumerable<T> where T : class, IComponent
 	{
 		protected readonly List<T> items = new List<T>();
+
+		/// <summary>The owner of a child collection and the child's foreign-key column that holds the owner's key.</summary>
+		internal Component Owner;
+		internal string OwnerColumn;
+		void IChildCollection.SetOwner(Component owner, string ownerColumn) { Owner = owner; OwnerColumn = ownerColumn; }
 
 		public object User { get; set; }
 		public int Count { get { return items.Count; } }
@@ -137,6 +151,18 @@ namespace Welririx.Core.Business
 		}
 
 		internal List<T> Items { get { return items; } }
+
+		#region IComponent (a collection kept in a component list)
+		object IComponent.PrimaryKey { get { return null; } set { } }
+		bool IComponent.IsLoaded { get { return items.Count > 0; } }
+		public bool ProcessCollectionsRecursively { get; set; }
+		Result IComponent.LoadByKey() { return Load(); }
+		Result IComponent.LoadByID() { return Load(); }
+		/// <summary>Saves every item.</summary>
+		Result IComponent.Update() { Result result = Result.Success; foreach (T t in items.ToArray()) result += t.Update(); return result; }
+		Result IComponent.Insert() { Result result = Result.Success; foreach (T t in items.ToArray()) result += t.Insert(); return result; }
+		Result IComponent.Delete() { Result result = Result.Success; foreach (T t in items.ToArray()) result += t.Delete(); return result; }
+		#endregion
 		public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
 	}

@@ -1,0 +1,21 @@
+// Stand-in of the suite's portal (Welririx.AssetManagement): the asset component (stand-in table ASSET).
+using Welririx.Core.Business;
+
+namespace Welririx.AssetManagement
+{
+	public interface IAsset : IComponent
+	{
+		int AssetKey { get; set; }
+		string AssetId { get; set; }
+		string Description { get; set; }
+	}
+
+	/// <summary>An asset (a roadway, a pipe, ...).</summary>
+	[Table("ASSET")]
+	public class Asset : Component, IAsset
+	{
+		[Column("ASSETKEY", PrimaryKey = true)] public int AssetKey { get; set; }
+		[Column("ASSETID")] public string AssetId { get; set; }
+		[Column("DESCRIPTION")] public string Description { get; set; }
+	}
+}

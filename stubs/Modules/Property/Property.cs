@@ -1,0 +1,83 @@
+// Stand-in of the suite's portal (Welririx.Property): address, parcel and property components (stand-in tables ADDRESS, PARCEL, PROPERTY).
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+
+namespace Welririx.Property
+{
+	public interface IAddress : IComponent
+	{
+		int AddressKey { get; set; }
+		string StreetNumber { get; set; }
+		string StreetName { get; set; }
+		string City { get; set; }
+		/// <summary>The address on one line.</summary>
+		string CompactAddress { get; }
+		Result GetSearchParams(string prefix, string commonId, DBOperativeCollection outputColumns, DBOperativeCollection wheres, DBOperativeCollection joins, bool includeAll, bool searchMode);
+		Result AddTablesToSchema(SchemaLoader schemaLoader, string prefix, string commonId, ref CDBSchema schema);
+	}
+
+	public interface IParcel : IComponent
+	{
+		int ParcelKey { get; set; }
+		string ParcelNumber { get; set; }
+		string OwnerName { get; set; }
+	}
+
+	public interface IProperty : IComponent
+	{
+		int PropertyKey { get; set; }
+		string Name { get; set; }
+		IParcel Parcel { get; set; }
+		IAddress Address { get; set; }
+	}
+
+	/// <summary>An address.</summary>
+	[Table("ADDRESS")]
+	public class Address : Component, IAddress
+	{
+		[Column("ADDRKEY", PrimaryKey = true)] public int AddressKey { get; set; }
+		[Column("STNO")] public string StreetNumber { get; set; }
+		[Column("STNAME")] public string StreetName { get; set; }
+		[Column("CITY")] public string City { get; set; }
+
+		public string CompactAddress
+		{
+			get { return (StreetNumber + " " + StreetName).Trim() + (City.Trim().Length > 0 ? ", " + City.Trim() : ""); }
+		}
+
+		/// <summary>Adds the address output columns (ADDRKEY, STNO, STNAME, CITY) under the common ID of an address.</summary>
+		public Result GetSearchParams(string prefix, string commonId, DBOperativeCollection outputColumns, DBOperativeCollection wheres, DBOperativeCollection joins, bool includeAll, bool searchMode)
+		{
+			Result result = Result.Success;
+			foreach (string name in new[] { "AddressKey", "StreetNumber", "StreetName", "City" })
+				outputColumns.Add(new IDOperativeByCommonID(prefix, commonId + "." + name));
+			return result;
+		}
+
+		/// <summary>Adds the address table for the common ID of an address to the schema.</summary>
+		public Result AddTablesToSchema(SchemaLoader schemaLoader, string prefix, string commonId, ref CDBSchema schema)
+		{
+			return schemaLoader.AddToSchemaByCommonID(prefix, commonId, ref schema);
+		}
+	}
+
+	/// <summary>A parcel.</summary>
+	[Table("PARCEL")]
+	public class Parcel : Component, IParcel
+	{
+		[Column("PARCELKEY", PrimaryKey = true)] public int ParcelKey { get; set; }
+		[Column("PARCELNO")] public string ParcelNumber { get; set; }
+		[Column("OWNERNAME")] public string OwnerName { get; set; }
+	}
+
+	/// <summary>A property: a named site on a parcel at an address.</summary>
+	[Table("PROPERTY")]
+	public class Property : Component, IProperty
+	{
+		[Column("PROPERTYKEY", PrimaryKey = true)] public int PropertyKey { get; set; }
+		[Column("NAME")] public string Name { get; set; }
+		[Column("PARCELKEY")] public IParcel Parcel { get; set; }
+		[Column("ADDRKEY")] public IAddress Address { get; set; }
+	}
+}
