@@ -178,18 +178,9 @@ namespace Welririx.Core.Business
 						f.Property.SetValue(c, ComponentMap.ConvertTo(stored, f.Property.PropertyType), null);
 					continue;
 				}
-				Component related = f.Property.GetValue(c, null) as Component;
-				if (related == null)
-				{
-					related = (Component)Activator.CreateInstance(f.RelatedClass);
-					f.Property.SetValue(c, related, null);
-				}
-				else
-				{
-					ComponentMap.InitNew(related);
-					related.IsLoaded = false;
-					related.ChildCollections = new Dictionary<string, object>();
-				}
+				// A new instance every load: an instance the caller shared by assignment is left as it is.
+				Component related = (Component)Activator.CreateInstance(f.RelatedClass);
+				f.Property.SetValue(c, related, null);
 				related.User = c.User;
 				ComponentMap relatedMap = ComponentMap.Of(related.GetType());
 				if (relatedMap.Key == null)

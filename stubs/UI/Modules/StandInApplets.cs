@@ -121,7 +121,7 @@ namespace Welririx.UI.Web
 	}
 
 	/// <summary>Shows the fields of the record of a RecordViewerApplet (component "Record").</summary>
-	public class RecordView : WebControl
+	public class RecordView : System.Web.UI.WebControls.WebControl
 	{
 		protected override void Render(HtmlTextWriter writer)
 		{
@@ -137,7 +137,7 @@ namespace Welririx.UI.Web
 				object value = p.GetValue(record, null);
 				if (value != null && !(value is IComponent) && !(value is string) && !(value is DateTime) && !value.GetType().IsPrimitive && !value.GetType().IsEnum && !(value is decimal))
 					continue;
-				writer.Write("<tr><th>" + HttpUtility.HtmlEncode(p.Name) + "</th><td>" + HttpUtility.HtmlEncode(Binder.Format(value)) + "</td></tr>");
+				writer.Write("<tr><th>" + HttpUtility.HtmlEncode(p.Name) + "</th><td>" + HttpUtility.HtmlEncode(Welririx.UI.Web.Controls.Binder.Format(value)) + "</td></tr>");
 			}
 			writer.Write("</table>");
 		}

@@ -161,7 +161,7 @@ namespace Welririx.UI.Web.Controls
 					hasCommands = true;
 			if (!hasCommands)
 			{
-				writer.Write(Html.EventButton(id, Text ?? ID, IsEnabled && !string.IsNullOrEmpty(Method), "wx-button"));
+				writer.Write(Html.EventButton(id, Text ?? ID, IsEnabled, "wx-button"));
 				return;
 			}
 			writer.Write("<span class=\"wx-action\" id=\"" + Html.Attr(id) + "\">" + Html.Encode(Text) + ": ");

@@ -149,6 +149,9 @@ namespace Welririx.UI.Web.Controls
 		protected override void OnPreRender(EventArgs e)
 		{
 			base.OnPreRender(e);
+			foreach (Control c in ControlState.All(this))
+				if (c is System.Web.UI.HtmlControls.HtmlForm)
+					((System.Web.UI.HtmlControls.HtmlForm)c).Action = FormAction();
 			if (Applet == null || redirecting)
 				return;
 			Applet.BeginRequest(this, Applet.VContext.SourceID);
@@ -173,8 +176,10 @@ namespace Welririx.UI.Web.Controls
 
 			StringWriter top = new StringWriter();
 			HtmlTextWriter w = new HtmlTextWriter(top);
-			string action = Request.FilePath + (Applet != null ? "?id=" + HttpUtility.UrlEncode(Applet.InstanceId) : "");
-			w.Write("<form method=\"post\" action=\"" + HttpUtility.HtmlAttributeEncode(action) + "\">");
+			string action = FormAction();
+			int serverForm = html.IndexOf("<form", StringComparison.OrdinalIgnoreCase);
+			if (serverForm < 0)
+				w.Write("<form method=\"post\" action=\"" + HttpUtility.HtmlAttributeEncode(action) + "\">");
 			w.Write("<div class=\"wx-top\"><a href=\"" + HttpUtility.HtmlAttributeEncode(Portal.HomeUrl) + "\">Home</a>");
 			string title = HeaderTitle ?? (Applet != null ? Applet.WindowTitle : null);
 			if (!string.IsNullOrEmpty(title))
@@ -182,6 +187,13 @@ namespace Welririx.UI.Web.Controls
 			w.Write("</div>");
 			RenderMessages(w);
 
+			if (serverForm >= 0)
+			{
+				// The markup has its own <form runat="server"> (posting to this page): the top goes inside it.
+				int formEnd = html.IndexOf('>', serverForm);
+				writer.Write(html.Substring(0, formEnd + 1) + top + html.Substring(formEnd + 1));
+				return;
+			}
 			int bodyTag = html.IndexOf("<body", StringComparison.OrdinalIgnoreCase);
 			int bodyEnd = bodyTag >= 0 ? html.IndexOf('>', bodyTag) : -1;
 			int closeBody = html.LastIndexOf("</body>", StringComparison.OrdinalIgnoreCase);
@@ -189,6 +201,12 @@ namespace Welririx.UI.Web.Controls
 				writer.Write(html.Substring(0, bodyEnd + 1) + top + html.Substring(bodyEnd + 1, closeBody - bodyEnd - 1) + "</form>" + html.Substring(closeBody));
 			else
 				writer.Write("<html><body>" + top + html + "</form></body></html>");
+		}
+
+		/// <summary>The address the page's form posts to: the page with its applet's id.</summary>
+		string FormAction()
+		{
+			return Request.FilePath + (Applet != null ? "?id=" + HttpUtility.UrlEncode(Applet.InstanceId) : "");
 		}
 
 		#region Messages
