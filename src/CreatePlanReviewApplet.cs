@@ -5,13 +5,11 @@ using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Common;
 using Welririx.Search;
 
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Security;
 using Welririx.CDR;
 using Welririx.CDR.Planning;
 namespace Welririx.CDR.Planning

@@ -10,7 +10,6 @@ using Welririx.Core;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Security;
 using Welririx.CDR;
 
 

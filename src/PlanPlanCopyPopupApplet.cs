@@ -2,9 +2,6 @@ using System;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Security;
-using Welririx.Transactions;
-using Welririx.Interface;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 

@@ -8,7 +8,6 @@ using Welririx.Core.Data.Paging;
 using Welririx.Resources;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Data;
 using Welririx.UI.Web.Events;
 
 namespace Welririx.CDR.Planning

@@ -5,14 +5,11 @@ using System.Data.SqlClient;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Welririx.Common.Interfaces;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.AccessControl;
-using Welririx.Integration;
 using Welririx.Resources;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Calendar;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 

@@ -12,14 +12,8 @@ using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Utilities;
-using ServerControls;
-using Welririx.Core.Calculation;
-using Welririx.Financial;
-using Welririx.Utilities.i8Parameter;
 using Welririx.Resources;
 using Welririx.CDR;
-using Welririx.CDR.SubmittalLibrary;
 
 namespace Welririx.CDR.Planning
 {

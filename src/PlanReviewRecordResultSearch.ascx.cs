@@ -1,12 +1,10 @@
 using System;
 using Welririx.Core;
-using Welririx.Core.Utils;
 using Welririx.UI.Web.Controls;
 using Welririx.Search;
 using Welririx.CDR;
 using Welririx.Resources;
 using Welririx.Core.Business;
-using Welririx.CDR.Utils;
 using Welririx.Core.Data;
 using Welririx.UI.Web.Events;
 

@@ -1,8 +1,6 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.Data;
-using Welririx.Core.Utils;
-using Welririx.Common;
 using Welririx.Resources;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;

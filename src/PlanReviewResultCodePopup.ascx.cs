@@ -1,8 +1,6 @@
 using System;
 using Welririx.Core;
 using Welririx.CDR;
-using Welririx.CDR.Utils;
-using Welririx.Core.Utils;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.UI.Web.Controls;

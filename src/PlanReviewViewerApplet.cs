@@ -3,21 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Web.UI;
 using Welririx.CDR.Planning;
-using Welririx.CDR.Workflow;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Data.Search;
-using Welririx.Core.Globalization;
-using Welririx.Core.Localization;
-using Welririx.CDRCommon;
-using Welririx.Document;
-using Welririx.UI.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Workflow;
-using Search = Welririx.Core.Data.Search;
 
 namespace Welririx.CDR.Planning
 {

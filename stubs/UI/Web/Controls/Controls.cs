@@ -258,7 +258,7 @@ namespace Welririx.UI.Web.Controls
 
 		protected override void Render(HtmlTextWriter writer)
 		{
-			writer.Write("<span class=\"wx-choice\" id=\"" + Html.Attr(ControlState.DecoratedId(this)) + "\">" + Html.Encode(Value) + " = " + Html.Encode(Text ?? Value) + "</span> ");
+			writer.Write("<span class=\"wx-choice\" id=\"" + Html.Attr(ControlState.DecoratedId(this)) + "\" data-value=\"" + Html.Attr(Value) + "\">" + Html.Encode(Text ?? Value) + "</span> ");
 		}
 	}
 
