@@ -63,6 +63,9 @@ namespace Welririx.Search
 		protected override Result InitialLoad()
 		{
 			Result result = base.InitialLoad();
+			Control select = FindControl("btSelect");
+			if (select != null && ParentDelegate == null)
+				select.Visible = false;
 			Grid grid = SearchGrid();
 			if (grid != null)
 				VContext.ControlValues[EditBoxGridName] = ControlState.DecoratedId(grid);

@@ -180,6 +180,7 @@ namespace Welririx.UI.Web
 			catch (Exception e)
 			{
 				Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+				Console.Error.WriteLine(inner);
 				OpenErrorBox(inner);
 				return new Result(-1, ResultSeverity.Error, inner.Message, inner);
 			}

@@ -440,7 +440,7 @@ namespace Welririx.UI.Web.Controls
 				return;
 			string paneId = ControlState.DecoratedId(pane);
 			pane.CurrentTab = tabId;
-			if (!pageState.Contents.ContainsKey("tab:" + paneId + "|" + tabId) && !string.IsNullOrEmpty(tab.Method))
+			if (!pageState.Contents.ContainsKey("tab:" + paneId + "|" + tabId) && !string.IsNullOrEmpty(tab.Method) && AppletHost.HasMethod(Applet, tab.Method))
 			{
 				Applet.BeginRequest(this, paneId);
 				Applet.CallSafely(delegate { return AppletHost.Invoke(Applet, tab.Method, new object[] { tabId }); });

@@ -1,0 +1,395 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Reflection;
+using Welririx.CDR;
+using Welririx.CDR.Planning;
+using Welririx.Core;
+using Welririx.Resources;
+using Xunit;
+
+namespace Planning.Tests
+{
+	/// <summary>The rules of the Planning business components, each test on a fresh seeded database (seed: src/App_Data/seed.sql).</summary>
+	public class BusinessTests : IDisposable
+	{
+		readonly Store store = new Store();
+
+		public void Dispose()
+		{
+			store.Dispose();
+		}
+
+		static string Text(string sql, params object[] values)
+		{
+			return Convert.ToString(Store.Value(sql, values));
+		}
+
+		static long Number(string sql, params object[] values)
+		{
+			return Convert.ToInt64(Store.Value(sql, values));
+		}
+
+		static void Succeeds(Result result)
+		{
+			Assert.True(result.IsSuccess, result.Description);
+		}
+
+		#region Adding a review and moving the application on
+
+		[Fact]
+		public void AddReview_GivesKeyNextTypeNumberIssueDateAndSavesResult()
+		{
+			IPlanningApplication application = store.New<IPlanningApplication>();
+			application.ApplicationNumber = "PA-2024-001";
+			IReview review = store.New<IReview>();
+			review.ReviewType.Code = "BLDG";
+			review.ReviewResult.Code = "APPR";
+			review.ResultBy.EmployeeID = "REVIEWER2";
+			review.ScheduledBy.EmployeeID = "PLANNER1";
+
+			Succeeds(application.AddReview(review));
+
+			Assert.True(review.ReviewKey > 7);
+			Assert.Equal(3, review.ReviewTypeNumber);
+			Assert.Equal(DateTime.Today, review.IssuedDateTime.Date);
+			DataRow row = Welririx.Core.Data.Database.Query("SELECT * FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0", review.ReviewKey).Rows[0];
+			Assert.Equal(2L, Convert.ToInt64(row["APPLANKEY"]));
+			Assert.Equal(2L, Convert.ToInt64(row["REVIEWTYPEKEY"]));
+			Assert.Equal(3L, Convert.ToInt64(row["TYPENO"]));
+			Assert.Equal("APPR", row["RESULT"]);
+			Assert.Equal("REVIEWER2", row["RESULTBY"]);
+			Assert.Equal("PLANNER1", row["SCHEDBY"]);
+			Assert.NotEqual(DBNull.Value, row["RESULTDTTM"]);
+		}
+
+		[Theory]
+		[InlineData("ZONE")]   // a type of the commercial application type
+		[InlineData("OLDSTR")] // a residential type that has expired
+		public void AddReview_OfATypeNotValidForTheApplication_FailsWith3485004(string typeCode)
+		{
+			IPlanningApplication application = store.Load<IPlanningApplication>(2);
+			IReview review = store.New<IReview>();
+			review.ReviewType.Code = typeCode;
+
+			Result result = application.AddReview(review);
+
+			Assert.True(result.HasFailed);
+			Assert.Equal(3485004L, result.Code);
+			Assert.Equal(6L, Store.Count("FROM PLANREVIEW"));
+		}
+
+		[Fact]
+		public void ProcessNextState_MovesToTheNextStateAndStaysAtTheLast()
+		{
+			IPlanningApplication application = store.Load<IPlanningApplication>(2);
+			foreach (long expected in new[] { 4L, 5L, 5L })
+			{
+				Succeeds(application.ProcessNextState());
+				Assert.Equal(expected, Number("SELECT PROCSTATEKEY FROM PLANAPPLICATION WHERE APPLANKEY = 2"));
+			}
+		}
+
+		#endregion
+
+		#region Recording a result
+
+		[Fact]
+		public void RecordReviewResult_SavesTheResultAndLogsIt()
+		{
+			IReview review = store.Load<IReview>(4);
+			review.ReviewResult.Code = "APPR";
+			review.ResultBy.EmployeeID = "PLANNER1";
+
+			Succeeds(review.RecordReviewResult());
+
+			Assert.Equal("APPR", Text("SELECT RESULT FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
+			Assert.Equal("PLANNER1", Text("SELECT RESULTBY FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
+			Assert.NotEqual("", Text("SELECT RESULTDTTM FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
+			Assert.Equal(1L, Store.Count("FROM PLANREVIEWLOG WHERE APPLANREVIEWKEY = 4 AND LOGTEXT = 'Result APPR recorded.'"));
+		}
+
+		[Fact]
+		public void RecordReviewResult_WithAReReview_SchedulesTheFollowUpReview()
+		{
+			IReview review = store.Load<IReview>(3);
+			review.ReviewResult.Code = "REV";
+			review.ResultBy.EmployeeID = "PLANNER1";
+			IReview reReview = store.New<IReview>();
+			reReview.AssignedTo.EmployeeID = "REVIEWER2";
+			reReview.DueDate = new DateTime(2030, 1, 1);
+
+			Succeeds(review.RecordReviewResult(reReview, store.New<IReviewProblem>()));
+
+			DataTable next = Welririx.Core.Data.Database.Query("SELECT ASSIGNEDTO, SCHEDBY, SUSPDT, RESULT FROM PLANREVIEW WHERE APPLANKEY = 2 AND REVIEWTYPEKEY = 2 AND TYPENO = 3");
+			Assert.Equal(1, next.Rows.Count);
+			Assert.Equal("REVIEWER2", next.Rows[0]["ASSIGNEDTO"]);
+			Assert.Equal("PLANNER1", next.Rows[0]["SCHEDBY"]);
+			Assert.Equal("2030-01-01 00:00:00", next.Rows[0]["SUSPDT"]);
+			Assert.Equal(" ", next.Rows[0]["RESULT"]);
+		}
+
+		[Fact]
+		public void RecordReviewResult_WithAResolution_ResolvesOnlyTheOpenProblems()
+		{
+			IReview review = store.Load<IReview>(3);
+			review.ReviewResult.Code = "CLOSE";
+			review.ResultBy.EmployeeID = "PLANNER1";
+			IReviewProblem resolution = store.New<IReviewProblem>();
+			resolution.Resolution.Code = "FIXED";
+
+			Succeeds(review.RecordReviewResult(null, resolution));
+
+			Assert.Equal(2L, Store.Count("FROM PLANREVIEWPROBLEM WHERE APPLANREVIEWKEY = 3 AND RESCODE = 'FIXED' AND RESOLVEDBY = 'PLANNER1' AND RESOLUTIONDT IS NOT NULL"));
+			Assert.Equal("WAIVED", Text("SELECT RESCODE FROM PLANREVIEWPROBLEM WHERE REVIEWPROBLEMKEY = 5"));
+			Assert.Equal(0, store.Load<IReview>(3).GetOpenProblemCount());
+		}
+
+		[Fact]
+		public void RecordReviewResult_WithEmptyHolders_SchedulesAndResolvesNothing()
+		{
+			IReview review = store.Load<IReview>(3);
+			review.ReviewResult.Code = "APPR";
+
+			Succeeds(review.RecordReviewResult(store.New<IReview>(), store.New<IReviewProblem>()));
+
+			Assert.Equal("APPR", Text("SELECT RESULT FROM PLANREVIEW WHERE APPLANREVIEWKEY = 3"));
+			Assert.Equal(6L, Store.Count("FROM PLANREVIEW"));
+			Assert.Equal(2L, Store.Count("FROM PLANREVIEWPROBLEM WHERE APPLANREVIEWKEY = 3 AND RESCODE = ' '"));
+		}
+
+		[Fact]
+		public void RecordReviewResult_GroupForm_CopiesTheSharedResultAndFollowsTheFlags()
+		{
+			IReview shared = store.New<IReview>();
+			shared.ReviewResult.Code = "CLOSE";
+			shared.ResultBy.EmployeeID = "REVIEWER2";
+			shared.Comments = "Closed with the group.";
+			IReviewProblem resolution = store.New<IReviewProblem>();
+			resolution.Resolution.Code = "FIXED";
+			IReview reReview = store.New<IReview>();
+			reReview.AssignedTo.EmployeeID = "REVIEWER2";
+
+			Succeeds(store.Load<IReview>(3).RecordReviewResult(shared, resolution, reReview, true, false));
+
+			DataRow row = Welririx.Core.Data.Database.Query("SELECT RESULT, RESULTBY, COMMENTS FROM PLANREVIEW WHERE APPLANREVIEWKEY = 3").Rows[0];
+			Assert.Equal("CLOSE", row["RESULT"]);
+			Assert.Equal("REVIEWER2", row["RESULTBY"]);
+			Assert.Equal("Closed with the group.", row["COMMENTS"]);
+			Assert.Equal(2L, Store.Count("FROM PLANREVIEWPROBLEM WHERE APPLANREVIEWKEY = 3 AND RESCODE = 'FIXED'"));
+			Assert.Equal(6L, Store.Count("FROM PLANREVIEW"));
+		}
+
+		[Fact]
+		public void GetOpenProblemCount_CountsProblemsWithoutAResolutionCode()
+		{
+			Assert.Equal(2, store.Load<IReview>(3).GetOpenProblemCount());
+		}
+
+		#endregion
+
+		#region Plan copies and their links to reviews
+
+		[Fact]
+		public void CheckInCopy_ChecksTheCopyInAtItsLocationAndLogsIt()
+		{
+			IPlanCopy copy = store.Load<IPlanCopy>(2);
+			copy.CurrentLocation.Code = "FRONT";
+			copy.LogComments = "Back at the counter.";
+
+			Succeeds(copy.CheckInCopy());
+
+			Assert.Equal(1L, Store.Count("FROM PLANCOPY WHERE PLANCOPYKEY = 2 AND COPYSTATUS = 1 AND LOCATION = 'FRONT'"));
+			Assert.Equal(1L, Store.Count("FROM PLANCOPYLOG WHERE PLANCOPYKEY = 2 AND COPYSTATUS = 1 AND LOCATION = 'FRONT' AND LOGCOMMENTS = 'Back at the counter.'"));
+			Assert.Equal("", copy.LogComments);
+		}
+
+		/// <summary>As PlanPlanCopyReviewerAssignCheckOutApplet does it: the copy takes the review's assignee, is reloaded, then checked out to him.</summary>
+		[Fact]
+		public void ReassignAndCheckOutToReviewer_ChecksTheCopyOutToTheReviewersAssigneeAndLogsIt()
+		{
+			IReview review = store.Load<IReview>(4);
+			IPlanCopy copy = store.Load<IPlanCopy>(3);
+			copy.Reviewer = review.AssignedTo;
+			Succeeds(copy.Load());
+			copy.CurrentLocation.Code = "PLANROOM";
+			copy.LogComments = "For the fire review.";
+
+			Succeeds(copy.ReassignAndCheckOutToReviewer(review.AssignedTo));
+
+			Assert.Equal("PLANNER1", review.AssignedTo.EmployeeID);
+			Assert.Equal(1L, Store.Count("FROM PLANCOPY WHERE PLANCOPYKEY = 3 AND COPYSTATUS = 2 AND REVIEWER = 'PLANNER1'"));
+			Assert.Equal(1L, Store.Count("FROM PLANCOPYLOG WHERE PLANCOPYKEY = 3 AND COPYSTATUS = 2 AND REVIEWER = 'PLANNER1' AND LOGCOMMENTS = 'For the fire review.'"));
+		}
+
+		[Fact]
+		public void ReassignAndCheckOutToReviewer_WithoutAReviewer_Fails()
+		{
+			Result result = store.Load<IPlanCopy>(3).ReassignAndCheckOutToReviewer(store.New<IEmployee>());
+
+			Assert.True(result.HasFailed);
+			Assert.Equal(1L, Number("SELECT COPYSTATUS FROM PLANCOPY WHERE PLANCOPYKEY = 3"));
+			Assert.Equal(0L, Store.Count("FROM PLANCOPYLOG WHERE PLANCOPYKEY = 3"));
+		}
+
+		[Theory]
+		[InlineData(4, 3)] // review 4 has no copy yet: a link is added
+		[InlineData(3, 4)] // review 3 works from copy 2: its link moves
+		public void AssignReview_LeavesTheReviewWithOneLinkToTheCopy(int reviewKey, int copyKey)
+		{
+			IPlanCopyReview link = store.New<IPlanCopyReview>();
+			link.Review = store.Load<IReview>(reviewKey);
+			link.PlanCopy = store.Load<IPlanCopy>(copyKey);
+
+			Succeeds(link.AssignReview());
+
+			Assert.Equal(1L, Store.Count("FROM PLANCOPYREVIEW WHERE APPLANREVIEWKEY = @p0", reviewKey));
+			Assert.Equal(copyKey, Number("SELECT PLANCOPYKEY FROM PLANCOPYREVIEW WHERE APPLANREVIEWKEY = @p0", reviewKey));
+		}
+
+		[Theory]
+		[InlineData(4, true, 4)]   // an existing copy: the link moves to it
+		[InlineData(99, false, 2)] // no such copy: the link stays
+		public void ReassignReviewer_MovesTheLinkToTheCopyNowNamed(int copyKey, bool succeeds, int storedCopyKey)
+		{
+			IPlanCopyReviewCollection links = store.New<IPlanCopyReviewCollection>();
+			links.Review = 3;
+			Succeeds(links.Load());
+			links[0].PlanCopy.PlanCopyKey = copyKey;
+
+			Assert.Equal(succeeds, links[0].ReassignReviewer().IsSuccess);
+			Assert.Equal(storedCopyKey, Number("SELECT PLANCOPYKEY FROM PLANCOPYREVIEW WHERE APPLANREVIEWKEY = 3"));
+		}
+
+		[Fact]
+		public void ReassignReviewPlanCopy_ChecksTheCurrentCopyInAtTheLocationAndMovesTheLink()
+		{
+			IPlanCopyReviewCollection links = store.New<IPlanCopyReviewCollection>();
+			links.Review = 3;
+			Succeeds(links.Load());
+			IPlanCopyLocation archive = store.New<IPlanCopyLocation>();
+			archive.Code = "ARCHIVE";
+
+			Succeeds(links[0].ReassignReviewPlanCopy(store.Load<IPlanCopy>(2), store.Load<IPlanCopy>(4), archive));
+
+			Assert.Equal(1L, Store.Count("FROM PLANCOPY WHERE PLANCOPYKEY = 2 AND COPYSTATUS = 1 AND LOCATION = 'ARCHIVE'"));
+			Assert.Equal(4L, Number("SELECT PLANCOPYKEY FROM PLANCOPYREVIEW WHERE APPLANREVIEWKEY = 3"));
+		}
+
+		#endregion
+
+		#region Details
+
+		[Fact]
+		public void AddReviewDetail_AddsLoadsBackAndLogsTheDetail()
+		{
+			IReviewDetail detail = store.New<IReviewDetail>();
+			detail.Review.ReviewKey = 4;
+			detail.ReviewDetailType.ReviewDetailTypeKey = 3;
+
+			Succeeds(detail.AddReviewDetail());
+
+			Assert.True(detail.ReviewDetailKey > 2);
+			Assert.Equal("Fire protection details", detail.ReviewDetailType.Description);
+			Assert.Equal(1L, Store.Count("FROM PLANREVIEWDETAILLOG WHERE REVIEWDETAILKEY = @p0 AND LOGACTION = 'Added' AND LOGBY = 'PLANNER1'", detail.ReviewDetailKey));
+		}
+
+		[Fact]
+		public void AddReviewDetail_WithoutADetailType_Fails()
+		{
+			IReviewDetail detail = store.New<IReviewDetail>();
+			detail.Review.ReviewKey = 4;
+
+			Assert.True(detail.AddReviewDetail().HasFailed);
+			Assert.Equal(1L, Store.Count("FROM PLANREVIEWDETAIL"));
+		}
+
+		[Fact]
+		public void AddApplicationDetail_AddsAndLoadsBackTheDetail()
+		{
+			IApplicationDetail detail = store.New<IApplicationDetail>();
+			detail.PlanningApplication.PlanningApplicationKey = 2;
+			detail.ApplicationDetailType.ApplicationDetailTypeKey = 3;
+
+			Succeeds(detail.AddApplicationDetail());
+
+			Assert.True(detail.ApplicationDetailKey > 2);
+			Assert.Equal("Heritage information", detail.ApplicationDetailType.Description);
+			Assert.Equal(1L, Store.Count("FROM PLANAPDETAIL WHERE APPLANKEY = 2 AND APDETAILTYPEKEY = 3"));
+		}
+
+		#endregion
+
+		#region Bulk problem update
+
+		IReviewProblemCollection ProblemsWithVersionC()
+		{
+			IReviewProblemCollection problems = store.New<IReviewProblemCollection>();
+			foreach (int key in new[] { 3, 4 })
+			{
+				IReviewProblem problem = store.Load<IReviewProblem>(key);
+				problem.ResolutionVersion = "C";
+				problems.Add(problem);
+			}
+			return problems;
+		}
+
+		[Fact]
+		public void ManageBulkUpdateReviewProblems_SavesEveryProblem()
+		{
+			Succeeds(ProblemsWithVersionC().ManageBulkUpdateReviewProblems());
+
+			Assert.Equal(2L, Store.Count("FROM PLANREVIEWPROBLEM WHERE RESOLUTIONVER = 'C'"));
+		}
+
+		[Fact]
+		public void ManageBulkUpdateReviewProblems_WhenOneSaveFails_SavesNone()
+		{
+			Welririx.Core.Data.Database.Execute("CREATE TRIGGER REFUSE4 BEFORE UPDATE ON PLANREVIEWPROBLEM WHEN NEW.REVIEWPROBLEMKEY = 4 BEGIN SELECT RAISE(ABORT, 'refused'); END");
+
+			Assert.True(ProblemsWithVersionC().ManageBulkUpdateReviewProblems().HasFailed);
+			Assert.Equal(0L, Store.Count("FROM PLANREVIEWPROBLEM WHERE RESOLUTIONVER = 'C'"));
+		}
+
+		#endregion
+
+		#region Result code filter groups
+
+		[Fact]
+		public void ValidateFilterCode_FollowsTheReviewTypesFilterGroups()
+		{
+			Func<int, string, bool> valid = (reviewType, code) =>
+				CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, CDRFilterCodeGroupType.ReviewResult, reviewType, code, store.User);
+
+			Assert.True(valid(4, "DENY"));  // commercial BLDG: no group
+			Assert.True(valid(2, "DENY"));  // residential BLDG: a show-all group
+			Assert.True(valid(3, "REV"));   // FIRE: a group with APPR, REV, CLOSE
+			Assert.False(valid(3, "DENY"));
+		}
+
+		#endregion
+
+		#region To-do list
+
+		[Fact]
+		public void ToDoList_ListsTheAssigneesReviewsWithoutResultOnApplicationsNotExpired()
+		{
+			store.SignIn();
+			object[] args = { "PLANNER1", null };
+			MethodInfo query = typeof(PlanReviewCheckToDoListApplet).GetMethod("ReturnDataTable", BindingFlags.NonPublic | BindingFlags.Instance);
+
+			Succeeds((Result)query.Invoke(new PlanReviewCheckToDoListApplet(), args));
+
+			DataTable table = (DataTable)args[1];
+			foreach (string column in new[] { "APPLANREVIEWKEY", "REVIEWTYPE", "TYPENO", "SUSPDT", "ISSDTTM", "APNO", "APTYPE", "APPLANKEY", "ADDRKEY" })
+				Assert.True(table.Columns.Contains(column), column);
+			List<long> keys = new List<long>();
+			foreach (DataRow row in table.Rows)
+				keys.Add(Convert.ToInt64(row["APPLANREVIEWKEY"]));
+			keys.Sort();
+			Assert.Equal(new long[] { 3, 4, 5 }, keys);
+		}
+
+		#endregion
+	}
+}
