@@ -41,14 +41,16 @@ namespace Welririx.Core.Data
 			set { appRoot = value; }
 		}
 
-		/// <summary>The database file: set directly, else the DatabaseFile setting relative to the web root.</summary>
+		/// <summary>The database file: set directly, else the environment's PLANNING_DB (a test's own file), else the DatabaseFile setting relative to the web root.</summary>
 		public static string FilePath
 		{
 			get
 			{
 				if (filePath != null)
 					return filePath;
-				string setting = null;
+				string setting = Environment.GetEnvironmentVariable("PLANNING_DB");
+				if (!string.IsNullOrEmpty(setting))
+					return setting;
 				try { setting = ConfigurationManager.AppSettings["DatabaseFile"]; }
 				catch (Exception) { }
 				if (string.IsNullOrEmpty(setting))

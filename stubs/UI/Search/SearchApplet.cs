@@ -13,7 +13,8 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.Search
 {
 	/// <summary>
-	/// A search: its user control (criteria controls with Bind = a common ID such as "Review.AssignedTo.EmployeeID", and
+	/// A search: its user control (criteria controls with Bind = a common ID such as "Review.AssignedTo.EmployeeID": edit
+	/// boxes (a whole number is compared equal, text with LIKE), search ranges (from/to), check boxes (when checked); and
 	/// one Grid whose columns bind common IDs) is shown in the container "uccSearch" of Portal/Search.aspx, whose buttons
 	/// call PerformSearch, OnSelect (close, handing the grid state to the caller) and CloseView.
 	/// </summary>
@@ -75,7 +76,7 @@ namespace Welririx.Search
 				foreach (KeyValuePair<string, string> box in CriteriaControls())
 				{
 					IDOperativeByCommonID op = criteria.Find(c => c is IDOperativeByCommonID && ((IDOperativeByCommonID)c).QualifiedCommonID == box.Value && ((IDOperativeByCommonID)c).Operator != ComparisonOperator.IsNull) as IDOperativeByCommonID;
-					if (op != null && Converter.CastToString(VContext.ControlValues[box.Key]).Length == 0)
+					if (op != null && FindControl(box.Key) is EditBox && Converter.CastToString(VContext.ControlValues[box.Key]).Length == 0)
 					{
 						VContext.ControlValues[box.Key] = Converter.CastToString(op.Value).TrimEnd('%');
 						criteria.Remove(op);
@@ -100,7 +101,20 @@ namespace Welririx.Search
 			string prefix = Prefix();
 			foreach (KeyValuePair<string, string> box in CriteriaControls())
 			{
-				string text = Converter.CastToString(VContext.ControlValues[box.Key]).Trim();
+				object value = VContext.ControlValues[box.Key];
+				if (value is bool)
+				{
+					// A checked box: "common ID = its Value".
+					if ((bool)value)
+						wheres.Add(new IDOperativeByCommonID(prefix, box.Value, ComparisonOperator.Equal, CheckValue(box.Key)));
+					continue;
+				}
+				if (VContext.ControlValues.ContainsKey(box.Key + "_From") || VContext.ControlValues.ContainsKey(box.Key + "_To"))
+				{
+					AddRange(wheres, prefix, box);
+					continue;
+				}
+				string text = Converter.CastToString(value).Trim();
 				if (text.Length == 0)
 					continue;
 				int number;
@@ -115,6 +129,50 @@ namespace Welririx.Search
 				foreach (IDOperative op in whereOps)
 					wheres.Add(op);
 			return PerformSearch(wheres, true);
+		}
+
+		/// <summary>A search range: from (equal or greater) and to (less or equal; a date up to the end of its day).</summary>
+		void AddRange(DBOperativeCollection wheres, string prefix, KeyValuePair<string, string> box)
+		{
+			object from = RangeValue(VContext.ControlValues[box.Key + "_From"], false);
+			object to = RangeValue(VContext.ControlValues[box.Key + "_To"], true);
+			if (from != null)
+			{
+				DBOperativeCollection atLeast = new DBOperativeCollection();
+				atLeast.Add(new IDOperativeByCommonID(prefix, box.Value, ComparisonOperator.Equal, from));
+				atLeast.Add(new IDOperativeByCommonID(prefix, box.Value, ComparisonOperator.GreaterThan, from));
+				wheres.Add(new IDOpNestCollection(atLeast, Concatinator.Or, Concatinator.And));
+			}
+			if (to != null)
+				wheres.Add(new IDOperativeByCommonID(prefix, box.Value, ComparisonOperator.LessThanOrEqual, to));
+		}
+
+		/// <summary>The typed value of a range box: a number, a date, else the text; null when blank.</summary>
+		static object RangeValue(object posted, bool endOfDay)
+		{
+			string text = Converter.CastToString(posted).Trim();
+			if (text.Length == 0)
+				return null;
+			int number;
+			if (int.TryParse(text, out number))
+				return number;
+			DateTime date;
+			if (DateTime.TryParse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+				return endOfDay && date.TimeOfDay == TimeSpan.Zero ? date.AddDays(1).AddSeconds(-1) : date;
+			return text;
+		}
+
+		/// <summary>The criterion value of a search check box (its Value, "1" when it has none).</summary>
+		object CheckValue(string decoratedId)
+		{
+			CheckBox box = FindControl(decoratedId) as CheckBox;
+			string value = box != null ? box.Value : GetStateValue("Check:" + decoratedId) as string;
+			if (box != null)
+				SaveStateValue("Check:" + decoratedId, value);
+			if (value == null)
+				return 1;
+			int number;
+			return int.TryParse(value, out number) ? (object)number : value;
 		}
 
 		/// <summary>Runs the query (output columns = the grid's column binds) and loads the rows into the grid.</summary>
@@ -219,8 +277,10 @@ namespace Welririx.Search
 			foreach (Control c in ControlState.All(container))
 			{
 				IInputControl input = c as IInputControl;
-				if (input != null && !string.IsNullOrEmpty(input.Bind))
-					boxes.Add(new KeyValuePair<string, string>(ControlState.DecoratedId(c), input.Bind));
+				SearchRange range = c as SearchRange;
+				string bind = input != null ? input.Bind : (range != null ? range.Bind : null);
+				if (!string.IsNullOrEmpty(bind))
+					boxes.Add(new KeyValuePair<string, string>(ControlState.DecoratedId(c), bind));
 			}
 			SaveStateValue("SearchBoxes", boxes);
 			return boxes;

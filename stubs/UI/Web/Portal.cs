@@ -155,6 +155,7 @@ namespace Welririx.UI.Web
 					state.ID = gridId;
 					state.KeyColumn = grid.KeyColumn;
 					state.MultiSelect = grid.MultiSelect;
+					state.SortColumn = grid.SortColumn;
 					state.SetColumns(grid.Columns);
 					applet.ControlValues[gridId] = state;
 				}

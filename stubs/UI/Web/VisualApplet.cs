@@ -77,7 +77,10 @@ namespace Welririx.UI.Web
 			if (command is CmdShowMessageBox)
 				Outbox.Of(HttpContext.Current.Session).AddMessage(((CmdShowMessageBox)command).Message, ((CmdShowMessageBox)command).Type == CmdShowMessageBox.MessageBoxType.Error);
 			else if (command is CmdUpdateRecordSuccess)
+			{
 				Outbox.Of(HttpContext.Current.Session).AddMessage("The record was saved.", false);
+				applet.ClearStateValue("InfoViewerEditMode");
+			}
 			else if (command is CmdSetValidationMsg)
 				Outbox.Of(HttpContext.Current.Session).AddValidation(((CmdSetValidationMsg)command).ControlId, ((CmdSetValidationMsg)command).Message);
 			else
@@ -634,9 +637,16 @@ namespace Welririx.UI.Web
 			Control paneControl = page.FindByDecoratedId(tabPaneId);
 			string paneId = paneControl != null ? ControlState.DecoratedId(paneControl) : tabPaneId;
 			string key = "tab:" + paneId + "|" + tabPageId;
+			try
+			{
+				if (page.LoadContentInto(key, ascxPath) == null)
+					return new Result(-1, ResultSeverity.Error, "No tab page " + tabPageId + " in " + tabPaneId + ".");
+			}
+			catch (HttpException e)
+			{
+				return new Result(-1, ResultSeverity.Error, e.Message, e);
+			}
 			GetPageState(Url).Contents[key] = ascxPath;
-			if (page.LoadContentInto(key, ascxPath) == null)
-				return new Result(-1, ResultSeverity.Error, "No tab page " + tabPageId + " in " + tabPaneId + ".");
 			if (show && paneControl is TabPane)
 				((TabPane)paneControl).CurrentTab = tabPageId;
 			InfoViewerApplet viewer = this as InfoViewerApplet;
@@ -654,8 +664,8 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			Control container = page.FindByDecoratedId(containerId);
 			string key = "ucc:" + (container != null ? ControlState.DecoratedId(container) : containerId);
-			GetPageState(Url).Contents[key] = ascxPath;
-			page.LoadContentInto(key, ascxPath);
+			if (page.LoadContentInto(key, ascxPath) != null)
+				GetPageState(Url).Contents[key] = ascxPath;
 			return Result.Success;
 		}
 

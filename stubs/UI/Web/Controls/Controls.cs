@@ -26,6 +26,12 @@ namespace Welririx.UI.Web.Controls
 			return "<button type=\"submit\" name=\"__wxEvent\" value=\"" + Attr(value) + "\" class=\"" + cssClass + "\"" + (enabled ? "" : " disabled=\"disabled\"") + ">" + Encode(text) + "</button>";
 		}
 
+		/// <summary>The event button of a control: its id is the control's decorated id.</summary>
+		public static string ControlButton(string id, string text, bool enabled, string cssClass)
+		{
+			return EventButton(id, text, enabled, cssClass).Replace("<button type=\"submit\"", "<button id=\"" + Attr(id) + "\" type=\"submit\"");
+		}
+
 		public static Page PageOf(Control control)
 		{
 			return control.Page as Page;
@@ -87,12 +93,14 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>A check box (its control value is a bool), optionally bound.</summary>
+	/// <summary>A check box (its control value is a bool), optionally bound. In a search form, a checked box bound to a
+	/// common ID adds the criterion "common ID = Value".</summary>
 	public class CheckBox : WebControl, IInputControl
 	{
 		public string Caption { get; set; }
 		public string Bind { get; set; }
 		public bool Checked { get; set; }
+		public string Value { get; set; }
 
 		object IInputControl.DefaultValue { get { return Checked; } }
 		object IInputControl.ToControlValue(string text) { return text == "True" || text == "true" || text == "1"; }
@@ -161,7 +169,7 @@ namespace Welririx.UI.Web.Controls
 					hasCommands = true;
 			if (!hasCommands)
 			{
-				writer.Write(Html.EventButton(id, Text ?? ID, IsEnabled, "wx-button"));
+				writer.Write(Html.ControlButton(id, Text ?? ID, IsEnabled, "wx-button"));
 				return;
 			}
 			writer.Write("<span class=\"wx-action\" id=\"" + Html.Attr(id) + "\">" + Html.Encode(Text) + ": ");
@@ -195,7 +203,7 @@ namespace Welririx.UI.Web.Controls
 
 		protected override void Render(HtmlTextWriter writer)
 		{
-			writer.Write(Html.EventButton(ControlState.DecoratedId(this), Caption ?? ID, IsEnabled, "wx-command"));
+			writer.Write(Html.ControlButton(ControlState.DecoratedId(this), Caption ?? ID, IsEnabled, "wx-command"));
 		}
 	}
 
@@ -263,7 +271,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>A from/to pair of search criteria on one common ID (Bind); posts "&lt;id&gt;_From" and "&lt;id&gt;_To".</summary>
-	public class SearchRange : WebControl
+	public class SearchRange : WebControl, INamingContainer
 	{
 		public string Caption { get; set; }
 		public string Bind { get; set; }

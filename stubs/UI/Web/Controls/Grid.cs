@@ -115,13 +115,15 @@ namespace Welririx.UI.Web.Controls
 			else if (what == "add") AddAccessID = id;
 		}
 
-		object IKeepsState.SaveControlState() { return new int[] { ViewAccessID, DeleteAccessID, AddAccessID }; }
+		object IKeepsState.SaveControlState() { return new object[] { ViewAccessID, DeleteAccessID, AddAccessID, MultiSelect, KeyColumn }; }
 		void IKeepsState.LoadControlState(object state)
 		{
-			int[] ids = (int[])state;
-			ViewAccessID = ids[0];
-			DeleteAccessID = ids[1];
-			AddAccessID = ids[2];
+			object[] values = (object[])state;
+			ViewAccessID = (int)values[0];
+			DeleteAccessID = (int)values[1];
+			AddAccessID = (int)values[2];
+			MultiSelect = (bool)values[3];
+			KeyColumn = (string)values[4];
 		}
 
 		/// <summary>Connects the grid to its state (made the first time with the grid's settings).</summary>
@@ -133,6 +135,8 @@ namespace Welririx.UI.Web.Controls
 			if (KeyColumn != null)
 				state.KeyColumn = KeyColumn;
 			state.MultiSelect = MultiSelect;
+			if (SortColumn != null)
+				state.SortColumn = SortColumn;
 			if (columns.Count > 0)
 				state.SetColumns(columns);
 			if (first)
@@ -157,6 +161,7 @@ namespace Welririx.UI.Web.Controls
 				State.MultiSelect = MultiSelect;
 			}
 			State.KeyColumn = KeyColumn;
+			State.SortColumn = SortColumn;
 			State.SetColumns(columns);
 			return State.AddData(data);
 		}
@@ -197,7 +202,8 @@ namespace Welririx.UI.Web.Controls
 					GridColumn column = state.Columns[c];
 					if (column.HideAlways)
 						continue;
-					string text = Binder.Format(row.Cells[c].Value);
+					GridState.GridCell cell = c < row.Cells.Count && row.Cells[c].Column.ID == column.ID ? row.Cells[c] : row.Cells.GetByInternalColumnID(column.ID);
+					string text = cell != null ? Binder.Format(cell.Value) : "";
 					if (!string.IsNullOrEmpty(column.Zoom) && text.Length > 0)
 						writer.Write("<td>" + Html.EventButton(id + "|zoom|" + r + "|" + c, text, true, "wx-zoom") + "</td>");
 					else
@@ -261,6 +267,8 @@ namespace Welririx.UI.Web.Controls
 		internal GridRowCollection Rows { get { return rows; } }
 		internal string KeyColumn { get; set; }
 		internal bool MultiSelect { get; set; }
+		/// <summary>The column (id or bind) the rows are sorted by, ascending.</summary>
+		internal string SortColumn { get; set; }
 		/// <summary>The CompList path of the collection shown (null for data added with AddData).</summary>
 		internal string Source { get; set; }
 		internal VisualApplet Owner { get; set; }
@@ -334,6 +342,8 @@ namespace Welririx.UI.Web.Controls
 					rows.Add(row);
 				}
 			}
+			if (!string.IsNullOrEmpty(SortColumn))
+				rows.SortBy(SortColumn);
 			// Chosen keys that are no longer shown are dropped.
 			selectedKeys.RemoveAll(k => FindRow(k) == null);
 			return Result.Success;
@@ -409,6 +419,21 @@ namespace Welririx.UI.Web.Controls
 			public GridRow this[int index] { get { return list[index]; } }
 			internal void Add(GridRow row) { list.Add(row); }
 			internal void Clear() { list.Clear(); }
+
+			/// <summary>Sorts the rows by the cell of the column (blanks first), keeping the order of equal ones.</summary>
+			internal void SortBy(string columnId)
+			{
+				List<GridRow> sorted = new List<GridRow>(list);
+				sorted.Sort((a, b) =>
+				{
+					GridCell x = a.Cells.GetByInternalColumnID(columnId);
+					GridCell y = b.Cells.GetByInternalColumnID(columnId);
+					int order = Comparer.Default.Compare(x != null ? x.Value : null, y != null ? y.Value : null);
+					return order != 0 ? order : list.IndexOf(a).CompareTo(list.IndexOf(b));
+				});
+				list.Clear();
+				list.AddRange(sorted);
+			}
 			public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
 		}
 

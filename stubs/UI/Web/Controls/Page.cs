@@ -110,7 +110,17 @@ namespace Welririx.UI.Web.Controls
 			{
 				pageState = Applet.GetPageState(Request.FilePath);
 				foreach (KeyValuePair<string, string> content in new List<KeyValuePair<string, string>>(pageState.Contents))
-					LoadContentInto(content.Key, content.Value);
+				{
+					try
+					{
+						LoadContentInto(content.Key, content.Value);
+					}
+					catch (HttpException failed)
+					{
+						pageState.Contents.Remove(content.Key);
+						Outbox.Of(Session).AddMessage("Error: " + failed.Message, true);
+					}
+				}
 			}
 		}
 
@@ -120,10 +130,10 @@ namespace Welririx.UI.Web.Controls
 			if (Applet == null)
 				return;
 			Applet.BeginRequest(this, null);
-			RegisterControls();
-			Applet.CallSafely(Applet.RetrieveStateSettingsInternal);
 			if (pageState.Shown)
 				ControlState.Restore(this, pageState.Snapshot, Index());
+			RegisterControls();
+			Applet.CallSafely(Applet.RetrieveStateSettingsInternal);
 			InitControlValues();
 
 			string eventValue = null;
@@ -155,14 +165,20 @@ namespace Welririx.UI.Web.Controls
 			if (Applet == null || redirecting)
 				return;
 			Applet.BeginRequest(this, Applet.VContext.SourceID);
+			ApplyCommands();
 			LoadCurrentTabs();
-			foreach (Command command in Applet.TakeCommands())
-				command.Apply(this);
+			ApplyCommands();
 			RegisterControls();
 			RefreshGridsAndValues();
 			FollowNavigation();
 			if (!redirecting)
 				pageState.Snapshot = ControlState.Snapshot(this);
+		}
+
+		void ApplyCommands()
+		{
+			foreach (Command command in Applet.TakeCommands())
+				command.Apply(this);
 		}
 
 		protected override void Render(HtmlTextWriter writer)
@@ -185,6 +201,8 @@ namespace Welririx.UI.Web.Controls
 			if (!string.IsNullOrEmpty(title))
 				w.Write(" <h1 class=\"wx-title\">" + HttpUtility.HtmlEncode(title) + "</h1>");
 			w.Write("</div>");
+			if (Applet == null && !string.IsNullOrEmpty(Request.QueryString["id"]))
+				messages.Add(new KeyValuePair<string, bool>("This window is closed.", true));
 			RenderMessages(w);
 
 			if (serverForm >= 0)
