@@ -38,8 +38,10 @@ if [ -f "$RUN/fastcgi.pid" ] && kill -0 "$(cat "$RUN/fastcgi.pid")" 2>/dev/null;
 fi
 
 mkdir -p "$ROOT/.run"
-echo "Building..."
-dotnet build "$ROOT/src/Welririx.CDR.Planning.csproj" -nologo -v q >"$ROOT/.run/build.log" 2>&1 || { cat "$ROOT/.run/build.log" >&2; exit 1; }
+if [ -z "$SKIP_BUILD" ]; then
+	echo "Building..."
+	dotnet build "$ROOT/src/Welririx.CDR.Planning.csproj" -nologo -v q >"$ROOT/.run/build.log" 2>&1 || { cat "$ROOT/.run/build.log" >&2; exit 1; }
+fi
 
 mkdir -p "$RUN/body" "$RUN/fcgi"
 FCGI_PORT=${FCGI_PORT:-$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')}

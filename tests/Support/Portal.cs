@@ -29,6 +29,7 @@ namespace Planning.Tests
 			psi.EnvironmentVariables["PORT"] = port.ToString();
 			psi.EnvironmentVariables["FCGI_PORT"] = FreePort().ToString();
 			psi.EnvironmentVariables["PLANNING_DB"] = DatabaseFile;
+			psi.EnvironmentVariables["SKIP_BUILD"] = "1";
 			server = Process.Start(psi);
 			Http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true }) { Timeout = TimeSpan.FromMinutes(3) };
 			for (int i = 0; i < 600; i++)
