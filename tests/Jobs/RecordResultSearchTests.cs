@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using Welririx.CDR.Planning;
+using Welririx.Core.Business;
+using Xunit;
+
+namespace Planning.Tests
+{
+	/// <summary>Job: find reviews awaiting a result and record them (menu 5, PlanReviewRecordResultSearchApplet on
+	/// Portal/Search.aspx with PlanReviewRecordResultSearch.ascx). Seed: PLANNER1 waits on reviews 3, 4 (PA-2024-001),
+	/// 5 (PA-2024-002) and 7 (PA-2023-017); 6 waits on REVIEWER2; 2 has a result.</summary>
+	public class RecordResultSearchTests : IClassFixture<Portal>
+	{
+		const string Grid = "uccSearch_c_gPlanReviews", Search = "uccSearch_c_button1", RecordResults = "uccSearch_c_button2";
+		const string ApplNo = "uccSearch_c_ebApplNo";
+		readonly Portal portal;
+		public RecordResultSearchTests(Portal portal) { this.portal = portal; }
+
+		/// <summary>The review numbers of the search grid's rows, in order.</summary>
+		List<int> Rows()
+		{
+			return Regex.Matches(portal.Page, Regex.Escape(Grid) + "\\$sel\" value=\"\\d+\"[^>]*/></td><td>(\\d+)</td>")
+				.Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
+		}
+
+		/// <summary>The grid row number of a review.</summary>
+		string Select(int review)
+		{
+			return Grid + "$sel=" + Rows().IndexOf(review);
+		}
+
+		[Fact]
+		public void SearchNarrowsAndRecordResultsOpensTheResultOrGroupPage()
+		{
+			portal.Launch(5);
+			Assert.Contains("/Portal/Search.aspx?id=", portal.LastUrl);
+			Assert.Equal(new[] { 3, 4, 5, 7 }, Rows());
+
+			portal.Post(Search, ApplNo + "=PA-2024-001");
+			Assert.Equal(new[] { 3, 4 }, Rows());
+
+			portal.Post(RecordResults);
+			Assert.Contains("No reviews are selected in the grid.", portal.Page);
+			Assert.Contains("/Portal/Search.aspx?id=", portal.LastUrl);
+
+			portal.Post(RecordResults, Select(3), Select(4));
+			Assert.Contains("/PlanReviewRecordResultGroup.aspx?id=", portal.LastUrl);
+			Assert.Contains("PA-2024-001", portal.Page);
+
+			// One review: its result page; after Save & Close the search runs again without it.
+			portal.Launch(5);
+			portal.Post(RecordResults, Select(5));
+			Assert.Contains("/PlanReviewRecordResult.aspx?id=", portal.LastUrl);
+			Assert.Contains("PA-2024-002", portal.Page);
+			portal.Post("btnSaveClose", "tpgResults_c_ebReviewResult=APPR");
+			Assert.Equal("APPR", portal.Scalar("SELECT RESULT FROM PLANREVIEW WHERE APPLANREVIEWKEY = 5"));
+			Assert.Contains("/Portal/Search.aspx?id=", portal.LastUrl);
+			Assert.Equal(new[] { 3, 4, 7 }, Rows());
+		}
+
+		[Fact]
+		public void MapSelectionOpensTheResultPageForOneReviewAndTheGroupPageForTwo()
+		{
+			// The map calls the applet in-process with the reviews it picked, loaded by key.
+			using (Store store = new Store())
+			{
+				store.SignIn();
+				PlanReviewRecordResultSearchApplet search = new PlanReviewRecordResultSearchApplet();
+				ComponentList picked = new ComponentList();
+				picked.Add(store.Load<IReview>(3), "3");
+				Assert.True(search.OnRecordResultFromGIS(picked).IsSuccess);
+				Assert.Equal("Welririx.CDR.Planning.PlanReviewRecordResultApplet", search.ChildDelegates.Single().Moniker);
+				Assert.StartsWith("/PlanReviewRecordResult.aspx?id=", (string)HttpContext.Current.Items["wx.next"]);
+
+				search = new PlanReviewRecordResultSearchApplet();
+				picked.Add(store.Load<IReview>(4), "4");
+				Assert.True(search.OnRecordResultFromGIS(picked).IsSuccess);
+				Assert.Equal("Welririx.CDR.Planning.PlanReviewRecordResultGroupApplet", search.ChildDelegates.Single().Moniker);
+				Assert.StartsWith("/PlanReviewRecordResultGroup.aspx?id=", (string)HttpContext.Current.Items["wx.next"]);
+			}
+		}
+	}
+}
