@@ -435,7 +435,8 @@ namespace Welririx.CDR.Planning
                 result = objReview.PlanningApplication.LoadByID();
 
             }
-            VContext.Session[SessionPopupSource] = VContext.SourceID;
+            // The chosen type goes into the type box, also when Save opened the chooser.
+            VContext.Session[SessionPopupSource] = GetDecoratedName("ebReviewType");
             result = base.CallChildApplet("Welririx.CDR.Planning.PlanReviewTypePopupApplet",
                 new EventDelegate(this.ReviewTypePopupClosed), true, objReview, true, strReviewType, strReviewDescription);
 

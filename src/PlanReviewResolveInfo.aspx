@@ -4,7 +4,7 @@
 <head><title>Resolution Information</title></head>
 <body>
 	<wx:NavigationBar ID="NBPlanResolveInfo" runat="server" Title="Resolve the open problems" />
-	<wx:TextTemplate ID="ttResolveInfo" runat="server" Text="The review has open problems: enter the resolution they are given." />
+	<wx:TextTemplate ID="ttResolveInfo" runat="server" Text="Enter the resolution to give the open problems." />
 	<wx:EditBox ID="EBResolution" runat="server" Caption="Resolution" Bind="ReviewProblem.Resolution.Code" />
 	<wx:EditBox ID="EBResolveDateTime" runat="server" Caption="Resolved on" Bind="ReviewProblem.ResolutionDate" />
 	<wx:NavigationBar ID="NBPlanReviewResolveInfo" runat="server">

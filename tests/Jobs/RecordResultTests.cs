@@ -7,7 +7,6 @@ namespace Planning.Tests
 	public class RecordResultTests : IClassFixture<Portal>
 	{
 		const string ResultBox = "tpgResults_c_ebReviewResult";
-		const string ReReviewOk = "btnOK", ReReviewAssignee = "ebAssignedTo";
 		readonly Portal portal;
 		public RecordResultTests(Portal portal) { this.portal = portal; }
 
@@ -51,10 +50,10 @@ namespace Planning.Tests
 			portal.Post("btnAssignReview", ResultBox + "=REV");
 			Assert.Contains("/PlanReReview.aspx?id=", portal.LastUrl);
 
-			portal.Post(ReReviewOk, ReReviewAssignee + "=REVIEWER2");
+			portal.Post("btOkay", "ebAssignedTo=REVIEWER2", "ebDueDate=2024-05-01");
 			Assert.Contains("/PlanReviewRecordResult.aspx?id=", portal.LastUrl);
 			Assert.Equal("REV", Result(5));
-			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANKEY = 3 AND REVIEWTYPEKEY = 4 AND TYPENO = 2 AND ASSIGNEDTO = 'REVIEWER2'"));
+			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANKEY = 3 AND REVIEWTYPEKEY = 4 AND TYPENO = 2 AND ASSIGNEDTO = 'REVIEWER2' AND SUSPDT LIKE '2024-05-01%'"));
 		}
 
 		[Fact]

@@ -328,7 +328,8 @@ namespace Welririx.UI.Web
 				if (remove != null)
 					remove.Invoke(items, new object[] { component });
 			}
-			gs.DeletedKeys.Clear();
+			// The deleted keys stay: the applets' overrides call this while they enumerate them (a delete event
+			// clears them first).
 			gs.Refresh(true);
 			return result;
 		}

@@ -1,0 +1,103 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Planning.Tests
+{
+	/// <summary>Creating a plan review from the portal menu (entry 1): type lookup, status screen, re-review, validation, type picker.</summary>
+	public class CreatePlanReviewTests : IClassFixture<Portal>
+	{
+		readonly Portal portal;
+		public CreatePlanReviewTests(Portal portal) { this.portal = portal; }
+
+		long Count(string sql, params object[] values) { return Convert.ToInt64(portal.Scalar(sql, values)); }
+
+		/// <summary>The review number the status screen shows.</summary>
+		int CreatedReviewKey()
+		{
+			Assert.Contains("PlanningApplicationStatus.aspx?id=", portal.LastUrl);
+			Match m = Regex.Match(portal.Page, "Successfully created Review #(\\d+)");
+			Assert.True(m.Success, portal.Page);
+			return int.Parse(m.Groups[1].Value);
+		}
+
+		[Fact]
+		public void TypedCodeOfOneTypeFillsTheDescriptionAndSavesTheReview()
+		{
+			portal.Launch(1);
+			Assert.Contains("CreatePlanReview.aspx?id=", portal.LastUrl);
+			long before = Count("SELECT COUNT(*) FROM PLANREVIEW");
+			// FIRE reviews may not be denied: the save stops after the type was looked up.
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=FIRE", "ebReviewResult=DENY", "ebReviewActualTime=1.5");
+			Assert.Contains("Invalid Review Result", portal.Page);
+			Assert.Contains("id=\"ebReviewDescription\" value=\"Fire safety review\"", portal.Page);
+			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));
+
+			portal.Post("btSave", "ebReviewResult=");
+
+			int key = CreatedReviewKey();
+			// Review 4 is the application's first FIRE review, so this one is number 2.
+			Assert.Equal(2L, Count("SELECT TYPENO FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0 AND APPLANKEY = 2 AND REVIEWTYPEKEY = 3", key));
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0 AND ISSDTTM LIKE '2%' AND RESULT = ' '", key));
+
+			// The status screen opens the viewer with the new review.
+			portal.Post("btViewReview");
+			Assert.Contains("PlanReviewViewer.aspx?id=", portal.LastUrl);
+		}
+
+		[Fact]
+		public void ReReviewResultSchedulesTheFollowUpOnOkay()
+		{
+			portal.Launch(1);
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=BLDG", "ebReviewResult=REV");
+			Assert.Contains("PlanReReview.aspx?id=", portal.LastUrl);
+
+			// The due date is required; nothing is saved until OK passes.
+			long before = Count("SELECT COUNT(*) FROM PLANREVIEW");
+			portal.Post("btOkay", "ebAssignedTo=REVIEWER2");
+			Assert.Contains("Due date is required.", portal.Page);
+			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));
+
+			portal.Post("btOkay", "ebAssignedTo=REVIEWER2", "ebDueDate=2030-05-01");
+			int key = CreatedReviewKey();
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0 AND RESULT = 'REV' AND RESULTBY = 'PLANNER1'", key));
+			// The follow-up: same type on the same application, the next number, assigned to the reviewer, due as entered.
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY > @p0 AND APPLANKEY = 2 AND REVIEWTYPEKEY = 2"
+				+ " AND ASSIGNEDTO = 'REVIEWER2' AND ISASSIGNED = 1 AND SUSPDT LIKE '2030-05-01%' AND RESULT = ' '", key));
+			// A result moves the application to its next process state.
+			Assert.Equal(4L, Count("SELECT PROCSTATEKEY FROM PLANAPPLICATION WHERE APPLANKEY = 2"));
+		}
+
+		[Fact]
+		public void NegativeActualTimeIsRejectedAndNothingIsSaved()
+		{
+			long before = Count("SELECT COUNT(*) FROM PLANREVIEW");
+			portal.Launch(1);
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=FIRE", "ebReviewActualTime=-2");
+			Assert.Contains("CreatePlanReview.aspx?id=", portal.LastUrl);
+			Assert.Contains("The actual time cannot be negative.", portal.Page);
+			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));
+		}
+
+		[Fact]
+		public void CodeOfTwoTypesOpensThePickerAndTheChosenRowFillsTheCode()
+		{
+			portal.Launch(1);
+			// PA-2024-002 is commercial: "*" matches its BLDG and ZONE types.
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-002", "ebReviewType=*");
+			Assert.Contains("Portal/Search.aspx?id=", portal.LastUrl);
+			Assert.Contains("Zoning review", portal.Page);
+			Assert.DoesNotContain("Fire safety review", portal.Page);
+
+			portal.Post("btSelect", "uccSearch_c_gReviewTypes$sel=1");
+			Assert.Contains("CreatePlanReview.aspx?id=", portal.LastUrl);
+			Assert.Contains("id=\"ebReviewType\" value=\"ZONE\"", portal.Page);
+
+			// The application picker hands back the application number.
+			portal.Post("ebApplicationNumber");
+			Assert.Contains("Portal/Search.aspx?id=", portal.LastUrl);
+			portal.Post("btSelect", "uccSearch_c_gPlanApplications$sel=0");
+			Assert.Contains("id=\"ebApplicationNumber\" value=\"PA-2024-001\"", portal.Page);
+		}
+	}
+}

@@ -1,0 +1,102 @@
+using Xunit;
+
+namespace Planning.Tests
+{
+	/// <summary>Viewing a plan review (PlanReviewViewer.aspx): header, tabs by the user's rights, next, review details,
+	/// edit and save, Record Results from the history tab, the application link.</summary>
+	public class PlanReviewViewerTests : IClassFixture<Portal>
+	{
+		readonly Portal portal;
+		public PlanReviewViewerTests(Portal portal) { this.portal = portal; }
+
+		/// <summary>Signs the session in as the user and opens review 3 (BLDG #2 of PA-2024-001) from the menu.</summary>
+		string OpenReview3As(string user)
+		{
+			portal.Get("/Portal.axd?signin=" + user);
+			portal.Launch(2, "3");
+			Assert.Contains("PlanReviewViewer.aspx?id=", portal.LastUrl);
+			return portal.LastUrl;
+		}
+
+		static string Box(string id, string value)
+		{
+			return "id=\"" + id + "\" value=\"" + value + "\"";
+		}
+
+		[Fact]
+		public void HeaderShowsTheReviewAndOnlyTheTabsTheUserMaySee()
+		{
+			OpenReview3As("planner");
+			Assert.Contains(Box("ebReviewNo", "3"), portal.Page);
+			Assert.Contains(Box("ebReviewType", "BLDG"), portal.Page);
+			Assert.Contains(Box("ebReviewTypeNo", "2"), portal.Page);
+			Assert.Contains("tpApplInfo|tpgPlanTracking", portal.Page);
+			Assert.Contains("tpApplInfo|tabHistory", portal.Page);
+			Assert.Contains("value=\"mcPlanRecordResults\"", portal.Page);
+
+			// The viewer has no Plan Copy tab right and no Action Menu right.
+			OpenReview3As("viewer");
+			Assert.Contains(Box("ebReviewNo", "3"), portal.Page);
+			Assert.DoesNotContain("tpApplInfo|tpgPlanTracking", portal.Page);
+			Assert.Contains("tpApplInfo|tabHistory", portal.Page);
+			Assert.DoesNotContain("value=\"mcPlanRecordResults\"", portal.Page);
+		}
+
+		[Fact]
+		public void NextShowsTheNextReviewOfTheToDoList()
+		{
+			portal.Get("/Portal.axd?signin=planner");
+			// The to-do list is sorted by due date: reviews 5, 3, 4.
+			portal.Post("ToDo1|zoom|0|0");
+			Assert.Contains(Box("ebReviewNo", "5"), portal.Page);
+			portal.Post("btNext");
+			Assert.Contains(Box("ebReviewNo", "3"), portal.Page);
+			Assert.Contains(Box("ebReviewType", "BLDG"), portal.Page);
+		}
+
+		[Fact]
+		public void ReviewDetailIsAddedThroughThePopupAndDeletedAndAnEditIsSaved()
+		{
+			OpenReview3As("planner");
+			portal.Post("tpApplInfo|tpgReviewDetailsPage");
+			portal.Post("tpgReviewDetailsPage_c_gridReviewDetails|add");
+			Assert.Contains("PlanReviewDetailsPopup.aspx", portal.LastUrl);
+			portal.Post("button1", "ReviewDetailTypeGrid$sel=1");
+			Assert.Contains("PlanReviewViewer.aspx", portal.LastUrl);
+			Assert.Contains("Fire protection details", portal.Page);
+			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWDETAIL WHERE APPLANREVIEWKEY = @p0 AND REVDETAILTYPEKEY = @p1", 3, 3));
+
+			portal.Post("tpgReviewDetailsPage_c_gridReviewDetails|delete", "tpgReviewDetailsPage_c_gridReviewDetails$sel=1");
+			Assert.DoesNotContain("Fire protection details", portal.Page);
+			Assert.DoesNotContain("wx-error", portal.Page);
+			Assert.Equal(0L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWDETAIL WHERE APPLANREVIEWKEY = @p0 AND REVDETAILTYPEKEY = @p1", 3, 3));
+
+			portal.Post("tpApplInfo|tabPage1");
+			portal.Post("btEdit");
+			portal.Post("btSave", "tabPage1_c_ebReviewComments=Checked against revision C.");
+			Assert.Contains("The record was saved.", portal.Page);
+			Assert.Equal("Checked against revision C.", portal.Scalar("SELECT COMMENTS FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0", 3));
+		}
+
+		[Fact]
+		public void HistoryRecordsResultsOfOneOrSeveralReviewsAndTheApplicationLinkOpensTheApplication()
+		{
+			string viewer = OpenReview3As("planner");
+			// The history lists the reviews of PA-2024-001: 2, 3, 4.
+			portal.Post("tpApplInfo|tabHistory");
+			portal.Post("tabHistory_c_recordResultsLink", "tabHistory_c_historyGrid$sel=2");
+			Assert.Contains("PlanReviewRecordResult.aspx", portal.LastUrl);
+			Assert.Contains("FIRE", portal.Page);
+
+			portal.Get(viewer);
+			portal.Post("tabHistory_c_recordResultsLink", "tabHistory_c_historyGrid$sel=1", "tabHistory_c_historyGrid$sel=2");
+			Assert.Contains("PlanReviewRecordResultGroup.aspx", portal.LastUrl);
+
+			portal.Get(viewer);
+			portal.Post("tpApplInfo|tabPage2");
+			portal.Post("tabPage2_c_tbApplication");
+			Assert.Contains("PlanApplicationViewer.aspx", portal.LastUrl);
+			Assert.Contains("PA-2024-001", portal.Page);
+		}
+	}
+}
