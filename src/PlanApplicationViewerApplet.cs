@@ -22,8 +22,8 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>
-		/// Loads the application of the key (an int, or its text) with its reviews and opens the window. An unknown
-		/// key shows a message and opens nothing.
+		/// Loads the application of the key (an int, or its text) and opens the window; the page lists its
+		/// reviews. An unknown key shows a message and opens nothing.
 		/// </summary>
 		public override Result InitView(object key)
 		{
@@ -41,12 +41,9 @@ namespace Welririx.CDR.Planning
 				}
 				else if (result.IsSuccess)
 				{
-					result = application.Reviews.Load();
 					CompList.Add(application, m_APPLICATION);
 					DefaultTitle = "Planning Application " + application.ApplicationNumber;
-
-					if (result.IsSuccess)
-						result = OpenWindow(PageUrl, 800, 536);
+					result = OpenWindow(PageUrl, 800, 536);
 				}
 			}
 			catch (Exception e)

@@ -3,7 +3,7 @@
 <%-- Site of the review's application. The applet hides ebAsset without the asset licence and applies the milestone
      constraints to the boxes; the buttons open the other modules' viewers. --%>
 <wx:GroupBox ID="gbSite" runat="server" Title="Site">
-	<wx:EditBox ID="ebAddress" runat="server" Caption="Street" Bind="Review.PlanningApplication.Address.StreetName" ReadOnly="true" />
+	<wx:EditBox ID="ebAddress" runat="server" Caption="Address" Bind="Review.PlanningApplication.Address.CompactAddress" ReadOnly="true" />
 	<wx:TextButton ID="tbAddress" runat="server" Text="View address" Method="OnAddressInfoViewer" />
 	<wx:EditBox ID="ebParcel" runat="server" Caption="Parcel" Bind="Review.PlanningApplication.Parcel.ParcelNumber" ReadOnly="true" />
 	<wx:TextButton ID="tbParcel" runat="server" Text="View parcel" Method="OnParcelInfoViewer" />

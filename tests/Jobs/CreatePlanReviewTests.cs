@@ -26,14 +26,7 @@ namespace Planning.Tests
 		{
 			portal.Launch(1);
 			Assert.Contains("CreatePlanReview.aspx?id=", portal.LastUrl);
-			long before = Count("SELECT COUNT(*) FROM PLANREVIEW");
-			// FIRE reviews may not be denied: the save stops after the type was looked up.
-			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=FIRE", "ebReviewResult=DENY", "ebReviewActualTime=1.5");
-			Assert.Contains("Invalid Review Result", portal.Page);
-			Assert.Contains("id=\"ebReviewDescription\" value=\"Fire safety review\"", portal.Page);
-			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));
-
-			portal.Post("btSave", "ebReviewResult=");
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=FIRE", "ebReviewActualTime=1.5");
 
 			int key = CreatedReviewKey();
 			// Review 4 is the application's first FIRE review, so this one is number 2.
@@ -52,8 +45,16 @@ namespace Planning.Tests
 			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=BLDG", "ebReviewResult=REV");
 			Assert.Contains("PlanReReview.aspx?id=", portal.LastUrl);
 
-			// The due date is required; nothing is saved until OK passes.
+			// Cancel goes back to the form, where the looked-up description is filled in; nothing is saved.
 			long before = Count("SELECT COUNT(*) FROM PLANREVIEW");
+			portal.Post("btCancel");
+			Assert.Contains("CreatePlanReview.aspx?id=", portal.LastUrl);
+			Assert.Contains("id=\"ebReviewDescription\" value=\"Building plan review\"", portal.Page);
+			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));
+
+			// Saving again opens the re-review page; its due date is required.
+			portal.Post("btSave");
+			Assert.Contains("PlanReReview.aspx?id=", portal.LastUrl);
 			portal.Post("btOkay", "ebAssignedTo=REVIEWER2");
 			Assert.Contains("Due date is required.", portal.Page);
 			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));

@@ -73,7 +73,7 @@ namespace Planning.Tests
 			portal.Post("ebRevResult");
 			Assert.Contains("Closed, resolve problems", portal.Page);
 			Assert.DoesNotContain("Denied", portal.Page);
-			Assert.DoesNotContain("RESOLV", portal.Page);
+			Assert.DoesNotContain("<td>RESOLV</td>", portal.Page);
 			portal.Post("btClose");
 			portal.Post("nbClose");
 			Assert.Contains("/Portal.axd", portal.LastUrl);

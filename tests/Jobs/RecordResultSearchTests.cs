@@ -38,7 +38,12 @@ namespace Planning.Tests
 			Assert.Contains("/Portal/Search.aspx?id=", portal.LastUrl);
 			Assert.Equal(new[] { 3, 4, 5, 7 }, Rows());
 
-			portal.Post(Search, ApplNo + "=PA-2024-001");
+			// The application number picker (PlanApplicationsPopupApplet) fills the box; the search narrows to it.
+			portal.Post(ApplNo);
+			Assert.Contains("/Portal/Search.aspx?id=Welririx.CDR.Planning.PlanApplicationsPopupApplet", portal.LastUrl);
+			portal.Post("btSelect", "uccSearch_c_gPlanApplications$sel=0");
+			Assert.Contains("value=\"PA-2024-001\"", portal.Page);
+			portal.Post(Search);
 			Assert.Equal(new[] { 3, 4 }, Rows());
 
 			portal.Post(RecordResults);
