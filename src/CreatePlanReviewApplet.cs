@@ -64,7 +64,8 @@ namespace Welririx.CDR.Planning
 
             // The edit box is kept in state so that SavePlanReview can attach the negative-time
             // message to its ID after a postback.
-            ebActualTime = FindControl<EditBox>("ebReviewActualTime") as EditBox;
+            // PlanReReview.aspx has no such box: the one kept from CreatePlanReview.aspx stays.
+            ebActualTime = FindControl<EditBox>("ebReviewActualTime") ?? ebActualTime;
             SaveStateValue("ebActualTime", ebActualTime);
 
             return result;

@@ -22,7 +22,7 @@ namespace Planning.Tests
 		}
 
 		[Fact]
-		public void TypedCodeOfOneTypeFillsTheDescriptionAndSavesTheReview()
+		public void TypedCodeOfOneTypeSavesTheReviewAndShowsItsNumber()
 		{
 			portal.Launch(1);
 			Assert.Contains("CreatePlanReview.aspx?id=", portal.LastUrl);
@@ -61,9 +61,9 @@ namespace Planning.Tests
 
 			portal.Post("btOkay", "ebAssignedTo=REVIEWER2", "ebDueDate=2030-05-01");
 			int key = CreatedReviewKey();
-			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0 AND RESULT = 'REV' AND RESULTBY = 'PLANNER1'", key));
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0 AND RESULT = 'REV' AND RESULTBY = 'PLANNER1' AND TYPENO = 3", key));
 			// The follow-up: same type on the same application, the next number, assigned to the reviewer, due as entered.
-			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY > @p0 AND APPLANKEY = 2 AND REVIEWTYPEKEY = 2"
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY > @p0 AND APPLANKEY = 2 AND REVIEWTYPEKEY = 2 AND TYPENO = 4"
 				+ " AND ASSIGNEDTO = 'REVIEWER2' AND ISASSIGNED = 1 AND SUSPDT LIKE '2030-05-01%' AND RESULT = ' '", key));
 			// A result moves the application to its next process state.
 			Assert.Equal(4L, Count("SELECT PROCSTATEKEY FROM PLANAPPLICATION WHERE APPLANKEY = 2"));

@@ -38,7 +38,7 @@ namespace Planning.Tests
 			Assert.Contains("/Portal.axd", portal.LastUrl);
 			Assert.Equal("APPR", Result(4));
 			Assert.Equal("PLANNER1", portal.Scalar("SELECT RESULTBY FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
-			Assert.NotNull(portal.Scalar("SELECT RESULTDTTM FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
+			Assert.IsType<string>(portal.Scalar("SELECT RESULTDTTM FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
 			Assert.Equal(-1, ToDoRow(portal.Page, 4));
 		}
 
