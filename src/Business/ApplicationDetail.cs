@@ -10,7 +10,6 @@ namespace Welririx.CDR.Planning
 		int ApplicationDetailKey { get; set; }
 		IPlanningApplication PlanningApplication { get; set; }
 		IApplicationDetailType ApplicationDetailType { get; set; }
-		string Comments { get; set; }
 		Result AddApplicationDetail();
 	}
 

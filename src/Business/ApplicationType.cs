@@ -8,7 +8,6 @@ namespace Welririx.CDR.Planning
 		int ApplicationTypeKey { get; set; }
 		/// <summary>The application type code.</summary>
 		string ApplicationType { get; set; }
-		string Description { get; set; }
 	}
 
 	[Table("PLANAPTYPE")]
@@ -23,8 +22,5 @@ namespace Welririx.CDR.Planning
 		/// </summary>
 		[Column("APTYPE", NaturalKey = true)]
 		string IApplicationType.ApplicationType { get; set; }
-
-		[Column("APTYPEDESC")]
-		public string Description { get; set; }
 	}
 }

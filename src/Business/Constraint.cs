@@ -8,9 +8,6 @@ namespace Welririx.CDR.Planning
 	/// </summary>
 	public interface IConstraint : IComponent
 	{
-		int ConstraintKey { get; set; }
-		CDRConstraintControlEnum ConstraintControlType { get; set; }
-		IProcessState Milestone { get; set; }
 		CDRConstraintsEnum Setting { get; set; }
 	}
 

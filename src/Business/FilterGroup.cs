@@ -13,9 +13,7 @@ namespace Welririx.CDR.Planning
 	{
 		int FilterGroupKey { get; set; }
 		string Name { get; set; }
-		CDRFilterCodeGroupType GroupType { get; set; }
 		bool ShowAllCode { get; set; }
-		IReviewTypeFilterGroupLinkCollection ReviewTypeLinks { get; }
 	}
 
 	public interface IFilterGroupCollection : IComponentCollection, IEnumerable<IFilterGroup>

@@ -6,7 +6,6 @@ namespace Welririx.CDR.Planning
 	public interface IPlanApplicationStatus : IComponent
 	{
 		string Code { get; set; }
-		string Description { get; set; }
 	}
 
 	[Table("PLANAPSTATUS")]
@@ -14,8 +13,5 @@ namespace Welririx.CDR.Planning
 	{
 		[Column("STATUS", PrimaryKey = true)]
 		public string Code { get; set; }
-
-		[Column("STATUSDESC")]
-		public string Description { get; set; }
 	}
 }

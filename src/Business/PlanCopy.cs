@@ -10,7 +10,6 @@ namespace Welririx.CDR.Planning
 	public interface IPlanCopy : IComponent
 	{
 		int PlanCopyKey { get; set; }
-		int PlanningApplicationKey { get; set; }
 		int CopyNumber { get; set; }
 		CopyStatus CopyStatus { get; set; }
 		DateTime CopyStatusDateTime { get; set; }

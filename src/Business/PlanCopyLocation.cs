@@ -6,7 +6,6 @@ namespace Welririx.CDR.Planning
 	public interface IPlanCopyLocation : IComponent
 	{
 		string Code { get; set; }
-		string Description { get; set; }
 	}
 
 	[Table("PLANCOPYLOC")]
@@ -14,8 +13,5 @@ namespace Welririx.CDR.Planning
 	{
 		[Column("LOCATION", PrimaryKey = true)]
 		public string Code { get; set; }
-
-		[Column("LOCDESC")]
-		public string Description { get; set; }
 	}
 }

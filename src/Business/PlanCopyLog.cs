@@ -8,14 +8,7 @@ namespace Welririx.CDR.Planning
 	public interface IPlanCopyLog : IComponent
 	{
 		int CopyLogKey { get; set; }
-		int PlanCopyKey { get; set; }
 		DateTime LogDateTime { get; set; }
-		CopyStatus CopyStatus { get; set; }
-		/// <summary>The location code.</summary>
-		string Location { get; set; }
-		/// <summary>The reviewer's employee ID.</summary>
-		string Reviewer { get; set; }
-		string Comments { get; set; }
 	}
 
 	public interface IPlanCopyLogCollection : IComponentCollection, IEnumerable<IPlanCopyLog>
@@ -39,9 +32,11 @@ namespace Welririx.CDR.Planning
 		[Column("COPYSTATUS")]
 		public CopyStatus CopyStatus { get; set; }
 
+		/// <summary>The location code.</summary>
 		[Column("LOCATION")]
 		public string Location { get; set; }
 
+		/// <summary>The reviewer's employee ID.</summary>
 		[Column("REVIEWER")]
 		public string Reviewer { get; set; }
 

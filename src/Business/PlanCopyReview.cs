@@ -7,7 +7,6 @@ namespace Welririx.CDR.Planning
 	/// <summary>The plan copy a review works from (PLANCOPYREVIEW); a review has one such link.</summary>
 	public interface IPlanCopyReview : IComponent
 	{
-		int PlanCopyReviewKey { get; set; }
 		IPlanCopy PlanCopy { get; set; }
 		IReview Review { get; set; }
 		Result AssignReview();

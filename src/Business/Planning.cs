@@ -16,7 +16,6 @@ namespace Welririx.CDR.Planning
 	/// <summary>Where a plan copy is (PLANCOPY.COPYSTATUS).</summary>
 	public enum CopyStatus
 	{
-		None = 0,
 		CheckedIn = 1,
 		CheckedOut = 2
 	}

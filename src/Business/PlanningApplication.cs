@@ -26,16 +26,6 @@ namespace Welririx.CDR.Planning
 		double LinearFromFeet { get; set; }
 		double LinearToFeet { get; set; }
 		DateTime? ExpireDateTime { get; set; }
-		string Location { get; set; }
-		decimal CalculatedValuation { get; set; }
-		decimal DeclaredValuation { get; set; }
-		double PlanningArea { get; set; }
-		string WorkType { get; set; }
-		int NumberOfPlans { get; set; }
-		int NumberOfPages { get; set; }
-		string Priority { get; set; }
-		string OccupancyType { get; set; }
-		string Comments { get; set; }
 		IReviewCollection Reviews { get; }
 		IPlanCopyCollection PlanCopies { get; }
 		IApplicationDetailCollection ApplicationDetails { get; }

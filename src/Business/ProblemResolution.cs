@@ -6,7 +6,6 @@ namespace Welririx.CDR.Planning
 	public interface IProblemResolution : IComponent
 	{
 		string Code { get; set; }
-		string Description { get; set; }
 	}
 
 	[Table("PLANRESOLUTION")]
@@ -14,8 +13,5 @@ namespace Welririx.CDR.Planning
 	{
 		[Column("RESCODE", PrimaryKey = true)]
 		public string Code { get; set; }
-
-		[Column("RESCODEDESC")]
-		public string Description { get; set; }
 	}
 }

@@ -6,7 +6,6 @@ namespace Welririx.CDR.Planning
 	public interface IProcessState : IComponent
 	{
 		int ProcessStateKey { get; set; }
-		string Description { get; set; }
 		int Sequence { get; set; }
 	}
 

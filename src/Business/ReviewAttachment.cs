@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Welririx.Core.Business;
 
@@ -7,11 +6,6 @@ namespace Welririx.CDR.Planning
 	/// <summary>A file attached to a review (PLANREVIEWATTACH).</summary>
 	public interface IReviewAttachment : IComponent
 	{
-		int AttachmentKey { get; set; }
-		int ReviewKey { get; set; }
-		string FileName { get; set; }
-		string Description { get; set; }
-		DateTime AttachedDateTime { get; set; }
 	}
 
 	public interface IReviewAttachmentCollection : IComponentCollection, IEnumerable<IReviewAttachment>
@@ -23,18 +17,6 @@ namespace Welririx.CDR.Planning
 	{
 		[Column("ATTACHKEY", PrimaryKey = true)]
 		public int AttachmentKey { get; set; }
-
-		[Column("APPLANREVIEWKEY")]
-		public int ReviewKey { get; set; }
-
-		[Column("FILENAME")]
-		public string FileName { get; set; }
-
-		[Column("ATTACHDESC")]
-		public string Description { get; set; }
-
-		[Column("ATTACHDTTM")]
-		public DateTime AttachedDateTime { get; set; }
 	}
 
 	public class ReviewAttachmentCollection : ComponentCollection<IReviewAttachment>, IReviewAttachmentCollection

@@ -14,7 +14,6 @@ namespace Welririx.CDR.Planning
 	public interface IReviewDetail : IReviewDetailBase, IComponent
 	{
 		int ReviewDetailKey { get; set; }
-		string Comments { get; set; }
 		Result AddReviewDetail();
 		Result UpdateReviewDetail();
 		Result RemoveAgencyChildren();

@@ -8,13 +8,6 @@ namespace Welririx.CDR.Planning
 	/// <summary>An entry of a review detail's log (PLANREVIEWDETAILLOG).</summary>
 	public interface IReviewDetailLog : IComponent
 	{
-		int DetailLogKey { get; set; }
-		int ReviewDetailKey { get; set; }
-		DateTime LogDateTime { get; set; }
-		/// <summary>Employee ID of who made the change.</summary>
-		string LoggedBy { get; set; }
-		string Action { get; set; }
-		string Comments { get; set; }
 	}
 
 	public interface IReviewDetailLogCollection : IComponentCollection, IEnumerable<IReviewDetailLog>
@@ -35,6 +28,7 @@ namespace Welririx.CDR.Planning
 		[Column("LOGDTTM")]
 		public DateTime LogDateTime { get; set; }
 
+		/// <summary>Employee ID of who made the change.</summary>
 		[Column("LOGBY")]
 		public string LoggedBy { get; set; }
 

@@ -7,12 +7,6 @@ namespace Welririx.CDR.Planning
 	/// <summary>An entry of a review's log (PLANREVIEWLOG).</summary>
 	public interface IReviewLog : IComponent
 	{
-		int ReviewLogKey { get; set; }
-		int ReviewKey { get; set; }
-		DateTime LogDateTime { get; set; }
-		/// <summary>Employee ID of who made the change.</summary>
-		string LoggedBy { get; set; }
-		string Text { get; set; }
 	}
 
 	public interface IReviewLogCollection : IComponentCollection, IEnumerable<IReviewLog>
@@ -31,6 +25,7 @@ namespace Welririx.CDR.Planning
 		[Column("LOGDTTM")]
 		public DateTime LogDateTime { get; set; }
 
+		/// <summary>Employee ID of who made the change.</summary>
 		[Column("LOGBY")]
 		public string LoggedBy { get; set; }
 

@@ -14,8 +14,6 @@ namespace Welririx.CDR.Planning
 		PlanningReviewResultAction ResultAction { get; set; }
 		/// <summary>The resolution code given to open problems by a Resolve result (blank: ask the user).</summary>
 		IProblemResolution AutoResolveProblem { get; set; }
-		DateTime? EffectiveDate { get; set; }
-		DateTime? ExpireDate { get; set; }
 	}
 
 	public interface IReviewResultCollection : IComponentCollection, IEnumerable<IReviewResult>

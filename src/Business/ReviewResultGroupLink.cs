@@ -8,8 +8,6 @@ namespace Welririx.CDR.Planning
 	/// <summary>A code of a filter group (PLANFILTERGROUPCODE); for review result groups the code is a review result.</summary>
 	public interface IReviewResultGroupLink : IComponent
 	{
-		int LinkKey { get; set; }
-		IFilterGroup FilterGroup { get; set; }
 		IReviewResult ReviewResult { get; set; }
 	}
 

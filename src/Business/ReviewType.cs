@@ -13,10 +13,6 @@ namespace Welririx.CDR.Planning
 		string Code { get; set; }
 		string Description { get; set; }
 		IApplicationType ApplicationType { get; set; }
-		/// <summary>The process state at which this type of review is added.</summary>
-		IProcessState AddOnProcessState { get; set; }
-		DateTime? EffectiveDate { get; set; }
-		DateTime? ExpireDate { get; set; }
 		Result ValidateReviewType();
 	}
 
@@ -45,6 +41,7 @@ namespace Welririx.CDR.Planning
 		[Column("REVTYPEDESC")]
 		public string Description { get; set; }
 
+		/// <summary>The process state at which this type of review is added.</summary>
 		[Column("ADDONPROCSTATEKEY")]
 		public IProcessState AddOnProcessState { get; set; }
 

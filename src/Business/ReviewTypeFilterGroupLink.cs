@@ -6,10 +6,6 @@ namespace Welririx.CDR.Planning
 	/// <summary>Links a review type to a filter group (PLANREVIEWTYPEFILTERGROUP).</summary>
 	public interface IReviewTypeFilterGroupLink : IComponent
 	{
-		int LinkKey { get; set; }
-		int FilterGroupKey { get; set; }
-		/// <summary>The review type key.</summary>
-		int ReviewType { get; set; }
 	}
 
 	public interface IReviewTypeFilterGroupLinkCollection : IComponentCollection, IEnumerable<IReviewTypeFilterGroupLink>
@@ -22,9 +18,7 @@ namespace Welririx.CDR.Planning
 		[Column("REVTYPEGROUPKEY", PrimaryKey = true)]
 		public int LinkKey { get; set; }
 
-		[Column("FILTERGROUPKEY")]
-		public int FilterGroupKey { get; set; }
-
+		/// <summary>The review type key.</summary>
 		[Column("REVIEWTYPEKEY")]
 		public int ReviewType { get; set; }
 	}

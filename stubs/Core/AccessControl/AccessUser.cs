@@ -16,9 +16,6 @@ namespace Welririx.Core.AccessControl
 
 	public interface IAccessUser : IAccessUserBase
 	{
-		string UserId { get; }
-		bool HasAccess(params string[] pathParts);
-		bool HasAccess(IList<string> pathParts);
 	}
 
 	public interface IAccessItemBase
@@ -28,7 +25,6 @@ namespace Welririx.Core.AccessControl
 
 	public interface IAccessItem : IAccessItemBase, IComponent
 	{
-		string Path { get; set; }
 	}
 
 	/// <summary>An access item: an id for an access path ("/"-joined), stand-in table ACCESSITEM.</summary>
@@ -42,8 +38,6 @@ namespace Welririx.Core.AccessControl
 	/// <summary>Who the user is, handed to components made for the user.</summary>
 	public class UserInfo
 	{
-		public string UserId { get; set; }
-		public string EmployeeID { get; set; }
 	}
 
 	/// <summary>The signed-in user (stand-in tables USERS, USERGRANT). A path is granted when a grant of the user is the
@@ -65,7 +59,7 @@ namespace Welririx.Core.AccessControl
 			employee.LoadByKey();
 			employee.User = user;
 			user.Employee = employee;
-			user.UserInfo = new UserInfo { UserId = user.UserId, EmployeeID = employee.EmployeeID };
+			user.UserInfo = new UserInfo();
 			foreach (DataRow row in Database.Query("SELECT PATH FROM USERGRANT WHERE USERID = @p0", user.UserId).Rows)
 				user.grants.Add(Convert.ToString(row["PATH"], CultureInfo.InvariantCulture).Trim('/'));
 			return user;

@@ -115,7 +115,6 @@ namespace Welririx.Core.Business
 
 		/// <summary>Plain SQL for the rules the mapping does not cover; values are parameters @p0, @p1, ...</summary>
 		protected DataTable Query(string sql, params object[] values) { return Database.Query(sql, values); }
-		protected int Execute(string sql, params object[] values) { return Database.Execute(sql, values); }
 	}
 
 	/// <summary>Base of every business collection. [Column] properties on a collection are filters that Load() applies when set.</summary>

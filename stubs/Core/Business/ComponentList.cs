@@ -1,5 +1,4 @@
 // Stand-in of the suite's portal (Welririx.Core.Business): an applet's components by id, and the page/business-object pairs.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -73,13 +72,6 @@ namespace Welririx.Core.Business
 	{
 		public BusObjPageItem(string pageFile, string busObjMoniker, string componentId)
 		{
-			PageFile = pageFile;
-			BusObjMoniker = busObjMoniker;
-			ComponentId = componentId;
 		}
-
-		public string PageFile { get; private set; }
-		public string BusObjMoniker { get; private set; }
-		public string ComponentId { get; private set; }
 	}
 }

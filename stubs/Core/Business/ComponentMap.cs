@@ -204,14 +204,13 @@ namespace Welririx.Core.Business
 		public static object GetPrimaryKey(object component)
 		{
 			ComponentMap map = Of(component.GetType());
-			return map.Key == null ? null : map.Key.Property.GetValue(component, null);
+			return map.Key.Property.GetValue(component, null);
 		}
 
 		public static void SetPrimaryKey(object component, object value)
 		{
 			ComponentMap map = Of(component.GetType());
-			if (map.Key != null)
-				map.Key.Property.SetValue(component, ConvertTo(value, map.Key.Property.PropertyType), null);
+			map.Key.Property.SetValue(component, ConvertTo(value, map.Key.Property.PropertyType), null);
 		}
 
 		/// <summary>Two keys are equal when they are stored alike (5 and "5", an enum and its number).</summary>
@@ -224,14 +223,12 @@ namespace Welririx.Core.Business
 		/// <summary>A key is set when it is not null, not 0 and not blank.</summary>
 		public static bool IsKeySet(object key)
 		{
-			if (key == null || key == DBNull.Value)
+			if (key == null)
 				return false;
 			if (key is string)
 				return ((string)key).Trim().Length > 0;
-			if (key is Enum)
-				return true;
-			if (key is int || key is long || key is short || key is decimal || key is double)
-				return Convert.ToDecimal(key, CultureInfo.InvariantCulture) != 0;
+			if (key is int)
+				return (int)key != 0;
 			return true;
 		}
 

@@ -28,7 +28,7 @@ namespace Welririx.Core.Business
 		{
 			ComponentMap map = ComponentMap.Of(c.GetType());
 			object key = ComponentMap.GetPrimaryKey(c);
-			if (map.Key == null || !ComponentMap.IsKeySet(key))
+			if (!ComponentMap.IsKeySet(key))
 				return Result.NoDataFound;
 			return Guard(() => LoadRow(c, map, ReadRow(map, key)));
 		}
@@ -93,9 +93,7 @@ namespace Welririx.Core.Business
 					if (column == null)
 						continue;
 					object v = p.GetValue(collection, null);
-					if (v is IComponent)
-						v = ((IComponent)v).PrimaryKey;
-					if (IsFilterSet(v))
+					if (ComponentMap.IsKeySet(v))
 						q.AddCondition(map.Table + "." + column.Name + " = ?", v);
 				}
 				q.AddTablesAndJoins(tables);
@@ -183,8 +181,6 @@ namespace Welririx.Core.Business
 				f.Property.SetValue(c, related, null);
 				related.User = c.User;
 				ComponentMap relatedMap = ComponentMap.Of(related.GetType());
-				if (relatedMap.Key == null)
-					continue;
 				object key = ComponentMap.ConvertTo(stored, relatedMap.Key.Property.PropertyType);
 				relatedMap.Key.Property.SetValue(related, key, null);
 				if (ComponentMap.IsKeySet(key))
@@ -243,8 +239,6 @@ namespace Welririx.Core.Business
 			ComponentMap map = ComponentMap.Of(c.GetType());
 			return Guard(() =>
 			{
-				if (map.Key == null)
-					return new Result(-1, ResultSeverity.Error, c.GetType().Name + " has no primary key");
 				object key = ComponentMap.GetPrimaryKey(c);
 				bool exists = c.IsLoaded || (ComponentMap.IsKeySet(key) && ReadRow(map, key) != null);
 				return exists ? UpdateRow(c, map) : InsertRow(c, map);
@@ -264,8 +258,6 @@ namespace Welririx.Core.Business
 			ComponentMap map = ComponentMap.Of(c.GetType());
 			return Guard(() =>
 			{
-				if (map.Key == null)
-					return new Result(-1, ResultSeverity.Error, c.GetType().Name + " has no primary key");
 				int n = Database.Execute("DELETE FROM " + map.Table + " WHERE " + map.Key.Column + " = @p0", ComponentMap.GetPrimaryKey(c));
 				c.IsLoaded = false;
 				return n == 0 ? Result.NoDataFound : Result.Success;
@@ -274,7 +266,7 @@ namespace Welririx.Core.Business
 
 		static Result InsertRow(Component c, ComponentMap map)
 		{
-			if (map.Key != null && IsIntegerType(map.Key.Property.PropertyType))
+			if (IsIntegerType(map.Key.Property.PropertyType))
 			{
 				object key = ComponentMap.GetPrimaryKey(c);
 				if (Convert.ToInt64(key ?? 0, CultureInfo.InvariantCulture) <= 1)
@@ -355,18 +347,6 @@ namespace Welririx.Core.Business
 		{
 			t = Nullable.GetUnderlyingType(t) ?? t;
 			return t == typeof(int) || t == typeof(long) || t == typeof(short);
-		}
-
-		/// <summary>A collection filter is set when it is not null, 0, false, blank or DateTime.MinValue.</summary>
-		static bool IsFilterSet(object v)
-		{
-			if (v == null || v is bool && !(bool)v)
-				return false;
-			if (v is DateTime)
-				return (DateTime)v != DateTime.MinValue;
-			if (v is Enum)
-				return Convert.ToInt64(v, CultureInfo.InvariantCulture) != 0;
-			return ComponentMap.IsKeySet(v);
 		}
 
 		/// <summary>Runs a load or save; an exception becomes a failed Result with its message.</summary>

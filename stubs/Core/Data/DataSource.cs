@@ -55,29 +55,18 @@ namespace Welririx.Core.Data
 		}
 
 		/// <summary>Selects the output columns (named by their database columns, typed by their properties) where the
-		/// operatives hold; the third list adds joins. The rows come back as the pager's first table.</summary>
+		/// operatives hold (the callers give no joins). The rows come back as the pager's first table.</summary>
 		public Result Select_AsSingleTable(DBOperativeCollection outputColumns, DBOperativeCollection wheres, DBOperativeCollection joins, ref DataSetPager pager)
 		{
 			Result result = Result.Success;
 			try
 			{
-				Type root = schema != null ? schema.Root : null;
-				if (root == null)
-				{
-					IDOperativeByCommonID first = null;
-					foreach (IDOperative op in outputColumns)
-						if ((first = op as IDOperativeByCommonID) != null)
-							break;
-					root = SqlQuery.RootOf(first.Prefix, first.QualifiedCommonID);
-				}
-				SqlQuery q = new SqlQuery(root);
-				if (schema != null)
-					foreach (string path in schema.Paths)
-						q.Join(path);
+				SqlQuery q = new SqlQuery(schema.Root);
+				foreach (string path in schema.Paths)
+					q.Join(path);
 				foreach (IDOperative op in outputColumns)
 					if (op is IDOperativeByCommonID)
 						q.AddOutput(((IDOperativeByCommonID)op).QualifiedCommonID);
-				q.AddTablesAndJoins(joins);
 				q.AddWhere(wheres);
 				DataTable rows = Database.Query(q.Sql(false), q.Values);
 				DataTablePager table = new DataTablePager();

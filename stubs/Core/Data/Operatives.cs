@@ -98,7 +98,7 @@ namespace Welririx.Core.Data
 		}
 
 		/// <summary>Adds "member path op value" from a lambda such as x => x.PlanningApplication.ExpireDateTime > today
-		/// (==, >, &lt;=; == null is IsNull).</summary>
+		/// (==, >; == null is IsNull).</summary>
 		public int Add<T>(Expression<Func<T, bool>> predicate)
 		{
 			return Add(ExpressionOperative.From(typeof(T), predicate.Body));
@@ -125,7 +125,6 @@ namespace Welririx.Core.Data
 			{
 				case ExpressionType.Equal: op = value == null ? ComparisonOperator.IsNull : ComparisonOperator.Equal; break;
 				case ExpressionType.GreaterThan: op = ComparisonOperator.GreaterThan; break;
-				case ExpressionType.LessThanOrEqual: op = ComparisonOperator.LessThanOrEqual; break;
 				default: throw new ArgumentException("Operator not translated: " + binary.NodeType);
 			}
 			Type root = ComponentMap.ImplementationOf(rootInterface) ?? rootInterface;
@@ -136,8 +135,6 @@ namespace Welririx.Core.Data
 
 		static string MemberPath(Expression e)
 		{
-			while (e.NodeType == ExpressionType.Convert || e.NodeType == ExpressionType.ConvertChecked)
-				e = ((UnaryExpression)e).Operand;
 			MemberExpression member = e as MemberExpression;
 			if (member == null)
 				throw new ArgumentException("Not a member path: " + e);

@@ -38,7 +38,6 @@ namespace Welririx.Core.Data
 			return type;
 		}
 
-		public ComponentMap Root { get { return root; } }
 		public List<string> OutputNames { get { return outputNames; } }
 		/// <summary>The property type behind each output column.</summary>
 		public List<Type> OutputTypes { get { return outputTypes; } }
@@ -126,7 +125,7 @@ namespace Welririx.Core.Data
 				sql.Append(' ').Append(j);
 			if (where.Length > 0)
 				sql.Append(" WHERE ").Append(where);
-			if (rootRows && root.Key != null)
+			if (rootRows)
 				sql.Append(" ORDER BY ").Append(root.Table).Append('.').Append(root.Key.Column);
 			return sql.ToString();
 		}
@@ -229,7 +228,7 @@ namespace Welririx.Core.Data
 						return alias + "." + name;
 					}
 					ComponentMap related = ComponentMap.Of(f.RelatedClass);
-					if (i == parts.Length - 2 && !joinLast && related.Key != null && related.Key.Name == parts[i + 1])
+					if (i == parts.Length - 2 && !joinLast && related.Key.Name == parts[i + 1])
 					{
 						// The key of a related component is the owner's foreign-key column (" " or NULL when there is none).
 						name = related.Key.Column;

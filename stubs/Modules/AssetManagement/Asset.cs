@@ -6,8 +6,6 @@ namespace Welririx.AssetManagement
 	public interface IAsset : IComponent
 	{
 		int AssetKey { get; set; }
-		string AssetId { get; set; }
-		string Description { get; set; }
 	}
 
 	/// <summary>An asset (a roadway, a pipe, ...).</summary>
@@ -16,6 +14,5 @@ namespace Welririx.AssetManagement
 	{
 		[Column("ASSETKEY", PrimaryKey = true)] public int AssetKey { get; set; }
 		[Column("ASSETID")] public string AssetId { get; set; }
-		[Column("DESCRIPTION")] public string Description { get; set; }
 	}
 }

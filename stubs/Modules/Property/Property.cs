@@ -8,11 +8,6 @@ namespace Welririx.Property
 	public interface IAddress : IComponent
 	{
 		int AddressKey { get; set; }
-		string StreetNumber { get; set; }
-		string StreetName { get; set; }
-		string City { get; set; }
-		/// <summary>The address on one line.</summary>
-		string CompactAddress { get; }
 		Result GetSearchParams(string prefix, string commonId, DBOperativeCollection outputColumns, DBOperativeCollection wheres, DBOperativeCollection joins, bool includeAll, bool searchMode);
 		Result AddTablesToSchema(SchemaLoader schemaLoader, string prefix, string commonId, ref CDBSchema schema);
 	}
@@ -20,16 +15,11 @@ namespace Welririx.Property
 	public interface IParcel : IComponent
 	{
 		int ParcelKey { get; set; }
-		string ParcelNumber { get; set; }
-		string OwnerName { get; set; }
 	}
 
 	public interface IProperty : IComponent
 	{
 		int PropertyKey { get; set; }
-		string Name { get; set; }
-		IParcel Parcel { get; set; }
-		IAddress Address { get; set; }
 	}
 
 	/// <summary>An address.</summary>
@@ -41,6 +31,7 @@ namespace Welririx.Property
 		[Column("STNAME")] public string StreetName { get; set; }
 		[Column("CITY")] public string City { get; set; }
 
+		/// <summary>The address on one line.</summary>
 		public string CompactAddress
 		{
 			get { return (StreetNumber + " " + StreetName).Trim() + (City.Trim().Length > 0 ? ", " + City.Trim() : ""); }
@@ -68,16 +59,13 @@ namespace Welririx.Property
 	{
 		[Column("PARCELKEY", PrimaryKey = true)] public int ParcelKey { get; set; }
 		[Column("PARCELNO")] public string ParcelNumber { get; set; }
-		[Column("OWNERNAME")] public string OwnerName { get; set; }
 	}
 
-	/// <summary>A property: a named site on a parcel at an address.</summary>
+	/// <summary>A property: a named site.</summary>
 	[Table("PROPERTY")]
 	public class Property : Component, IProperty
 	{
 		[Column("PROPERTYKEY", PrimaryKey = true)] public int PropertyKey { get; set; }
 		[Column("NAME")] public string Name { get; set; }
-		[Column("PARCELKEY")] public IParcel Parcel { get; set; }
-		[Column("ADDRKEY")] public IAddress Address { get; set; }
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in of the suite's portal (Welririx.Resources): the employee component (stand-in table EMPLOYEE).
-using Welririx.Core;
 using Welririx.Core.Business;
 
 namespace Welririx.Resources
@@ -11,7 +10,6 @@ namespace Welririx.Resources
 
 	public interface IEmployee : IEmployeeBase, IComponent
 	{
-		string Name { get; set; }
 	}
 
 	/// <summary>An employee, keyed by the text EmployeeID. Clear() blanks the reference.</summary>
@@ -19,6 +17,5 @@ namespace Welririx.Resources
 	public class Employee : Component, IEmployee
 	{
 		[Column("EMPLOYEEID", PrimaryKey = true)] public string EmployeeID { get; set; }
-		[Column("NAME")] public string Name { get; set; }
 	}
 }

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Web.UI;
-using Welririx.Core;
 using Welririx.Core.DAL;
 using Welririx.Core.Data;
 
@@ -14,14 +13,12 @@ namespace Welririx.Core.DAL
 	/// <summary>One page extension: the user control added to a page for a class name.</summary>
 	public class AgencyPageExtension
 	{
-		public AgencyPageExtension(string className, string pageName, string controlPath)
+		public AgencyPageExtension(string pageName, string controlPath)
 		{
-			ClassName = className;
 			PageName = pageName;
 			ControlPath = controlPath;
 		}
 
-		public string ClassName { get; private set; }
 		public string PageName { get; private set; }
 		/// <summary>The web path of the user control ("/X.ascx").</summary>
 		public string ControlPath { get; private set; }
@@ -30,9 +27,9 @@ namespace Welririx.Core.DAL
 	/// <summary>The page extensions of some class names.</summary>
 	public class AgencyPageExtensionColl : List<AgencyPageExtension>
 	{
-		public void Add(string className, string pageName, string controlPath)
+		public void Add(string pageName, string controlPath)
 		{
-			Add(new AgencyPageExtension(className, pageName, controlPath));
+			Add(new AgencyPageExtension(pageName, controlPath));
 		}
 	}
 
@@ -78,8 +75,8 @@ namespace Welririx.Core
 			try
 			{
 				foreach (object className in classNames ?? new ArrayList())
-					foreach (DataRow row in Database.Query("SELECT CLASSNAME, PAGENAME, CONTROLPATH FROM PAGEEXTENSION WHERE CLASSNAME = @p0 ORDER BY EXTENSIONKEY", Convert.ToString(className)).Rows)
-						coll.Add(Convert.ToString(row["CLASSNAME"]), Convert.ToString(row["PAGENAME"]), Convert.ToString(row["CONTROLPATH"]));
+					foreach (DataRow row in Database.Query("SELECT PAGENAME, CONTROLPATH FROM PAGEEXTENSION WHERE CLASSNAME = @p0 ORDER BY EXTENSIONKEY", Convert.ToString(className)).Rows)
+						coll.Add(Convert.ToString(row["PAGENAME"]), Convert.ToString(row["CONTROLPATH"]));
 			}
 			catch (Exception e)
 			{

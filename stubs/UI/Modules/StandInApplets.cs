@@ -2,7 +2,6 @@
 // (parcel, property, address, asset, roadway) show the record opened on Portal/RecordViewer.aspx; the pickers
 // (employees, application groups) list rows on Portal/Picker.aspx and hand back the grid state.
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Reflection;
@@ -28,7 +27,7 @@ namespace Welririx.UI.Web
 			return InitView(new object[] { key });
 		}
 
-		/// <summary>The first argument is the key; the others (flags, linear positions) are kept for the page.</summary>
+		/// <summary>The first argument is the key; the others (flags, linear positions) are not used.</summary>
 		public Result InitView(params object[] args)
 		{
 			Result result = Result.Success;
@@ -48,7 +47,6 @@ namespace Welririx.UI.Web
 			if (result.IsSuccess)
 			{
 				CompList.Add(record, "Record");
-				SaveStateValue("Arguments", args);
 				DefaultTitle = ComponentMoniker.Substring(ComponentMoniker.LastIndexOf('.') + 1) + " " + Converter.CastToString(args[0]);
 				result = OpenWindow(PageUrl, 600, 400);
 			}

@@ -1,13 +1,11 @@
 // Stand-in of the suite's portal (Welririx.UI.Web): keeps the applets of a session, starts them and calls their
 // handlers by name with the arguments that fit; the outbox of messages and the page to go to next.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
 using Welririx.Core;
-using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 

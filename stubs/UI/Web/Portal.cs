@@ -21,7 +21,7 @@ namespace Welririx.UI.Web
 	/// The home page. Settings (src/web.config appSettings):
 	///   SignedInUser = the user id of the session (Portal.axd?signin=&lt;userid&gt; switches the session to another user);
 	///   Menu.N = "Title|Applet moniker|argument|argument..." where an argument is
-	///     bool:true, int:5, string:text (constants), key:int, key:string, key:int[] (typed in by the user; int[] as "12,13"),
+	///     bool:true (a constant), key:int, key:int[] (typed in by the user; int[] as "12,13"),
 	///     load:&lt;component moniker&gt; (the component loaded by the key the user types in);
 	///   ToDoList.N = "Title|Applet moniker" of an applet that implements IToDoList.
 	/// A menu entry is started by posting (or getting) menu=N with a1, a2, ... for the arguments typed in.
@@ -231,18 +231,7 @@ namespace Welririx.UI.Web
 				case "bool":
 					value = what.Trim().Equals("true", StringComparison.OrdinalIgnoreCase);
 					return null;
-				case "int":
-					value = Converter.CastToInt(what);
-					return null;
-				case "string":
-					value = what;
-					return null;
 				case "key":
-					if (what == "string")
-					{
-						value = text;
-						return null;
-					}
 					if (what == "int[]")
 					{
 						List<int> keys = new List<int>();

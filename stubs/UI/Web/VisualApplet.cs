@@ -30,7 +30,6 @@ namespace Welririx.UI.Web
 			Page = page;
 			ControlValues = controlValues ?? new Hashtable();
 			AppletId = appletId ?? instanceId;
-			Moniker = moniker;
 			SourceID = sourceId as string;
 		}
 
@@ -41,7 +40,6 @@ namespace Welririx.UI.Web
 		public HttpSessionState Session { get { return HttpContext.Current != null ? HttpContext.Current.Session : null; } }
 		/// <summary>The applet a call is meant for (CallEventProc).</summary>
 		public string AppletId { get; private set; }
-		public string Moniker { get; private set; }
 		/// <summary>The bind of the grid column a zoom came from.</summary>
 		internal string ZoomColumn { get; set; }
 	}
@@ -74,9 +72,7 @@ namespace Welririx.UI.Web
 		/// <summary>Messages go to the page shown next; the other commands to the applet's own page when it is shown.</summary>
 		public Result AddCommand(Command command)
 		{
-			if (command is CmdShowMessageBox)
-				Outbox.Of(HttpContext.Current.Session).AddMessage(((CmdShowMessageBox)command).Message, ((CmdShowMessageBox)command).Type == CmdShowMessageBox.MessageBoxType.Error);
-			else if (command is CmdUpdateRecordSuccess)
+			if (command is CmdUpdateRecordSuccess)
 			{
 				Outbox.Of(HttpContext.Current.Session).AddMessage("The record was saved.", false);
 				applet.ClearStateValue("InfoViewerEditMode");
@@ -196,7 +192,6 @@ namespace Welririx.UI.Web
 		internal Result InitialLoadInternal() { return InitialLoad(); }
 		internal Result SetDefaultValuesInternal() { return SetDefaultValues(); }
 		internal void SaveStateSettingsInternal() { SaveStateSettings(); }
-		internal void CleanUpStateSettingsInternal() { CleanUpStateSettings(); }
 		internal Result DeleteGridRowsInternal(GridState gs) { return DeleteGridRows(gs); }
 
 		/// <summary>Runs the methods CloseModalView named ("SavePlanReview"), after the handler that closed the window.</summary>
@@ -748,11 +743,7 @@ namespace Welririx.UI.Web
 		/// <summary>Calls a method of an open child applet.</summary>
 		public Result CallChildApplet(VisualDelegate child, string methodName, params object[] args)
 		{
-			VisualApplet applet = child != null ? AppletHost.Find(HttpContext.Current.Session, child.AppletID) : null;
-			if (applet == null)
-				return Result.NoDataFound;
-			applet.BeginRequest(null, null);
-			return AppletHost.Invoke(applet, methodName, args ?? new object[0]);
+			return child != null ? CallMethodOf(child.AppletID, methodName, args) : Result.NoDataFound;
 		}
 
 		/// <summary>The first open child applet with the moniker (null when there is none).</summary>
@@ -767,7 +758,13 @@ namespace Welririx.UI.Web
 		/// <summary>Calls a method of the applet the context names (null arguments: none).</summary>
 		public static Result CallEventProc(VisualContext context, string methodName, object[] args, bool refresh)
 		{
-			VisualApplet applet = AppletHost.Find(HttpContext.Current.Session, context.AppletId);
+			return CallMethodOf(context.AppletId, methodName, args);
+		}
+
+		/// <summary>Calls a method of an applet of the session; no such applet is success with IsNoDataFound.</summary>
+		static Result CallMethodOf(string appletId, string methodName, object[] args)
+		{
+			VisualApplet applet = AppletHost.Find(HttpContext.Current.Session, appletId);
 			if (applet == null)
 				return Result.NoDataFound;
 			applet.BeginRequest(null, null);

@@ -1,15 +1,12 @@
 // Stand-in of the suite's portal (Welririx.UI.Web.Controls): decorated ids, control attributes kept across post backs,
 // and binding of controls to the applet's components ("Review.ReviewType.Code": component "Review", then properties).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.UI.Web;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -108,11 +105,6 @@ namespace Welririx.UI.Web.Controls
 				case "visible":
 					control.Visible = value;
 					break;
-				case "enabled":
-				case "disabled":
-					if (control is WebControl)
-						((WebControl)control).Enabled = attribute.ToLowerInvariant() == "enabled" ? value : !value;
-					break;
 				case "required":
 					if (control is EditBox)
 						((EditBox)control).Required = value;
@@ -120,7 +112,7 @@ namespace Welririx.UI.Web.Controls
 				case "canview":
 				case "candelete":
 				case "canadd":
-					ICanChange target = control as ICanChange;
+					AttachmentsCtl target = control as AttachmentsCtl;
 					if (target != null)
 						target.SetCan(attribute.Substring(3).ToLowerInvariant(), value);
 					break;
@@ -170,12 +162,6 @@ namespace Welririx.UI.Web.Controls
 					((IKeepsState)c).LoadControlState(entry.Value.Own);
 			}
 		}
-	}
-
-	/// <summary>A control whose view, add and delete rights can be set ("CanView", "CanAdd", "CanDelete").</summary>
-	internal interface ICanChange
-	{
-		void SetCan(string what, bool value);
 	}
 
 	/// <summary>Reads and writes CompList paths and turns values into the text a page shows.</summary>
@@ -249,12 +235,6 @@ namespace Welririx.UI.Web.Controls
 			foreach (PropertyInfo p in type.GetProperties(BindingFlags.NonPublic | BindingFlags.Instance))
 				if (p.Name.EndsWith("." + name) && p.GetIndexParameters().Length == 0)
 					return p;
-			foreach (Type i in type.GetInterfaces())
-			{
-				PropertyInfo p = i.GetProperty(name);
-				if (p != null)
-					return p;
-			}
 			return null;
 		}
 
@@ -279,8 +259,6 @@ namespace Welririx.UI.Web.Controls
 			{
 				if (nullable)
 					converted = null;
-				else if (target == typeof(DateTime))
-					converted = NullDefault.DateTimeDefault;
 				else
 					converted = Activator.CreateInstance(target);
 				return true;
@@ -322,7 +300,7 @@ namespace Welririx.UI.Web.Controls
 			if (value is DateTime)
 			{
 				DateTime d = (DateTime)value;
-				if (d == DateTime.MinValue || d == NullDefault.DateTimeDefault)
+				if (d == DateTime.MinValue)
 					return "";
 				return d.TimeOfDay == TimeSpan.Zero ? d.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : d.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
 			}

@@ -2,8 +2,6 @@
 // Every input posts under its decorated id; every button posts "__wxEvent" = its decorated id.
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -12,7 +10,7 @@ using Welririx.Core;
 namespace Welririx.UI.Web.Controls
 {
 	/// <summary>Data types of grid columns.</summary>
-	public enum DataType { String, Number, Date, Boolean }
+	public enum DataType { Number }
 
 	/// <summary>Rendering helpers shared by the controls.</summary>
 	internal static class Html
@@ -56,17 +54,14 @@ namespace Welririx.UI.Web.Controls
 
 		public string Caption { get; set; }
 		public string Bind { get; set; }
-		public string Text { get; set; }
 		public bool Required { get; set; }
 		/// <summary>The handler of the picker button shown after the box.</summary>
 		public string Popup { get; set; }
-		/// <summary>The caption of the picker button.</summary>
-		public string PopupText { get; set; }
 		/// <summary>More than one row gives a text area.</summary>
 		public int Rows { get; set; }
 		public bool ReadOnly { get; set; }
 
-		object IInputControl.DefaultValue { get { return Text ?? ""; } }
+		object IInputControl.DefaultValue { get { return ""; } }
 		object IInputControl.ToControlValue(string text) { return text; }
 		string IHasMethod.MethodFor(string argument) { return Popup; }
 		object IKeepsState.SaveControlState() { return Required; }
@@ -76,7 +71,7 @@ namespace Welririx.UI.Web.Controls
 		{
 			Page page = Html.PageOf(this);
 			string id = ControlState.DecoratedId(this);
-			string value = page != null ? page.DisplayValue(this, Text ?? "") : (Text ?? "");
+			string value = page != null ? page.DisplayValue(this) : "";
 			bool disabled = !IsEnabled || ReadOnly || (!string.IsNullOrEmpty(Bind) && page != null && page.ReadOnlyView());
 			writer.Write("<span class=\"wx-editbox\" id=\"" + Html.Attr(id) + "_Outer\">");
 			if (!string.IsNullOrEmpty(Caption))
@@ -87,7 +82,7 @@ namespace Welririx.UI.Web.Controls
 			else
 				writer.Write("<input type=\"text\" name=\"" + Html.Attr(id) + "\" id=\"" + Html.Attr(id) + "\" value=\"" + Html.Attr(value) + "\"" + off + " />");
 			if (!string.IsNullOrEmpty(Popup))
-				writer.Write(" " + Html.EventButton(id, string.IsNullOrEmpty(PopupText) ? "..." : PopupText, !disabled, "wx-popup"));
+				writer.Write(" " + Html.EventButton(id, "...", !disabled, "wx-popup"));
 			Html.Validation(writer, this);
 			writer.Write("</span>");
 		}
@@ -211,7 +206,6 @@ namespace Welririx.UI.Web.Controls
 	public class MenuCommandCollection : CollectionBase
 	{
 		public int Add(MenuCommand command) { return List.Add(command); }
-		public MenuCommand this[int index] { get { return (MenuCommand)List[index]; } }
 	}
 
 	/// <summary>A bar of buttons (its internal buttons are the Buttons inside it) with an optional title.</summary>
@@ -323,14 +317,15 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>The attachments of a record (Bind = a collection path): a list of the attachments' values.</summary>
-	public class AttachmentsCtl : WebControl, ICanChange, IKeepsState
+	public class AttachmentsCtl : WebControl, IKeepsState
 	{
 		public string Bind { get; set; }
 		public int ViewAccessId { get; set; }
 		public int DeleteAccessId { get; set; }
 		public int AddAccessId { get; set; }
 
-		void ICanChange.SetCan(string what, bool value)
+		/// <summary>Sets the view, add or delete right ("view", "add", "delete").</summary>
+		internal void SetCan(string what, bool value)
 		{
 			int id = value ? 0 : -1;
 			if (what == "view") ViewAccessId = id;

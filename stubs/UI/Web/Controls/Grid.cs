@@ -8,7 +8,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.UI.Web;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -45,8 +44,7 @@ namespace Welririx.UI.Web.Controls
 		{
 			return new GridColumn(ID, Caption, Bind)
 			{
-				Moniker = Moniker, Zoom = Zoom, ZoomColumn = ZoomColumn, DataType = DataType, DecimalPlaces = DecimalPlaces,
-				SourceMoniker = SourceMoniker, SourceMode = SourceMode, Width = Width, HideAlways = HideAlways
+				Zoom = Zoom, ZoomColumn = ZoomColumn, HideAlways = HideAlways
 			};
 		}
 
@@ -59,7 +57,6 @@ namespace Welririx.UI.Web.Controls
 	public class GridColumnCollection : CollectionBase
 	{
 		public int Add(GridColumn column) { return List.Add(column); }
-		public GridColumn this[int index] { get { return (GridColumn)List[index]; } }
 	}
 
 	/// <summary>
@@ -69,7 +66,7 @@ namespace Welririx.UI.Web.Controls
 	/// "|add" (AddMethod), "|row|n" (RowMethod with the row key), "|zoom|n|c" (the column's Zoom applet).
 	/// </summary>
 	[ParseChildren(false), PersistChildren(true)]
-	public class Grid : WebControl, ICanChange, IKeepsState
+	public class Grid : WebControl, IKeepsState
 	{
 		readonly GridColumnCollection columns = new GridColumnCollection();
 
@@ -107,14 +104,6 @@ namespace Welririx.UI.Web.Controls
 			base.AddParsedSubObject(obj);
 		}
 
-		void ICanChange.SetCan(string what, bool value)
-		{
-			int id = value ? 0 : -1;
-			if (what == "view") ViewAccessID = id;
-			else if (what == "delete") DeleteAccessID = id;
-			else if (what == "add") AddAccessID = id;
-		}
-
 		object IKeepsState.SaveControlState() { return new object[] { ViewAccessID, DeleteAccessID, AddAccessID, MultiSelect, KeyColumn }; }
 		void IKeepsState.LoadControlState(object state)
 		{
@@ -135,8 +124,6 @@ namespace Welririx.UI.Web.Controls
 			if (KeyColumn != null)
 				state.KeyColumn = KeyColumn;
 			state.MultiSelect = MultiSelect;
-			if (SortColumn != null)
-				state.SortColumn = SortColumn;
 			if (columns.Count > 0)
 				state.SetColumns(columns);
 			if (first)
@@ -153,13 +140,6 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Shows the data (a DataTable or a collection of components).</summary>
 		public Result AddData(object data)
 		{
-			if (State == null)
-			{
-				State = new GridState();
-				State.ID = ID;
-				State.KeyColumn = KeyColumn;
-				State.MultiSelect = MultiSelect;
-			}
 			State.KeyColumn = KeyColumn;
 			State.SortColumn = SortColumn;
 			State.SetColumns(columns);
@@ -298,25 +278,18 @@ namespace Welririx.UI.Web.Controls
 
 		public Result AddData(object data)
 		{
-			return AddData(data, false);
+			return Fill(data);
 		}
 
-		/// <summary>Shows the data (a DataTable or a collection); append adds the rows to those shown.</summary>
+		/// <summary>Shows the data (a DataTable or a collection) in place of the rows shown (the callers never append).</summary>
 		public Result AddData(object data, bool append)
 		{
-			if (!append)
-				rows.Clear();
-			return Fill(data, append);
+			return Fill(data);
 		}
 
 		Result Fill(object data)
 		{
 			rows.Clear();
-			return Fill(data, false);
-		}
-
-		Result Fill(object data, bool append)
-		{
 			DataTable table = data as DataTable;
 			if (table != null)
 			{

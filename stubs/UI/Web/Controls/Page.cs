@@ -2,7 +2,6 @@
 // by ?id=<instance>, hands the posted values to it, calls the handler the control names, and renders itself as a
 // plain HTML form.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
@@ -10,8 +9,6 @@ using System.Web;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
-using Welririx.UI.Web;
-using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -33,7 +30,9 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>A command an applet sends to its page; applied before the page is rendered.</summary>
 	public abstract class Command
 	{
-		internal abstract void Apply(Page page);
+		internal virtual void Apply(Page page)
+		{
+		}
 	}
 
 	/// <summary>Disables (or enables) a button, given alone or with the navigation bar that holds it.</summary>
@@ -229,18 +228,13 @@ namespace Welririx.UI.Web.Controls
 
 		#region Messages
 
-		internal void AddMessage(string text, CmdShowMessageBox.MessageBoxType type)
-		{
-			messages.Add(new KeyValuePair<string, bool>(text ?? "", type == CmdShowMessageBox.MessageBoxType.Error));
-		}
-
-		internal void AddValidationMessage(string controlId, string message)
+		void AddValidationMessage(string controlId, string message)
 		{
 			Control target = controlId != null ? FindByDecoratedId(controlId) : null;
 			if (target != null)
 				validation[ControlState.DecoratedId(target)] = message;
 			else
-				AddMessage(message, CmdShowMessageBox.MessageBoxType.Error);
+				messages.Add(new KeyValuePair<string, bool>(message ?? "", true));
 		}
 
 		/// <summary>The validation message shown next to the control (null when none).</summary>
@@ -521,13 +515,12 @@ namespace Welririx.UI.Web.Controls
 			Context.ApplicationInstance.CompleteRequest();
 		}
 
-		/// <summary>The value the page shows for an input: its control value.</summary>
-		internal string DisplayValue(Control control, string fallback)
+		/// <summary>The value the page shows for an input: its control value ("" when none).</summary>
+		internal string DisplayValue(Control control)
 		{
 			if (Applet == null)
-				return fallback;
-			object value = Applet.ControlValues[ControlState.DecoratedId(control)];
-			return value != null ? Binder.Format(value) : fallback;
+				return "";
+			return Binder.Format(Applet.ControlValues[ControlState.DecoratedId(control)]);
 		}
 
 		/// <summary>True when the page offers an edit button and the applet is not in edit mode: bound inputs are read-only.</summary>

@@ -1,6 +1,5 @@
 // Stand-in of the suite's portal (Welririx.UI.Web.Events): the commands an applet sends to the page shown next,
 // and the delegate a child applet answers its caller with.
-using System;
 using System.Web.UI;
 using Page = Welririx.UI.Web.Controls.Page;
 using Welririx.Core;
@@ -11,7 +10,7 @@ namespace Welririx.UI.Web.Events
 	/// <summary>The callback a caller gives a child applet; the child's closing arguments are passed to it.</summary>
 	public delegate Result EventDelegate(params object[] args);
 
-	/// <summary>Sets an attribute ("Visible", "Required", "Enabled", "CanView", "CanAdd", "CanDelete") of a control.</summary>
+	/// <summary>Sets an attribute ("Visible", "Required", "CanView", "CanAdd", "CanDelete") of a control.</summary>
 	public class CmdSetControlAttribute : Command
 	{
 		public CmdSetControlAttribute(string controlId, string attribute, bool value)
@@ -65,27 +64,13 @@ namespace Welririx.UI.Web.Events
 
 		public string ControlId { get; private set; }
 		public string Message { get; private set; }
-
-		internal override void Apply(Page page)
-		{
-			page.AddValidationMessage(ControlId, Message);
-		}
 	}
 
 	/// <summary>Calls a client method of a control. The stand-in renders its controls from their state on every
-	/// showing, so there is nothing left to refresh on the client: the command only records the call.</summary>
+	/// showing, so there is nothing left to refresh on the client: the command does nothing.</summary>
 	public class CmdInvokeMethod : Command
 	{
 		public CmdInvokeMethod(string controlId, string clientMethod)
-		{
-			ControlId = controlId;
-			ClientMethod = clientMethod;
-		}
-
-		public string ControlId { get; private set; }
-		public string ClientMethod { get; private set; }
-
-		internal override void Apply(Page page)
 		{
 		}
 	}
@@ -118,48 +103,21 @@ namespace Welririx.UI.Web.Events
 		}
 	}
 
-	/// <summary>Tells the page that its record was saved: it shows so and leaves edit mode.</summary>
+	/// <summary>Tells the page that its record was saved: it shows so and leaves edit mode (PageCommands.AddCommand does it).</summary>
 	public class CmdUpdateRecordSuccess : Command
 	{
-		internal override void Apply(Page page)
-		{
-			page.AddMessage("The record was saved.", CmdShowMessageBox.MessageBoxType.Info);
-		}
 	}
 
-	/// <summary>A message box; the stand-in shows it at the top of the page shown next.</summary>
-	public class CmdShowMessageBox : Command
+	/// <summary>A message box: the kinds OpenMessageBox shows at the top of the page shown next.</summary>
+	public class CmdShowMessageBox
 	{
 		public enum MessageBoxType { Info, Error }
-
-		public CmdShowMessageBox(string message, MessageBoxType type)
-		{
-			Message = message;
-			Type = type;
-		}
-
-		public string Message { get; private set; }
-		public MessageBoxType Type { get; private set; }
-
-		internal override void Apply(Page page)
-		{
-			page.AddMessage(Message, Type);
-		}
 	}
 
 	/// <summary>The swap of a user control container's content (SwapView gives it back; the swap is already done).</summary>
 	public class CmdSwapView : Command
 	{
 		public CmdSwapView(string containerId, string ascxPath)
-		{
-			ContainerId = containerId;
-			AscxPath = ascxPath;
-		}
-
-		public string ContainerId { get; private set; }
-		public string AscxPath { get; private set; }
-
-		internal override void Apply(Page page)
 		{
 		}
 	}
