@@ -323,6 +323,9 @@ namespace Welririx.CDR.Planning
                     {
                         if (CurrentUser.HasAccess(arryCreate) && CurrentUser.HasAccess(arryCreateByStatus))
                         {
+                            // A number changed on the screen since the last save drops the application loaded for the old one.
+                            if (oPlan.ApplicationNumber != objPlanReview.PlanningApplication.ApplicationNumber)
+                                oPlan.Clear();
                             // A blank application number is taken from the review.
                             if (oPlan.ApplicationNumber.Length == 0 || oPlan.ApplicationNumber.CompareTo(" ") == 0)
                             {

@@ -53,7 +53,7 @@ namespace Welririx.CDR.Planning
 
 		/// <summary>
 		/// Resolves the type from its code within ApplicationType (or from its key when no code is
-		/// given) and loads it. Fails with InvalidReviewTypeCode, leaving the key 0, when no such
+		/// given) and loads it. Fails with InvalidReviewTypeCode, leaving the key 1, when no such
 		/// type exists for that application type or it is not in effect today.
 		/// </summary>
 		public Result ValidateReviewType()
@@ -66,7 +66,7 @@ namespace Welririx.CDR.Planning
 				match.Code = Code.Trim();
 				match.ApplicationType.ApplicationTypeKey = applicationTypeKey;
 				result = match.LoadByID();
-				ReviewTypeKey = result.IsSuccess && !result.IsNoDataFound ? match.ReviewTypeKey : 0;
+				ReviewTypeKey = result.IsSuccess && !result.IsNoDataFound ? match.ReviewTypeKey : 1;
 			}
 			if (ReviewTypeKey > 1)
 				result = LoadByKey();
@@ -75,7 +75,7 @@ namespace Welririx.CDR.Planning
 			if (ReviewTypeKey <= 1 || result.HasFailed || result.IsNoDataFound || ApplicationType.ApplicationTypeKey != applicationTypeKey
 				|| (EffectiveDate.HasValue && EffectiveDate.Value > today) || (ExpireDate.HasValue && ExpireDate.Value <= today))
 			{
-				ReviewTypeKey = 0;
+				ReviewTypeKey = 1;
 				return new Result(InvalidReviewTypeCode, ResultSeverity.Error, "The review type is not valid for the application's type.");
 			}
 			return result;

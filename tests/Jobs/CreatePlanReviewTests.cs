@@ -70,6 +70,27 @@ namespace Planning.Tests
 		}
 
 		[Fact]
+		public void TypedTypeChecksTheResultAgainstItsFilter()
+		{
+			long before = Count("SELECT COUNT(*) FROM PLANREVIEW");
+			portal.Launch(1);
+			// FIRE reviews may take APPR, REV and CLOSE only.
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=FIRE", "ebReviewResult=DENY");
+			Assert.Contains("Invalid Review Result", portal.Page);
+			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));
+		}
+
+		[Fact]
+		public void CorrectedApplicationNumberIsTheOneUsed()
+		{
+			portal.Launch(1);
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=XYZ");
+			Assert.Contains("Invalid Review Type for this application.", portal.Page);
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-002", "ebReviewType=BLDG", "ebReviewDescription=");
+			Assert.Equal(3L, Count("SELECT APPLANKEY FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0", CreatedReviewKey()));
+		}
+
+		[Fact]
 		public void NegativeActualTimeIsRejectedAndNothingIsSaved()
 		{
 			long before = Count("SELECT COUNT(*) FROM PLANREVIEW");

@@ -158,7 +158,7 @@ namespace Welririx.Core.Business
 			return null;
 		}
 
-		/// <summary>Gives a new component its defaults: strings "" (mapped ones and public ones), related components created (blank), other values their default.</summary>
+		/// <summary>Gives a new component its defaults: strings "" (mapped ones and public ones), related components created (blank), an integer key 1 (no record), other values their default.</summary>
 		public static void InitNew(object component)
 		{
 			ComponentMap map = Of(component.GetType());
@@ -180,7 +180,7 @@ namespace Welririx.Core.Business
 					}
 					else if (f.Property.CanWrite)
 					{
-						f.Property.SetValue(component, DefaultOf(f.Property.PropertyType), null);
+						f.Property.SetValue(component, f.PrimaryKey && f.Property.PropertyType == typeof(int) ? 1 : DefaultOf(f.Property.PropertyType), null);
 					}
 				}
 			}
@@ -220,7 +220,7 @@ namespace Welririx.Core.Business
 			return Convert.ToString(x, CultureInfo.InvariantCulture) == Convert.ToString(y, CultureInfo.InvariantCulture);
 		}
 
-		/// <summary>A key is set when it is not null, not 0 and not blank.</summary>
+		/// <summary>A key is set when it is not null, not blank and, for an integer, above 1.</summary>
 		public static bool IsKeySet(object key)
 		{
 			if (key == null)
@@ -228,7 +228,7 @@ namespace Welririx.Core.Business
 			if (key is string)
 				return ((string)key).Trim().Length > 0;
 			if (key is int)
-				return (int)key != 0;
+				return (int)key > 1;
 			return true;
 		}
 

@@ -182,7 +182,8 @@ namespace Welririx.Core.Business
 				related.User = c.User;
 				ComponentMap relatedMap = ComponentMap.Of(related.GetType());
 				object key = ComponentMap.ConvertTo(stored, relatedMap.Key.Property.PropertyType);
-				relatedMap.Key.Property.SetValue(related, key, null);
+				if (stored != DBNull.Value)
+					relatedMap.Key.Property.SetValue(related, key, null);
 				if (ComponentMap.IsKeySet(key))
 				{
 					DataRow relatedRow = ReadRow(relatedMap, key);
@@ -309,7 +310,7 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
-		/// <summary>The value stored for a field: a related component's key (a blank text key is " ", an integer key of 0 is NULL);
+		/// <summary>The value stored for a field: a related component's key (a blank text key is " ", an integer key of 1 or less is NULL);
 		/// DateTime.MinValue and null are NULL; strings never null.</summary>
 		static object StoredValue(FieldMap f, Component c)
 		{
@@ -318,7 +319,7 @@ namespace Welririx.Core.Business
 				object key = RelatedKey(f, c);
 				if (key == null || key is string)
 					return key == null || ((string)key).Trim().Length == 0 ? " " : key;
-				if (!(key is Enum) && IsIntegerType(key.GetType()) && Convert.ToInt64(key, CultureInfo.InvariantCulture) == 0)
+				if (!(key is Enum) && IsIntegerType(key.GetType()) && Convert.ToInt64(key, CultureInfo.InvariantCulture) <= 1)
 					return DBNull.Value;
 				return Database.ToDbValue(key);
 			}
