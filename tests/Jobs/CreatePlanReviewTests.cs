@@ -77,6 +77,9 @@ namespace Planning.Tests
 			// FIRE reviews may take APPR, REV and CLOSE only.
 			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=FIRE", "ebReviewResult=DENY");
 			Assert.Contains("Invalid Review Result", portal.Page);
+			// Commercial BLDG has no filter group, but ZZZ is no result at all.
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-002", "ebReviewType=BLDG", "ebReviewDescription=", "ebReviewResult=ZZZ");
+			Assert.Contains("Invalid Review Result", portal.Page);
 			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));
 		}
 

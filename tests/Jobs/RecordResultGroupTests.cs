@@ -64,6 +64,22 @@ namespace Planning.Tests
 		}
 
 		[Fact]
+		public void UnknownCodeAndReReviewWithoutDueDateAreRefused()
+		{
+			portal.Get("/Portal.axd?signin=planner");
+			portal.Launch(4, "3,5");
+			portal.Post("nbSave", "ebRevResult=ZZZ");
+			Assert.Contains("do not allow result code (ZZZ)", portal.Page);
+			Assert.Equal(0L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEW WHERE RESULT = 'ZZZ'"));
+
+			portal.Launch(4, "7");
+			portal.Post("nbSave", "ebRevResult=REV");
+			portal.Post("btOkay", "ebAssignedTo=REVIEWER2", "ebDueDate=");
+			Assert.Contains("Due date is required.", portal.Page);
+			Assert.Equal(" ", Result(7));
+		}
+
+		[Fact]
 		public void OffersOnlyTheTypesCodesAndSkipsAReviewTheUserMayNotRecord()
 		{
 			// Review 4 is the FIRE review: its filter group allows APPR, REV and CLOSE only.

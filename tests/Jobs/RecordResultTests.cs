@@ -72,6 +72,19 @@ namespace Planning.Tests
 		}
 
 		[Fact]
+		public void UnknownCodeAndReReviewWithoutDueDateAreRefused()
+		{
+			// Review 6: ZONE, a type with no filter group.
+			portal.Launch(3, "6");
+			portal.Post("btnAssignReview", ResultBox + "=ZZZ");
+			Assert.Contains("Invalid Review Result", portal.Page);
+			portal.Post("btnAssignReview", ResultBox + "=REV");
+			portal.Post("btOkay", "ebAssignedTo=REVIEWER2", "ebDueDate=");
+			Assert.Contains("Due date is required.", portal.Page);
+			Assert.Equal(" ", Result(6));
+		}
+
+		[Fact]
 		public void CancelClosesWithoutSaving()
 		{
 			portal.Launch(3, "6");

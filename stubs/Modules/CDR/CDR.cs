@@ -35,10 +35,13 @@ namespace Welririx.CDR
 	/// <summary>Family helpers.</summary>
 	public static class CDRUtils
 	{
-		/// <summary>True when the review type has no filter group of the type, when one of them shows all codes,
-		/// or when the code is in one of them (Planning tables PLANFILTERGROUP, PLANREVIEWTYPEFILTERGROUP, PLANFILTERGROUPCODE).</summary>
+		/// <summary>False for a code that is no review result (PLANREVIEWRESULT); otherwise true when the review type has no
+		/// filter group of the type, when one of them shows all codes, or when the code is in one of them
+		/// (Planning tables PLANFILTERGROUP, PLANREVIEWTYPEFILTERGROUP, PLANFILTERGROUPCODE).</summary>
 		public static bool ValidateFilterCode(CDRProductFamily family, CDRFilterCodeGroupType groupType, int reviewTypeKey, string code, object user)
 		{
+			if (Database.Query("SELECT 1 FROM PLANREVIEWRESULT WHERE RESULT = @p0", (code ?? "").Trim()).Rows.Count == 0)
+				return false;
 			DataTable groups = Database.Query(
 				"SELECT G.FILTERGROUPKEY, G.SHOWALL FROM PLANFILTERGROUP G JOIN PLANREVIEWTYPEFILTERGROUP L ON L.FILTERGROUPKEY = G.FILTERGROUPKEY" +
 				" WHERE G.GROUPTYPE = @p0 AND L.REVIEWTYPEKEY = @p1", groupType, reviewTypeKey);

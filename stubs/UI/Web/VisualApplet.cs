@@ -17,7 +17,8 @@ using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web
 {
-	/// <summary>How a page's controls are validated before save: PageValidationMode.None turns the checks off.</summary>
+	/// <summary>How a page's controls are validated: PageValidationMode.None stops only the checks the portal would make by itself
+	/// while a view loads or swaps (this stand-in makes none); an explicit ValidatePageControls() always checks.</summary>
 	public enum PageValidationMode { Page, None }
 
 	/// <summary>The context of one applet call: the applet, the page being processed, the posted control values, the
@@ -455,7 +456,7 @@ namespace Welririx.UI.Web
 		/// <summary>Checks the inputs of the applet's page: required boxes filled, typed values that convert.</summary>
 		public bool ValidatePageControls()
 		{
-			if (PageValidationMode == PageValidationMode.None || !InViewPage)
+			if (!InViewPage)
 				return true;
 			bool valid = BindErrors.Count == 0;
 			Page page = (Page)VContext.Page;
