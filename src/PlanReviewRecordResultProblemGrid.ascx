@@ -1,7 +1,7 @@
 <%@ Control Language="C#" Inherits="Welririx.CDR.Planning.PlanReviewRecordResultProblemGrid" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx" %>
 <wx:Grid ID="gReviewProblems" runat="server" Caption="Open problems of the selected reviews" Bind="ReviewProblems"
-	KeyColumn="ReviewProblemKey" CanAdd="true" AddMethod="OnProblemAdd" RowMethod="OnProblemChange">
+	KeyColumn="ReviewProblemKey" CanAdd="true" AddMethod="OnProblemAdd">
 	<wx:GridColumn ID="ReviewProblemKey" runat="server" Caption="Problem" Bind="ReviewProblemKey" />
 	<wx:GridColumn ID="gcReviewKey" runat="server" Caption="Review" Bind="ReviewKey" />
 	<wx:GridColumn ID="gcCode" runat="server" Caption="Code" Bind="CodeViolation.Code" />

@@ -143,7 +143,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Records the result set on the review (code, result-by, result date).</summary>
 		public Result RecordReviewResult()
 		{
-			return Record(null, null);
+			return Record(null, null, null);
 		}
 
 		/// <summary>
@@ -153,13 +153,14 @@ namespace Welririx.CDR.Planning
 		/// </summary>
 		public Result RecordReviewResult(IReview reReview, IReviewProblem resolution)
 		{
-			return Record(reReview != null && IsFilledIn(reReview) ? reReview : null, resolution);
+			return Record(reReview != null && IsFilledIn(reReview) ? reReview : null, resolution, null);
 		}
 
 		/// <summary>
 		/// Group form: copies the result entered on the shared resultSource onto this review, then
-		/// records it, resolving open problems when bResolve and scheduling a follow-up review when
-		/// bReschedule.
+		/// records it with the problems added on resultSource, resolving open problems when bResolve
+		/// (or with the result's own auto-resolve code for a Resolve result) and scheduling a
+		/// follow-up review when bReschedule.
 		/// </summary>
 		public Result RecordReviewResult(IReview resultSource, IReviewProblem resolution, IReview reReview, bool bResolve, bool bReschedule)
 		{
@@ -179,7 +180,13 @@ namespace Welririx.CDR.Planning
 				if (!PlanningUtil.IsBlank(resultSource.Comments))
 					Comments = resultSource.Comments;
 			}
-			return Record(bReschedule ? reReview : null, bResolve ? resolution : null);
+			if (!bResolve && ReviewResult.ResultAction == PlanningReviewResultAction.Resolve && !PlanningUtil.IsBlank(ReviewResult.AutoResolveProblem.Code))
+			{
+				resolution = new ReviewProblem();
+				resolution.Resolution.Code = ReviewResult.AutoResolveProblem.Code;
+				bResolve = true;
+			}
+			return Record(bReschedule ? reReview : null, bResolve ? resolution : null, resultSource != null && resultSource != this ? resultSource.ReviewProblems : null);
 		}
 
 		/// <summary>The number of this review's problems that have no resolution code.</summary>
@@ -205,8 +212,9 @@ namespace Welririx.CDR.Planning
 			return entry.Insert();
 		}
 
-		/// <summary>Saves the result, the follow-up review and the resolutions in one transaction.</summary>
-		private Result Record(IReview reReview, IReviewProblem resolution)
+		/// <summary>Saves the result (a blank result-by is the signed-in user's employee), the follow-up review, the
+		/// resolutions and copies of the added problems in one transaction.</summary>
+		private Result Record(IReview reReview, IReviewProblem resolution, IReviewProblemCollection addedProblems)
 		{
 			Result result = BeginTransaction();
 			if (result.HasFailed)
@@ -215,11 +223,15 @@ namespace Welririx.CDR.Planning
 			{
 				if (ResultDateTime == default(DateTime))
 					ResultDateTime = ServerApplication.GetDateNow();
+				if (PlanningUtil.IsBlank(ResultBy.EmployeeID))
+					ResultBy.EmployeeID = PlanningUtil.EmployeeOf(User);
 				result = Update();
 				if (result.IsSuccess && reReview != null)
 					result += ScheduleReReview(reReview);
 				if (result.IsSuccess && resolution != null && !PlanningUtil.IsBlank(resolution.Resolution.Code))
 					result += ResolveOpenProblems(resolution);
+				if (result.IsSuccess && addedProblems != null)
+					result += AddProblems(addedProblems);
 				if (result.IsSuccess)
 					result += AddLog("Result " + ReviewResult.Code.Trim() + " recorded.");
 				if (result.IsSuccess)
@@ -269,6 +281,27 @@ namespace Welririx.CDR.Planning
 				if (!PlanningUtil.IsBlank(info.Comments))
 					problem.Comments = PlanningUtil.IsBlank(problem.Comments) ? info.Comments : problem.Comments + "<br><br>" + info.Comments;
 				result += problem.Update();
+			}
+			return result;
+		}
+
+		/// <summary>Adds a copy of each problem to this review.</summary>
+		private Result AddProblems(IReviewProblemCollection added)
+		{
+			Result result = Result.Success;
+			foreach (IReviewProblem problem in added)
+			{
+				ReviewProblem copy = new ReviewProblem();
+				copy.ReviewKey = ReviewKey;
+				copy.CodeViolation.Code = problem.CodeViolation.Code;
+				copy.RecordedDate = problem.RecordedDate == default(DateTime) ? ServerApplication.GetDateNow() : problem.RecordedDate;
+				copy.RecordedBy.EmployeeID = PlanningUtil.IsBlank(problem.RecordedBy.EmployeeID) ? ResultBy.EmployeeID : problem.RecordedBy.EmployeeID;
+				copy.RecordedVersion = problem.RecordedVersion;
+				copy.Resolution.Code = problem.Resolution.Code;
+				copy.Comments = problem.Comments;
+				result += copy.Insert();
+				if (result.HasFailed)
+					break;
 			}
 			return result;
 		}
