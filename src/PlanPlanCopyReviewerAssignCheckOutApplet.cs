@@ -363,6 +363,8 @@ namespace Welririx.CDR.Planning
                                     if (thePlanCopyReview.PlanCopy.CopyStatus == CopyStatus.CheckedOut)
                                     {
                                         thePlanCopyReview.PlanCopy.CurrentLocationDateTime = currPlanCopy.CurrentLocationDateTime;
+                                        // The location box is bound to the location component: put its code on the blank copy.
+                                        currPlanCopy.CurrentLocation.Code = ((IPlanCopyLocation)CompList.GetByID(PLANCOPYLOCATION)).Code;
                                         thePlanCopyReview.PlanCopy.CurrentLocation.Code = currPlanCopy.CurrentLocation.Code;
                                         // Comments are appended to the existing log text rather
                                         // than replacing it.

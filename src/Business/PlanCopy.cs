@@ -62,9 +62,10 @@ namespace Welririx.CDR.Planning
 			set { logComments = value ?? ""; }
 		}
 
-		/// <summary>Checks the copy in at CurrentLocation and logs it with LogComments.</summary>
+		/// <summary>Checks the copy in at CurrentLocation and CurrentLocationDateTime and logs it with LogComments.</summary>
 		public Result CheckInCopy()
 		{
+			CopyStatusDateTime = CurrentLocationDateTime;
 			CopyStatus = CopyStatus.CheckedIn;
 			return SaveAndLog();
 		}

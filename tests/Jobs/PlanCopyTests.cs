@@ -4,7 +4,7 @@ using Xunit;
 namespace Planning.Tests
 {
 	/// <summary>Plan copies (menu 6-9): assign a copy by number, check one out to the review's reviewer, change the
-	/// review's copy, check it in, and the copy's log.</summary>
+	/// review's copy, check it in, the copy's log, and check out another copy over the review's.</summary>
 	public class PlanCopyTests : IClassFixture<Portal>
 	{
 		readonly Portal portal;
@@ -70,6 +70,14 @@ namespace Planning.Tests
 			Assert.True(checkIn > 0 && checkOut > checkIn, portal.Page);
 			portal.Post("btClose");
 			Assert.Contains("PlanPlanCopyReviewerAssignCheckOut.aspx", portal.LastUrl);
+
+			// Review 3's copy (key 2, out to PLANNER1) is checked in where and when the other copy (key 4) is checked out.
+			portal.Launch(7, "3");
+			portal.Post("button1", "gPlanCopy$sel=1", "ebLocation=ARCHIVE", "ebStatusDate=2024-04-02 10:30");
+			Assert.Contains("/Portal.axd", portal.LastUrl);
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANCOPY WHERE PLANCOPYKEY = 4 AND COPYSTATUS = 2 AND LOCATION = 'ARCHIVE'"));
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANCOPY WHERE PLANCOPYKEY = 2 AND COPYSTATUS = 1 AND LOCATION = 'ARCHIVE' AND COPYSTATUSDTTM = '2024-04-02 10:30:00'"));
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANCOPYLOG WHERE PLANCOPYKEY = 2 AND COPYSTATUS = 1 AND LOCATION = 'ARCHIVE' AND LOGDTTM = '2024-04-02 10:30:00'"));
 		}
 	}
 }
