@@ -17,6 +17,12 @@ namespace Welririx.CDR.Planning
 	{
 		[Column("ATTACHKEY", PrimaryKey = true)]
 		public int AttachmentKey { get; set; }
+
+		[Column("FILENAME")]
+		public string FileName { get; set; }
+
+		[Column("ATTACHDESC")]
+		public string Description { get; set; }
 	}
 
 	public class ReviewAttachmentCollection : ComponentCollection<IReviewAttachment>, IReviewAttachmentCollection

@@ -2,8 +2,8 @@ using Xunit;
 
 namespace Planning.Tests
 {
-	/// <summary>Viewing a plan review (PlanReviewViewer.aspx): header, tabs by the user's rights, next, review details,
-	/// edit and save, Record Results from the history tab, the application link.</summary>
+	/// <summary>Viewing a plan review (PlanReviewViewer.aspx): header, tabs by the user's rights, attachments, the site tab
+	/// without the asset licence, next, review details, edit and save, Record Results from the history tab, the application link.</summary>
 	public class PlanReviewViewerTests : IClassFixture<Portal>
 	{
 		readonly Portal portal;
@@ -40,6 +40,20 @@ namespace Planning.Tests
 			Assert.DoesNotContain("tpApplInfo|tpgPlanTracking", portal.Page);
 			Assert.Contains("tpApplInfo|tabHistory", portal.Page);
 			Assert.DoesNotContain("value=\"mcPlanRecordResults\"", portal.Page);
+		}
+
+		[Fact]
+		public void AttachmentsShowTheirFilesAndNothingOpensTheAssetViewerWithoutTheLicence()
+		{
+			OpenReview3As("planner");
+			portal.Post("tpApplInfo|tabPage6");
+			Assert.Contains("site-plan.pdf - Site plan, revision B", portal.Page);
+
+			// Review 5's application is on asset RD-017; the licence stand-in refuses, so the Site tab offers no way to it.
+			portal.Launch(2, "5");
+			portal.Post("tpApplInfo|tabPage3");
+			Assert.Contains("tabPage3_c_tbAddress", portal.Page);
+			Assert.DoesNotContain("Asset", portal.Page, System.StringComparison.OrdinalIgnoreCase);
 		}
 
 		[Fact]

@@ -20,6 +20,9 @@ namespace Planning.Tests
 			Assert.Contains("PA-2024-002", home);
 			Assert.DoesNotContain("PA-2023-017", home);
 			Assert.DoesNotContain("ZONE", home);
+			// The Address column shows the compact address of the application (reviews 3 and 4 share theirs).
+			Assert.Contains("221 High Street, Ashby", home);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(home, "12 Harbour Road, Welton").Count);
 
 			portal.Post("ToDo1|cmd|OnRecordResult", "ToDo1$sel=0");
 			Assert.Contains("PlanReviewRecordResult.aspx?id=", portal.LastUrl);

@@ -1,7 +1,11 @@
-// Stand-in of the suite's portal (Welririx.Property): address, parcel and property components (stand-in tables ADDRESS, PARCEL, PROPERTY).
+// Stand-in of the suite's portal (Welririx.Property): address, parcel and property components (stand-in tables ADDRESS, PARCEL, PROPERTY)
+// and the address column applet of grids.
+using System;
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
+using Welririx.UI.Web.Controls;
 
 namespace Welririx.Property
 {
@@ -50,6 +54,16 @@ namespace Welririx.Property
 		public Result AddTablesToSchema(SchemaLoader schemaLoader, string prefix, string commonId, ref CDBSchema schema)
 		{
 			return schemaLoader.AddToSchemaByCommonID(prefix, commonId, ref schema);
+		}
+	}
+
+	/// <summary>Fills a grid's address column (SourceMode "Compact", the only one used) from the row's address output columns.</summary>
+	public class AddressColumnsApplet : IGridColumnSource
+	{
+		public object GetColumnValue(DataRow row)
+		{
+			Address address = new Address { StreetNumber = Convert.ToString(row["STNO"]), StreetName = Convert.ToString(row["STNAME"]), City = Convert.ToString(row["CITY"]) };
+			return address.CompactAddress;
 		}
 	}
 

@@ -55,7 +55,7 @@ namespace Welririx.UI.Web.Controls
 		public string Caption { get; set; }
 		public string Bind { get; set; }
 		public bool Required { get; set; }
-		/// <summary>The handler of the picker button shown after the box.</summary>
+		/// <summary>The handler of the picker button shown after the box (on a read-only box it opens a viewer, and stays usable).</summary>
 		public string Popup { get; set; }
 		/// <summary>More than one row gives a text area.</summary>
 		public int Rows { get; set; }
@@ -82,7 +82,7 @@ namespace Welririx.UI.Web.Controls
 			else
 				writer.Write("<input type=\"text\" name=\"" + Html.Attr(id) + "\" id=\"" + Html.Attr(id) + "\" value=\"" + Html.Attr(value) + "\"" + off + " />");
 			if (!string.IsNullOrEmpty(Popup))
-				writer.Write(" " + Html.EventButton(id, "...", !disabled, "wx-popup"));
+				writer.Write(" " + Html.EventButton(id, "...", IsEnabled && (ReadOnly || !disabled), "wx-popup"));
 			Html.Validation(writer, this);
 			writer.Write("</span>");
 		}
@@ -316,7 +316,7 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>The attachments of a record (Bind = a collection path): a list of the attachments' values.</summary>
+	/// <summary>The attachments of a record (Bind = a collection path): a list of each attachment's FileName and Description.</summary>
 	public class AttachmentsCtl : WebControl, IKeepsState
 	{
 		public string Bind { get; set; }
@@ -355,7 +355,7 @@ namespace Welririx.UI.Web.Controls
 				writer.Write("<ul>");
 				foreach (object item in items)
 				{
-					writer.Write("<li>" + Html.Encode(Binder.Format(item)) + "</li>");
+					writer.Write("<li>" + Html.Encode(Binder.Format(Binder.GetPath(item, "FileName"))) + " - " + Html.Encode(Binder.Format(Binder.GetPath(item, "Description"))) + "</li>");
 					count++;
 				}
 				writer.Write("</ul>");

@@ -44,13 +44,19 @@ namespace Welririx.UI.Web.Controls
 		{
 			return new GridColumn(ID, Caption, Bind)
 			{
-				Zoom = Zoom, ZoomColumn = ZoomColumn, HideAlways = HideAlways
+				Zoom = Zoom, ZoomColumn = ZoomColumn, HideAlways = HideAlways, SourceMoniker = SourceMoniker
 			};
 		}
 
 		protected override void Render(HtmlTextWriter writer)
 		{
 		}
+	}
+
+	/// <summary>The applet a column names as its SourceMoniker: gives the column's value from a row of the DataTable shown.</summary>
+	public interface IGridColumnSource
+	{
+		object GetColumnValue(DataRow row);
 	}
 
 	/// <summary>The columns of a grid.</summary>
@@ -324,6 +330,9 @@ namespace Welririx.UI.Web.Controls
 
 		object TableValue(DataRow dataRow, GridColumn c)
 		{
+			IGridColumnSource source = c.SourceMoniker != null ? ServerApplication.NewComponent(c.SourceMoniker, null, null) as IGridColumnSource : null;
+			if (source != null)
+				return source.GetColumnValue(dataRow);
 			DataColumnCollection tableColumns = dataRow.Table.Columns;
 			string name;
 			if (DataColumns != null && c.ID != null && DataColumns.TryGetValue(c.ID, out name) && tableColumns.Contains(name))
