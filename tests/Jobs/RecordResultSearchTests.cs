@@ -1,16 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Web;
-using Welririx.CDR.Planning;
-using Welririx.Core.Business;
 using Xunit;
 
 namespace Planning.Tests
 {
 	/// <summary>Job: find reviews awaiting a result and record them (menu 5, PlanReviewRecordResultSearchApplet on
 	/// Portal/Search.aspx with PlanReviewRecordResultSearch.ascx). Seed: PLANNER1 waits on reviews 3, 4 (PA-2024-001),
-	/// 5 (PA-2024-002) and 7 (PA-2023-017); 6 waits on REVIEWER2; 2 has a result.</summary>
+	/// 5 (PA-2024-002) and 7 (PA-2023-017); 6 waits on REVIEWER2; 2 has a result. Menu 13 hands reviews picked on the map
+	/// to the applet's OnRecordResultFromGIS.</summary>
 	public class RecordResultSearchTests : IClassFixture<Portal>
 	{
 		const string Grid = "uccSearch_c_gPlanReviews", Search = "uccSearch_c_button1", RecordResults = "uccSearch_c_button2";
@@ -68,23 +66,12 @@ namespace Planning.Tests
 		[Fact]
 		public void MapSelectionOpensTheResultPageForOneReviewAndTheGroupPageForTwo()
 		{
-			// The map calls the applet in-process with the reviews it picked, loaded by key.
-			using (Store store = new Store())
-			{
-				store.SignIn();
-				PlanReviewRecordResultSearchApplet search = new PlanReviewRecordResultSearchApplet();
-				ComponentList picked = new ComponentList();
-				picked.Add(store.Load<IReview>(3), "3");
-				Assert.True(search.OnRecordResultFromGIS(picked).IsSuccess);
-				Assert.Equal("Welririx.CDR.Planning.PlanReviewRecordResultApplet", search.ChildDelegates.Single().Moniker);
-				Assert.StartsWith("/PlanReviewRecordResult.aspx?id=", (string)HttpContext.Current.Items["wx.next"]);
-
-				search = new PlanReviewRecordResultSearchApplet();
-				picked.Add(store.Load<IReview>(4), "4");
-				Assert.True(search.OnRecordResultFromGIS(picked).IsSuccess);
-				Assert.Equal("Welririx.CDR.Planning.PlanReviewRecordResultGroupApplet", search.ChildDelegates.Single().Moniker);
-				Assert.StartsWith("/PlanReviewRecordResultGroup.aspx?id=", (string)HttpContext.Current.Items["wx.next"]);
-			}
+			// Menu 13 stands in for the map: it hands the reviews typed in to OnRecordResultFromGIS.
+			portal.Launch(13, "3");
+			Assert.Contains("/PlanReviewRecordResult.aspx?id=", portal.LastUrl);
+			Assert.Contains("PA-2024-001", portal.Page);
+			portal.Launch(13, "3,4");
+			Assert.Contains("/PlanReviewRecordResultGroup.aspx?id=", portal.LastUrl);
 		}
 	}
 }

@@ -116,8 +116,9 @@ namespace Welririx.UI.Web
 			return applet;
 		}
 
-		/// <summary>Starts an applet (a child when parent is given): SetDefaultValues, then the InitView that fits.</summary>
-		public static Result Launch(string moniker, VisualApplet parent, EventDelegate callback, object[] args, VisualContext caller)
+		/// <summary>Starts an applet (a child when parent is given): SetDefaultValues, then the InitView that fits; with a
+		/// handler (the map host's), InitView() and then that handler with the arguments.</summary>
+		public static Result Launch(string moniker, VisualApplet parent, EventDelegate callback, object[] args, VisualContext caller, string handler = null)
 		{
 			HttpContext http = HttpContext.Current;
 			VisualApplet applet = Create(http.Session, moniker);
@@ -136,7 +137,9 @@ namespace Welririx.UI.Web
 				applet.VContext.ZoomColumn = caller.ZoomColumn;
 			Result result = applet.CallSafely(applet.SetDefaultValuesInternal);
 			if (result.IsSuccess)
-				result = applet.CallSafely(delegate { return Invoke(applet, "InitView", args); });
+				result = applet.CallSafely(delegate { return Invoke(applet, "InitView", handler == null ? args : new object[0]); });
+			if (result.IsSuccess && handler != null)
+				result = applet.CallSafely(delegate { return Invoke(applet, handler, args); });
 			if (applet.Url == null && !applet.Closed)
 			{
 				// Nothing to show: the applet ends here.

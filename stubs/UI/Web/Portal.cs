@@ -1,5 +1,6 @@
 // Stand-in of the suite's portal (Welririx.UI.Web): Portal.axd, the home page. It shows the signed-in user, the menu of
-// the settings (Menu.1 .. Menu.N) and the to-do lists of the applets named in the settings (ToDoList.1 ..).
+// the settings (Menu.1 .. Menu.N) and the to-do lists of the applets named in the settings (ToDoList.1 ..). A menu entry
+// with a call: argument stands in for the GIS map host: it hands the reviews typed in to the applet's map handler.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -22,7 +23,9 @@ namespace Welririx.UI.Web
 	///   SignedInUser = the user id of the session (Portal.axd?signin=&lt;userid&gt; switches the session to another user);
 	///   Menu.N = "Title|Applet moniker|argument|argument..." where an argument is
 	///     bool:true (a constant), key:int, key:int[] (typed in by the user; int[] as "12,13"),
-	///     load:&lt;component moniker&gt; (the component loaded by the key the user types in);
+	///     load:&lt;component moniker&gt; (the component loaded by the key the user types in),
+	///     list:&lt;component moniker&gt; (a ComponentList of those loaded by the keys typed in, as "12,13"),
+	///     call:&lt;method&gt; (the map host: the applet starts with InitView() and that handler gets the arguments);
 	///   ToDoList.N = "Title|Applet moniker" of an applet that implements IToDoList.
 	/// A menu entry is started by posting (or getting) menu=N with a1, a2, ... for the arguments typed in.
 	/// </summary>
@@ -202,6 +205,7 @@ namespace Welririx.UI.Web
 			}
 			string[] parts = setting.Split('|');
 			List<object> args = new List<object>();
+			string handler = null;
 			int typed = 0;
 			for (int i = 2; i < parts.Length; i++)
 			{
@@ -209,7 +213,12 @@ namespace Welririx.UI.Web
 				string kind = spec.Substring(0, Math.Max(spec.IndexOf(':'), 0));
 				string what = spec.Substring(spec.IndexOf(':') + 1);
 				string text = null;
-				if (kind == "key" || kind == "load")
+				if (kind == "call")
+				{
+					handler = what;
+					continue;
+				}
+				if (kind == "key" || kind == "load" || kind == "list")
 					text = (context.Request["a" + (++typed)] ?? "").Trim();
 				object value;
 				string error = Argument(kind, what, text, out value);
@@ -220,7 +229,7 @@ namespace Welririx.UI.Web
 				}
 				args.Add(value);
 			}
-			AppletHost.Launch(parts[1].Trim(), null, null, args.ToArray(), null);
+			AppletHost.Launch(parts[1].Trim(), null, null, args.ToArray(), null, handler);
 		}
 
 		static string Argument(string kind, string what, string text, out object value)
@@ -263,6 +272,18 @@ namespace Welririx.UI.Web
 						return "There is no record " + text + ".";
 					value = component;
 					return null;
+				case "list":
+					ComponentList list = new ComponentList();
+					foreach (string k in text.Split(new char[] { ',', ' ', ';' }, StringSplitOptions.RemoveEmptyEntries))
+					{
+						object one;
+						string error = Argument("load", what, k, out one);
+						if (error != null)
+							return error;
+						list.Add(one, k);
+					}
+					value = list;
+					return null;
 			}
 			return "The setting has an unknown argument \"" + kind + ":" + what + "\".";
 		}
@@ -290,10 +311,12 @@ namespace Welririx.UI.Web
 				for (int i = 2; i < entry.Value.Length; i++)
 				{
 					string spec = entry.Value[i].Trim();
-					if (spec.StartsWith("key:") || spec.StartsWith("load:"))
+					if (spec.StartsWith("key:") || spec.StartsWith("load:") || spec.StartsWith("list:"))
 					{
 						typed++;
 						string caption = spec.StartsWith("load:") ? spec.Substring(spec.LastIndexOf('.') + 1) + " key" : (spec == "key:int[]" ? "keys" : "key");
+						if (spec.StartsWith("list:"))
+							caption = spec.Substring(spec.LastIndexOf('.') + 1) + " keys";
 						w.Write(" <label>" + Html.Encode(caption) + " <input type=\"text\" name=\"a" + typed + "\" /></label>");
 					}
 				}
