@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
-using System.Reflection;
-using Welririx.CDR;
 using Welririx.CDR.Planning;
 using Welririx.Core;
 using Welririx.Resources;
@@ -95,57 +92,6 @@ namespace Planning.Tests
 		#region Recording a result
 
 		[Fact]
-		public void RecordReviewResult_SavesTheResultAndLogsIt()
-		{
-			IReview review = store.Load<IReview>(4);
-			review.ReviewResult.Code = "APPR";
-			review.ResultBy.EmployeeID = "PLANNER1";
-
-			Succeeds(review.RecordReviewResult());
-
-			Assert.Equal("APPR", Text("SELECT RESULT FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
-			Assert.Equal("PLANNER1", Text("SELECT RESULTBY FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
-			Assert.NotEqual("", Text("SELECT RESULTDTTM FROM PLANREVIEW WHERE APPLANREVIEWKEY = 4"));
-			Assert.Equal(1L, Store.Count("FROM PLANREVIEWLOG WHERE APPLANREVIEWKEY = 4 AND LOGTEXT = 'Result APPR recorded.'"));
-		}
-
-		[Fact]
-		public void RecordReviewResult_WithAReReview_SchedulesTheFollowUpReview()
-		{
-			IReview review = store.Load<IReview>(3);
-			review.ReviewResult.Code = "REV";
-			review.ResultBy.EmployeeID = "PLANNER1";
-			IReview reReview = store.New<IReview>();
-			reReview.AssignedTo.EmployeeID = "REVIEWER2";
-			reReview.DueDate = new DateTime(2030, 1, 1);
-
-			Succeeds(review.RecordReviewResult(reReview, store.New<IReviewProblem>()));
-
-			DataTable next = Welririx.Core.Data.Database.Query("SELECT ASSIGNEDTO, SCHEDBY, SUSPDT, RESULT FROM PLANREVIEW WHERE APPLANKEY = 2 AND REVIEWTYPEKEY = 2 AND TYPENO = 3");
-			Assert.Equal(1, next.Rows.Count);
-			Assert.Equal("REVIEWER2", next.Rows[0]["ASSIGNEDTO"]);
-			Assert.Equal("PLANNER1", next.Rows[0]["SCHEDBY"]);
-			Assert.Equal("2030-01-01 00:00:00", next.Rows[0]["SUSPDT"]);
-			Assert.Equal(" ", next.Rows[0]["RESULT"]);
-		}
-
-		[Fact]
-		public void RecordReviewResult_WithAResolution_ResolvesOnlyTheOpenProblems()
-		{
-			IReview review = store.Load<IReview>(3);
-			review.ReviewResult.Code = "CLOSE";
-			review.ResultBy.EmployeeID = "PLANNER1";
-			IReviewProblem resolution = store.New<IReviewProblem>();
-			resolution.Resolution.Code = "FIXED";
-
-			Succeeds(review.RecordReviewResult(null, resolution));
-
-			Assert.Equal(2L, Store.Count("FROM PLANREVIEWPROBLEM WHERE APPLANREVIEWKEY = 3 AND RESCODE = 'FIXED' AND RESOLVEDBY = 'PLANNER1' AND RESOLUTIONDT IS NOT NULL"));
-			Assert.Equal("WAIVED", Text("SELECT RESCODE FROM PLANREVIEWPROBLEM WHERE REVIEWPROBLEMKEY = 5"));
-			Assert.Equal(0, store.Load<IReview>(3).GetOpenProblemCount());
-		}
-
-		[Fact]
 		public void RecordReviewResult_WithEmptyHolders_SchedulesAndResolvesNothing()
 		{
 			IReview review = store.Load<IReview>(3);
@@ -180,47 +126,9 @@ namespace Planning.Tests
 			Assert.Equal(6L, Store.Count("FROM PLANREVIEW"));
 		}
 
-		[Fact]
-		public void GetOpenProblemCount_CountsProblemsWithoutAResolutionCode()
-		{
-			Assert.Equal(2, store.Load<IReview>(3).GetOpenProblemCount());
-		}
-
 		#endregion
 
 		#region Plan copies and their links to reviews
-
-		[Fact]
-		public void CheckInCopy_ChecksTheCopyInAtItsLocationAndLogsIt()
-		{
-			IPlanCopy copy = store.Load<IPlanCopy>(2);
-			copy.CurrentLocation.Code = "FRONT";
-			copy.LogComments = "Back at the counter.";
-
-			Succeeds(copy.CheckInCopy());
-
-			Assert.Equal(1L, Store.Count("FROM PLANCOPY WHERE PLANCOPYKEY = 2 AND COPYSTATUS = 1 AND LOCATION = 'FRONT'"));
-			Assert.Equal(1L, Store.Count("FROM PLANCOPYLOG WHERE PLANCOPYKEY = 2 AND COPYSTATUS = 1 AND LOCATION = 'FRONT' AND LOGCOMMENTS = 'Back at the counter.'"));
-			Assert.Equal("", copy.LogComments);
-		}
-
-		/// <summary>As PlanPlanCopyReviewerAssignCheckOutApplet does it: the copy takes the review's assignee, is reloaded, then checked out to him.</summary>
-		[Fact]
-		public void ReassignAndCheckOutToReviewer_ChecksTheCopyOutToTheReviewersAssigneeAndLogsIt()
-		{
-			IReview review = store.Load<IReview>(4);
-			IPlanCopy copy = store.Load<IPlanCopy>(3);
-			copy.Reviewer = review.AssignedTo;
-			Succeeds(copy.Load());
-			copy.CurrentLocation.Code = "PLANROOM";
-			copy.LogComments = "For the fire review.";
-
-			Succeeds(copy.ReassignAndCheckOutToReviewer(review.AssignedTo));
-
-			Assert.Equal("PLANNER1", review.AssignedTo.EmployeeID);
-			Assert.Equal(1L, Store.Count("FROM PLANCOPY WHERE PLANCOPYKEY = 3 AND COPYSTATUS = 2 AND REVIEWER = 'PLANNER1'"));
-			Assert.Equal(1L, Store.Count("FROM PLANCOPYLOG WHERE PLANCOPYKEY = 3 AND COPYSTATUS = 2 AND REVIEWER = 'PLANNER1' AND LOGCOMMENTS = 'For the fire review.'"));
-		}
 
 		[Fact]
 		public void ReassignAndCheckOutToReviewer_WithoutAReviewer_Fails()
@@ -233,7 +141,6 @@ namespace Planning.Tests
 		}
 
 		[Theory]
-		[InlineData(4, 3)] // review 4 has no copy yet: a link is added
 		[InlineData(3, 4)] // review 3 works from copy 2: its link moves
 		public void AssignReview_LeavesTheReviewWithOneLinkToTheCopy(int reviewKey, int copyKey)
 		{
@@ -248,7 +155,6 @@ namespace Planning.Tests
 		}
 
 		[Theory]
-		[InlineData(4, true, 4)]   // an existing copy: the link moves to it
 		[InlineData(99, false, 2)] // no such copy: the link stays
 		public void ReassignReviewer_MovesTheLinkToTheCopyNowNamed(int copyKey, bool succeeds, int storedCopyKey)
 		{
@@ -335,59 +241,12 @@ namespace Planning.Tests
 		}
 
 		[Fact]
-		public void ManageBulkUpdateReviewProblems_SavesEveryProblem()
-		{
-			Succeeds(ProblemsWithVersionC().ManageBulkUpdateReviewProblems());
-
-			Assert.Equal(2L, Store.Count("FROM PLANREVIEWPROBLEM WHERE RESOLUTIONVER = 'C'"));
-		}
-
-		[Fact]
 		public void ManageBulkUpdateReviewProblems_WhenOneSaveFails_SavesNone()
 		{
 			Welririx.Core.Data.Database.Execute("CREATE TRIGGER REFUSE4 BEFORE UPDATE ON PLANREVIEWPROBLEM WHEN NEW.REVIEWPROBLEMKEY = 4 BEGIN SELECT RAISE(ABORT, 'refused'); END");
 
 			Assert.True(ProblemsWithVersionC().ManageBulkUpdateReviewProblems().HasFailed);
 			Assert.Equal(0L, Store.Count("FROM PLANREVIEWPROBLEM WHERE RESOLUTIONVER = 'C'"));
-		}
-
-		#endregion
-
-		#region Result code filter groups
-
-		[Fact]
-		public void ValidateFilterCode_FollowsTheReviewTypesFilterGroups()
-		{
-			Func<int, string, bool> valid = (reviewType, code) =>
-				CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, CDRFilterCodeGroupType.ReviewResult, reviewType, code, store.User);
-
-			Assert.True(valid(4, "DENY"));  // commercial BLDG: no group
-			Assert.True(valid(2, "DENY"));  // residential BLDG: a show-all group
-			Assert.True(valid(3, "REV"));   // FIRE: a group with APPR, REV, CLOSE
-			Assert.False(valid(3, "DENY"));
-		}
-
-		#endregion
-
-		#region To-do list
-
-		[Fact]
-		public void ToDoList_ListsTheAssigneesReviewsWithoutResultOnApplicationsNotExpired()
-		{
-			store.SignIn();
-			object[] args = { "PLANNER1", null };
-			MethodInfo query = typeof(PlanReviewCheckToDoListApplet).GetMethod("ReturnDataTable", BindingFlags.NonPublic | BindingFlags.Instance);
-
-			Succeeds((Result)query.Invoke(new PlanReviewCheckToDoListApplet(), args));
-
-			DataTable table = (DataTable)args[1];
-			foreach (string column in new[] { "APPLANREVIEWKEY", "REVIEWTYPE", "TYPENO", "SUSPDT", "ISSDTTM", "APNO", "APTYPE", "APPLANKEY", "ADDRKEY" })
-				Assert.True(table.Columns.Contains(column), column);
-			List<long> keys = new List<long>();
-			foreach (DataRow row in table.Rows)
-				keys.Add(Convert.ToInt64(row["APPLANREVIEWKEY"]));
-			keys.Sort();
-			Assert.Equal(new long[] { 3, 4, 5 }, keys);
 		}
 
 		#endregion

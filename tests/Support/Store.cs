@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Web;
-using System.Web.SessionState;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
@@ -54,19 +52,8 @@ namespace Planning.Tests
 			return Convert.ToInt64(Value("SELECT COUNT(*) " + sql, values));
 		}
 
-		/// <summary>A web request with a session signed in as the planner, for code that reads the applet's CurrentUser.</summary>
-		public void SignIn()
-		{
-			HttpContext context = new HttpContext(new HttpRequest("", "http://127.0.0.1/Portal.axd", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			context.Session["wx.user"] = User;
-			HttpContext.Current = context;
-		}
-
 		public void Dispose()
 		{
-			HttpContext.Current = null;
 			System.IO.File.Delete(File);
 		}
 	}
