@@ -1,4 +1,4 @@
-// Stand-in of the suite's portal (Welririx.AssetManagement): the asset component (stand-in table ASSET).
+// Stand-in of the asset management module (Welririx.AssetManagement): the asset component (stand-in table ASSET).
 using Welririx.Core.Business;
 
 namespace Welririx.AssetManagement

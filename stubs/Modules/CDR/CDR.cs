@@ -1,4 +1,4 @@
-// Stand-in of the suite's portal (Welririx.CDR): family enums, the template setup component and the filter code check.
+// Stand-in of the CDR module (Welririx.CDR, the family Planning belongs to): family enums, the template setup component and the filter code check.
 using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;

@@ -1,4 +1,4 @@
-// Stand-in of the suite's portal (Welririx.Property): address, parcel and property components (stand-in tables ADDRESS, PARCEL, PROPERTY).
+// Stand-in of the property module (Welririx.Property): address, parcel and property components (stand-in tables ADDRESS, PARCEL, PROPERTY).
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;

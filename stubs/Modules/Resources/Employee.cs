@@ -1,4 +1,4 @@
-// Stand-in of the suite's portal (Welririx.Resources): the employee component (stand-in table EMPLOYEE).
+// Stand-in of the resources module (Welririx.Resources): the employee component (stand-in table EMPLOYEE).
 using Welririx.Core.Business;
 
 namespace Welririx.Resources
