@@ -14,7 +14,6 @@ namespace Planning.Tests
 			string home = portal.Get("/Portal.axd");
 			Assert.Contains("planner (PLANNER1)", home);
 			Assert.Contains("Create a plan review", home);
-			Assert.Contains("Search plan reviews", home);
 			// Reviews 3, 4 (PA-2024-001) and 5 (PA-2024-002) are open and assigned to PLANNER1; review 7 is on an expired application.
 			Assert.Contains("PA-2024-001", home);
 			Assert.Contains("PA-2024-002", home);

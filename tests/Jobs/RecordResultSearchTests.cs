@@ -7,7 +7,7 @@ namespace Planning.Tests
 {
 	/// <summary>Job: find reviews awaiting a result and record them (menu 5, PlanReviewRecordResultSearchApplet on
 	/// Portal/Search.aspx with PlanReviewRecordResultSearch.ascx). Seed: PLANNER1 waits on reviews 3, 4 (PA-2024-001),
-	/// 5 (PA-2024-002) and 7 (PA-2023-017); 6 waits on REVIEWER2; 2 has a result. Menu 13 hands reviews picked on the map
+	/// 5 (PA-2024-002) and 7 (PA-2023-017); 6 waits on REVIEWER2; 2 has a result. Menu 12 hands reviews picked on the map
 	/// to the applet's OnRecordResultFromGIS.</summary>
 	public class RecordResultSearchTests : IClassFixture<Portal>
 	{
@@ -66,11 +66,11 @@ namespace Planning.Tests
 		[Fact]
 		public void MapSelectionOpensTheResultPageForOneReviewAndTheGroupPageForTwo()
 		{
-			// Menu 13 stands in for the map: it hands the reviews typed in to OnRecordResultFromGIS.
-			portal.Launch(13, "3");
+			// Menu 12 stands in for the map: it hands the reviews typed in to OnRecordResultFromGIS.
+			portal.Launch(12, "3");
 			Assert.Contains("/PlanReviewRecordResult.aspx?id=", portal.LastUrl);
 			Assert.Contains("PA-2024-001", portal.Page);
-			portal.Launch(13, "3,4");
+			portal.Launch(12, "3,4");
 			Assert.Contains("/PlanReviewRecordResultGroup.aspx?id=", portal.LastUrl);
 		}
 	}
