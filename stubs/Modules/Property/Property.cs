@@ -1,4 +1,4 @@
-// Stand-in of the suite's portal (Welririx.Property): address, parcel and property components (stand-in tables ADDRESS, PARCEL, PROPERTY)
+// Stand-in of the property module (Welririx.Property): address, parcel and property components (stand-in tables ADDRESS, PARCEL, PROPERTY)
 // and the address column applet of grids.
 using System;
 using System.Data;
