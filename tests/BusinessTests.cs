@@ -34,32 +34,6 @@ namespace Planning.Tests
 
 		#region Adding a review and moving the application on
 
-		[Fact]
-		public void AddReview_GivesKeyNextTypeNumberIssueDateAndSavesResult()
-		{
-			IPlanningApplication application = store.New<IPlanningApplication>();
-			application.ApplicationNumber = "PA-2024-001";
-			IReview review = store.New<IReview>();
-			review.ReviewType.Code = "BLDG";
-			review.ReviewResult.Code = "APPR";
-			review.ResultBy.EmployeeID = "REVIEWER2";
-			review.ScheduledBy.EmployeeID = "PLANNER1";
-
-			Succeeds(application.AddReview(review));
-
-			Assert.True(review.ReviewKey > 7);
-			Assert.Equal(3, review.ReviewTypeNumber);
-			Assert.Equal(DateTime.Today, review.IssuedDateTime.Date);
-			DataRow row = Welririx.Core.Data.Database.Query("SELECT * FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0", review.ReviewKey).Rows[0];
-			Assert.Equal(2L, Convert.ToInt64(row["APPLANKEY"]));
-			Assert.Equal(2L, Convert.ToInt64(row["REVIEWTYPEKEY"]));
-			Assert.Equal(3L, Convert.ToInt64(row["TYPENO"]));
-			Assert.Equal("APPR", row["RESULT"]);
-			Assert.Equal("REVIEWER2", row["RESULTBY"]);
-			Assert.Equal("PLANNER1", row["SCHEDBY"]);
-			Assert.NotEqual(DBNull.Value, row["RESULTDTTM"]);
-		}
-
 		[Theory]
 		[InlineData("ZONE")]   // a type of the commercial application type
 		[InlineData("OLDSTR")] // a residential type that has expired
@@ -185,20 +159,6 @@ namespace Planning.Tests
 		#endregion
 
 		#region Details
-
-		[Fact]
-		public void AddReviewDetail_AddsLoadsBackAndLogsTheDetail()
-		{
-			IReviewDetail detail = store.New<IReviewDetail>();
-			detail.Review.ReviewKey = 4;
-			detail.ReviewDetailType.ReviewDetailTypeKey = 3;
-
-			Succeeds(detail.AddReviewDetail());
-
-			Assert.True(detail.ReviewDetailKey > 2);
-			Assert.Equal("Fire protection details", detail.ReviewDetailType.Description);
-			Assert.Equal(1L, Store.Count("FROM PLANREVIEWDETAILLOG WHERE REVIEWDETAILKEY = @p0 AND LOGACTION = 'Added' AND LOGBY = 'PLANNER1'", detail.ReviewDetailKey));
-		}
 
 		[Fact]
 		public void AddReviewDetail_WithoutADetailType_Fails()

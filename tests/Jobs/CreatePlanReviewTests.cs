@@ -61,7 +61,7 @@ namespace Planning.Tests
 
 			portal.Post("btOkay", "ebAssignedTo=REVIEWER2", "ebDueDate=2030-05-01");
 			int key = CreatedReviewKey();
-			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0 AND RESULT = 'REV' AND RESULTBY = 'PLANNER1' AND TYPENO = 3", key));
+			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY = @p0 AND RESULT = 'REV' AND RESULTBY = 'PLANNER1' AND SCHEDBY = 'PLANNER1' AND TYPENO = 3", key));
 			// The follow-up: same type on the same application, the next number, assigned to the reviewer, due as entered.
 			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANREVIEW WHERE APPLANREVIEWKEY > @p0 AND APPLANKEY = 2 AND REVIEWTYPEKEY = 2 AND TYPENO = 4"
 				+ " AND ASSIGNEDTO = 'REVIEWER2' AND ISASSIGNED = 1 AND SUSPDT LIKE '2030-05-01%' AND RESULT = ' '", key));

@@ -79,6 +79,7 @@ namespace Planning.Tests
 			Assert.Contains("PlanReviewViewer.aspx", portal.LastUrl);
 			Assert.Contains("Fire protection details", portal.Page);
 			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWDETAIL WHERE APPLANREVIEWKEY = @p0 AND REVDETAILTYPEKEY = @p1", 3, 3));
+			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWDETAILLOG L JOIN PLANREVIEWDETAIL D ON D.REVIEWDETAILKEY = L.REVIEWDETAILKEY WHERE D.REVDETAILTYPEKEY = 3 AND L.LOGACTION = 'Added' AND L.LOGBY = 'PLANNER1'"));
 
 			portal.Post("tpgReviewDetailsPage_c_gridReviewDetails|delete", "tpgReviewDetailsPage_c_gridReviewDetails$sel=1");
 			Assert.DoesNotContain("Fire protection details", portal.Page);

@@ -4,7 +4,7 @@ using Xunit;
 namespace Planning.Tests
 {
 	/// <summary>Record one result for several reviews (menu 4): the open problems of the group, the result code popup,
-	/// resolving selected problems, the reviews the user may not record.</summary>
+	/// resolving selected problems, the reviews the user may not record, the review picker.</summary>
 	public class RecordResultGroupTests : IClassFixture<Portal>
 	{
 		readonly Portal portal;
@@ -77,6 +77,24 @@ namespace Planning.Tests
 			portal.Post("btOkay", "ebAssignedTo=REVIEWER2", "ebDueDate=");
 			Assert.Contains("Due date is required.", portal.Page);
 			Assert.Equal(" ", Result(7));
+		}
+
+		[Fact]
+		public void ReviewPickerSearchesReviewsAndTheChosenRowFillsTheBox()
+		{
+			portal.Get("/Portal.axd?signin=planner");
+			portal.Launch(4, "3,5");
+			portal.Post("ebPlanReview");
+			Assert.Contains("/Portal/Search.aspx?id=Welririx.CDR.Planning.PlanReviewPopupApplet", portal.LastUrl);
+
+			// PA-2024-002 has reviews 5 (BLDG) and 6 (ZONE).
+			portal.Post("uccSearch_c_button1", "uccSearch_c_ebApNumber=PA-2024-002");
+			Assert.Contains("<td>6</td><td>PA-2024-002</td><td>ZONE</td>", portal.Page);
+			Assert.DoesNotContain("PA-2024-001", portal.Page);
+
+			portal.Post("btSelect", "uccSearch_c_gPlanReviews$sel=1");
+			Assert.Contains("/PlanReviewRecordResultGroup.aspx?id=", portal.LastUrl);
+			Assert.Contains("id=\"ebPlanReview\" value=\"6\"", portal.Page);
 		}
 
 		[Fact]
