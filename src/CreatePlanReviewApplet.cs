@@ -164,6 +164,8 @@ namespace Welririx.CDR.Planning
             string m_strSaveReview = "";
             if (GetStateValue("SaveReview") != null)
                 m_strSaveReview = (string)GetStateValue("SaveReview");
+            // The mark holds for this pass only: a save after a failed second pass validates again.
+            ClearStateValue("SaveReview");
 
             string strActualTime = Converter.CastToString(GetControlValueContaining("ebReviewActualTime"));
             // Any minus sign rejects the actual time, whatever its position, and nothing is saved.
@@ -447,8 +449,8 @@ namespace Welririx.CDR.Planning
             return result;
         }
         /// <summary>
-        /// Writes both the code and the description to the same source control, so the cell handled
-        /// last wins. A key is stored on the review only when it is greater than 1.
+        /// Writes the code to the source control and the description to the description box. A key
+        /// is stored on the review only when it is greater than 1.
         /// </summary>
         public Result ReviewTypePopupClosed(params object[] info)
         {
@@ -472,7 +474,7 @@ namespace Welririx.CDR.Planning
                                 }
                                 else if (cell.Column.Bind.CompareTo("ReviewType.Description") == 0)
                                 {
-                                    base.SetControlValue(sourceId, cell.Value.ToString());
+                                    SetControlValueContaining("ebReviewDescription", cell.Value.ToString());
                                 }
                                 else if (cell.Column.Bind.CompareTo("ReviewType.ReviewTypeKey") == 0)
                                 {

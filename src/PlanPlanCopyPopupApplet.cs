@@ -101,9 +101,7 @@ namespace Welririx.CDR.Planning
 
             theResult += base.InitialLoad();
 
-            // This assignment replaces the result of base.InitialLoad, so only the outcome of
-            // LoadPlanCopies is returned.
-            theResult = LoadPlanCopies();
+            theResult += LoadPlanCopies();
 
             return theResult;
         }
@@ -186,8 +184,9 @@ namespace Welririx.CDR.Planning
 
             IReviewCollection theReviews = (IReviewCollection)ServerApplication.NewComponent("Welririx.CDR.Planning.ReviewCollection", null, CurrentUser);
             IPlanCopyReviewCollection theCopyReviews = (IPlanCopyReviewCollection)ServerApplication.NewComponent("Welririx.CDR.Planning.PlanCopyReviewCollection", null, CurrentUser);
+            IPlanCopyReviewCollection theAllCopyReviews = (IPlanCopyReviewCollection)ServerApplication.NewComponent("Welririx.CDR.Planning.PlanCopyReviewCollection", null, CurrentUser);
 
-            if (theReviews != null && theCopyReviews != null)
+            if (theReviews != null && theCopyReviews != null && theAllCopyReviews != null)
             {
                 theReviews.PlanningApplication = app.PlanningApplicationKey;
 
@@ -208,14 +207,17 @@ namespace Welririx.CDR.Planning
 
                         if (tempResult.IsSuccess && !tempResult.IsNoDataFound)
                         {
-                            // Each review with links appends its own filtered set, so a copy that
-                            // passes the filter for several reviews can be added more than once.
-                            theResult += FilterPlanCopies(theCopyReviews, planCopies, planCopyCollection);
+                            // The links of every review are gathered, so the copies are filtered
+                            // once against all of them.
+                            foreach (IPlanCopyReview copyReview in theCopyReviews)
+                                theAllCopyReviews.Add(copyReview);
 
                             bCheckedOut = true;
                         }
 
                     }
+                    if (bCheckedOut)
+                        theResult += FilterPlanCopies(theAllCopyReviews, planCopies, planCopyCollection);
                 }
             }
 

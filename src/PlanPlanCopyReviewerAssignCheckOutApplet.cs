@@ -251,8 +251,7 @@ namespace Welririx.CDR.Planning
             {
                 bCheckOut = (bool)GetStateValue("bAssignAndCheckOut");
             }
-            // A null grid state skips this prompt and goes on to validation.
-            if (theGridState != null && theGridState.SelectedRows.Count == 0)
+            if (theGridState == null || theGridState.SelectedRows.Count == 0)
 			{
 				OpenMessageBox("Select a row from the grid.");
 			}
@@ -279,8 +278,8 @@ namespace Welririx.CDR.Planning
                             }
 
                         // Moves the review's assignee onto the chosen copy only when it is checked
-                        // in and the assignee ID is neither empty nor a single space.
-                        if (bCheckOut && thePlanCopy.CopyStatus == CopyStatus.CheckedIn && (thePlanCopy.Reviewer.EmployeeID.Length > 0 || thePlanCopy.Reviewer.EmployeeID == " ") && theReview.AssignedTo.EmployeeID.Length > 0 && theReview.AssignedTo.EmployeeID != " ")
+                        // in with no reviewer and the assignee ID is neither empty nor a single space.
+                        if (bCheckOut && thePlanCopy.CopyStatus == CopyStatus.CheckedIn && (thePlanCopy.Reviewer.EmployeeID.Length == 0 || thePlanCopy.Reviewer.EmployeeID == " ") && theReview.AssignedTo.EmployeeID.Length > 0 && theReview.AssignedTo.EmployeeID != " ")
                         {
                             thePlanCopy.Reviewer = theReview.AssignedTo;
                         }
@@ -311,7 +310,8 @@ namespace Welririx.CDR.Planning
 
                                             theResult = ((IPlanCopyReview)planCopyReviews[0]).Update();
 
-                                            CloseModalView(planCopy.PlanCopyKey);
+                                            if (theResult.IsSuccess)
+                                                CloseModalView(planCopy.PlanCopyKey);
                                             break;
                                         }
                                         else if (theResult.IsSuccess)
@@ -323,7 +323,8 @@ namespace Welririx.CDR.Planning
 
                                             theResult = thePlanCopyReview.AssignReview();
 
-                                            CloseModalView(planCopy.PlanCopyKey);
+                                            if (theResult.IsSuccess)
+                                                CloseModalView(planCopy.PlanCopyKey);
                                             break;
                                         }
                                     }

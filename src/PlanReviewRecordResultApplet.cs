@@ -572,9 +572,8 @@ namespace Welririx.CDR.Planning
                 {
                     TabPage currTP = c as TabPage;
                     // Only tabs bound to this applet get its instance id and lazily loaded user
-                    // controls. Other tabs are left alone. The 'as' cast yields null for
-                    // non-TabPage children.
-                    if (currTP.Moniker == "Welririx.CDR.Planning.PlanReviewRecordResultApplet")
+                    // controls. Other tabs, and children that are no tab pages, are left alone.
+                    if (currTP != null && currTP.Moniker == "Welririx.CDR.Planning.PlanReviewRecordResultApplet")
                     {
                         currTP.AppletId = VContext.InstanceId;
                         switch (currTP.Method)
@@ -1587,7 +1586,7 @@ namespace Welririx.CDR.Planning
             // Matching is by substring because the grid ID carries a naming-container prefix.
             if (gs.ID.IndexOf("gridApplicationDetails") != -1)
             {
-                foreach (int key in gs.DeletedKeys)
+                foreach (int key in gs.DeletedKeys.ToArray())
                 {
                     IApplicationDetail deleteObject = (IApplicationDetail)NewComponent(ApplicationDetailMoniker);
                     deleteObject.ApplicationDetailKey = key;
@@ -1612,9 +1611,10 @@ namespace Welririx.CDR.Planning
                                 strPath = strPath.Remove(pos, strPath.Length - pos);
                                 if (CurrentUser.HaveAccRight(strPath + "/Delete", "CDR/Planning/Status Codes/Application Detail/Delete/Status/" + deleteObject.PlanningApplication.PlanApplicationStatus.Code))
                                 {
-                                    // The base delete runs with the whole grid state, once for
-                                    // each deleted key that passes the check, so with several
-                                    // permitted keys it is called several times.
+                                    // The base delete deletes the grid state's deleted keys, so
+                                    // it is given this permitted key alone.
+                                    gs.DeletedKeys.Clear();
+                                    gs.DeletedKeys.Add(key);
                                     res += base.DeleteGridRows(gs);
                                 }
                                 else
@@ -1639,7 +1639,7 @@ namespace Welririx.CDR.Planning
             }
             else if (gs.ID.IndexOf("gridReviewDetails") != -1)
             {
-                foreach (int key in gs.DeletedKeys)
+                foreach (int key in gs.DeletedKeys.ToArray())
                 {
 
                     IReviewDetail deleteObject = (IReviewDetail)NewComponent(ReviewDetailMoniker);
@@ -1658,6 +1658,8 @@ namespace Welririx.CDR.Planning
                                 strPath = strPath.Remove(pos, strPath.Length - pos);
                                 if (CurrentUser.HaveAccRight(strPath + "/Delete", "CDR/Planning/Status Codes/Review/Review Detail/Delete/Status/" + deleteObject.Review.PlanningApplication.PlanApplicationStatus.Code))
                                 {
+                                    gs.DeletedKeys.Clear();
+                                    gs.DeletedKeys.Add(key);
                                     res += base.DeleteGridRows(gs);
                                 }
                                 else

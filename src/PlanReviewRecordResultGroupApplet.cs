@@ -1149,6 +1149,7 @@ namespace Welririx.CDR.Planning
                     duplicate.ReviewProblemKey = problem.ReviewProblemKey;
                     duplicate.CodeViolation.Code = problem.CodeViolation.Code;
                     duplicate.CodeViolation.Description = problem.CodeViolation.Description;
+                    duplicate.CodeViolation.CodeText = problem.CodeViolation.CodeText;
                     duplicate.RecordedDate = problem.RecordedDate;
                     duplicate.RecordedBy.EmployeeID = problem.RecordedBy.EmployeeID;
                     duplicate.RecordedVersion = problem.RecordedVersion;
@@ -1166,6 +1167,7 @@ namespace Welririx.CDR.Planning
             catch (Exception exc)
             {
                 OpenErrorBox(exc);
+                duplicate = null;
             }
 
             return duplicate;

@@ -230,9 +230,7 @@ namespace Welririx.CDR.Planning
                     }
                 }
 
-                // This assignment replaces any Result gathered above. Errors from loading or
-                // clearing filter groups are not returned once the window opens.
-                r = OpenModalWindow(PageUrl, 800, 536, "Result Code Popup"); 
+                r += OpenModalWindow(PageUrl, 800, 536, "Result Code Popup"); 
                 
             }
             return r;
@@ -253,32 +251,38 @@ namespace Welririx.CDR.Planning
                 return (new Result(100, ResultSeverity.Error, "Could not find grid or grids deleted keys in control list"));
             }
             
-            // Only the first deleted key is checked for usage. Other keys deleted in the same
-            // action are not looked up.
-            string reviewResultCode = (string)gridState.DeletedKeys[0];
-            // For an empty or single-space code no lookup runs, and r stays Result.Success without
-            // the no-data flag. The caller treats that as "in use" and blocks the delete.
-            if (reviewResultCode != null && reviewResultCode.Length > 0 && reviewResultCode.CompareTo(" ") != 0)
-            {                
-                //Check for usage of the review result
-                //If the result is used by any review, the result can't be deleted
-                IReviewCollection reviews = (IReviewCollection)NewComponent("Welririx.CDR.Planning.ReviewCollection");
-                if (reviews != null)
-                {
-                    DBOperativeCollection joins = new DBOperativeCollection();
-                    DBOperativeCollection dbRevResult = new DBOperativeCollection();
-                    if (joins != null && dbRevResult != null)
+            // Every deleted key is checked for usage; the first one in use (or failing) stops the
+            // check, and the caller then deletes none of them.
+            foreach (object deletedKey in gridState.DeletedKeys)
+            {
+                string reviewResultCode = (string)deletedKey;
+                r = Result.Success;
+                // For an empty or single-space code no lookup runs, and r stays Result.Success without
+                // the no-data flag. The caller treats that as "in use" and blocks the delete.
+                if (reviewResultCode != null && reviewResultCode.Length > 0 && reviewResultCode.CompareTo(" ") != 0)
+                {                
+                    //Check for usage of the review result
+                    //If the result is used by any review, the result can't be deleted
+                    IReviewCollection reviews = (IReviewCollection)NewComponent("Welririx.CDR.Planning.ReviewCollection");
+                    if (reviews != null)
                     {
-                        joins.Add(new IDOperative("CDR.Planning", "PLANREVIEW"));
-                        // Single quotes are doubled because the code is placed inside a quoted
-                        // free-form SQL literal.
-                        dbRevResult.Add(new IDOpFreeForm(" PLANREVIEW.RESULT = '" + reviewResultCode.Replace("'", "''") + "'"));
+                        DBOperativeCollection joins = new DBOperativeCollection();
+                        DBOperativeCollection dbRevResult = new DBOperativeCollection();
+                        if (joins != null && dbRevResult != null)
+                        {
+                            joins.Add(new IDOperative("CDR.Planning", "PLANREVIEW"));
+                            // Single quotes are doubled because the code is placed inside a quoted
+                            // free-form SQL literal.
+                            dbRevResult.Add(new IDOpFreeForm(" PLANREVIEW.RESULT = '" + reviewResultCode.Replace("'", "''") + "'"));
 
-                        // The returned Result carries IsNoDataFound when no PLANREVIEW row uses
-                        // the code. DeleteGridRows deletes only in that case.
-                        r = reviews.Load(joins, dbRevResult);
-                    }                
+                            // The returned Result carries IsNoDataFound when no PLANREVIEW row uses
+                            // the code. DeleteGridRows deletes only in that case.
+                            r = reviews.Load(joins, dbRevResult);
+                        }                
+                    }
                 }
+                if (!(r.IsSuccess && r.IsNoDataFound))
+                    break;
             }            
             return r;
         }
@@ -451,9 +455,10 @@ namespace Welririx.CDR.Planning
                                 // loaded by key to fill in its other fields.
                                 revResult = (IReviewResult)NewComponent("Welririx.CDR.Planning.ReviewResult", CurrentUser);
                                 revResult.Code = revResultLink.ReviewResult.Code;
-                                r += revResult.LoadByKey();
+                                Result loadResult = revResult.LoadByKey();
+                                r += loadResult;
 
-                                if (r.IsSuccess && !r.IsNoDataFound)
+                                if (loadResult.IsSuccess && !loadResult.IsNoDataFound)
                                 {
                                     //Check for duplicates, in case the same review result code might be added more than once
                                     IReviewResult theRev = null;

@@ -1,8 +1,8 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx" %>
 <%-- Search form of PlanReviewTypePopupApplet. The code box is the first criterion (the applet retargets it to
-     ReviewType.Code). The caller writes the cells bound to ReviewType.Description and then ReviewType.Code into the
-     one box that opened the picker, so the code comes last and wins. --%>
+     ReviewType.Code). The caller writes the cell bound to ReviewType.Code into the box that opened the picker and
+     the one bound to ReviewType.Description into its description box. --%>
 <wx:GroupBox ID="gbSearchCriteria" runat="server" Title="Search criteria">
 	<wx:EditBox ID="ebReviewType" runat="server" Caption="Review type" Bind="ReviewType.Code" />
 	<wx:EditBox ID="ebDescription" runat="server" Caption="Description" Bind="ReviewType.Description" />

@@ -49,10 +49,9 @@ namespace Welririx.CDR.Planning
 
         protected override Result InitialLoad()
         {
-            // The cast throws if no InitView overload that takes an application type has run
-            // first. A key of 1 shows the application type column, because in that case the search
-            // does not filter by type.
-            int planApplTypeKey = (int)VContext.Session[SessionApplTypeKey];
+            // No application type (none given to InitView counts as 1) shows the application type
+            // column, because in that case the search does not filter by type.
+            int planApplTypeKey = VContext.Session[SessionApplTypeKey] != null ? (int)VContext.Session[SessionApplTypeKey] : 1;
             if (planApplTypeKey == 1)
             {
                 GridColumn myCol = (GridColumn)FindControl("gcApplicationType");
@@ -163,9 +162,9 @@ namespace Welririx.CDR.Planning
         protected override Result PerformSearch(DBOperativeCollection wheres, Boolean substitute)
         {
             Result result = Result.Success;
-            // A key of 1 or less means no application type filter. The process state defaults to
-            // 1, which likewise adds no filter.
-            int planApplTypeKey = (int)VContext.Session[SessionApplTypeKey];
+            // A key of 1 or less (or none given to InitView) means no application type filter. The
+            // process state defaults to 1, which likewise adds no filter.
+            int planApplTypeKey = VContext.Session[SessionApplTypeKey] != null ? (int)VContext.Session[SessionApplTypeKey] : 1;
             int processStateKey = 1;
             if (GetStateValue("ProcessStateKey") != null)
             {

@@ -229,7 +229,7 @@ namespace Welririx.CDR.Planning
                 TabPage objTabPage = objControl as TabPage;
 
                 //-- Set each TabPage's AppletMoniker and AppletId property, defer loading ContentPath and Control
-                if (objTabPage.Moniker == "Welririx.CDR.Planning.PlanReviewViewerApplet")
+                if (objTabPage != null && objTabPage.Moniker == "Welririx.CDR.Planning.PlanReviewViewerApplet")
                 {
                     objTabPage.AppletId = VContext.InstanceId;
 
@@ -668,7 +668,7 @@ namespace Welririx.CDR.Planning
 
             if (gs.ID.IndexOf("gridApplicationDetails") != -1)
             {
-                foreach (int nAppDetailKey in gs.DeletedKeys)
+                foreach (int nAppDetailKey in gs.DeletedKeys.ToArray())
                 {
                     IApplicationDetail component = (IApplicationDetail)NewComponent(ApplicationDetailMoniker);
                     component.ApplicationDetailKey = nAppDetailKey;
@@ -695,8 +695,10 @@ namespace Welririx.CDR.Planning
                                 // detail's own review.
                                 if (CurrentUser.HaveAccRight(accessPath + "/Delete", "CDR/Planning/Status Codes/Review/Review Detail/Delete/Status/" + objReview.PlanningApplication.PlanApplicationStatus.Code))
                                 {
-                                    // The base delete is called once for each allowed key and
-                                    // receives the whole grid state, not just that key.
+                                    // The base delete deletes the grid state's deleted keys, so
+                                    // it is given this allowed key alone.
+                                    gs.DeletedKeys.Clear();
+                                    gs.DeletedKeys.Add(nAppDetailKey);
                                     result += base.DeleteGridRows(gs);
                                 }
                                 else
@@ -723,7 +725,7 @@ namespace Welririx.CDR.Planning
             }
             else if (gs.ID.IndexOf("gridReviewDetails") != -1)
             {
-                foreach (int nReviewDetailKey in gs.DeletedKeys)
+                foreach (int nReviewDetailKey in gs.DeletedKeys.ToArray())
                 {
                     IReviewDetail component = (IReviewDetail)NewComponent(ReviewDetailMoniker);
                     component.ReviewDetailKey = nReviewDetailKey;
@@ -745,6 +747,8 @@ namespace Welririx.CDR.Planning
 
                                 if (CurrentUser.HaveAccRight(accessPath + "/Delete", "CDR/Planning/Status Codes/Review/Review Detail/Delete/Status/" + component.Review.PlanningApplication.PlanApplicationStatus.Code))
                                 {
+                                    gs.DeletedKeys.Clear();
+                                    gs.DeletedKeys.Add(nReviewDetailKey);
                                     result += base.DeleteGridRows(gs);
                                 }
                                 else

@@ -266,6 +266,10 @@ namespace Welririx.CDR.Planning
 
 			}
 
+			if(SessionPopupSource != null)
+			{
+				this.VContext.Session.Remove(SessionPopupSource);
+			}
 			return myRes;
 		}
 

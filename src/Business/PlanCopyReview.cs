@@ -21,6 +21,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Filter: a plan copy key.</summary>
 		int PlanCopy { get; set; }
 		IPlanCopyReview this[int index] { get; }
+		Result Add(IPlanCopyReview item);
 	}
 
 	[Table("PLANCOPYREVIEW")]

@@ -84,6 +84,20 @@ namespace Planning.Tests
 		}
 
 		[Fact]
+		public void SaveAfterAFailedReReviewSaveIsValidatedAgain()
+		{
+			long before = Count("SELECT COUNT(*) FROM PLANREVIEW");
+			portal.Launch(1);
+			// OLDSTR expired: the review is refused only when it is added, after the re-review page.
+			portal.Post("btSave", "ebApplicationNumber=PA-2024-001", "ebReviewType=OLDSTR", "ebReviewResult=REV");
+			portal.Post("btOkay", "ebAssignedTo=REVIEWER2", "ebDueDate=2030-05-01");
+			Assert.Contains("Invalid Review Type for this application.", portal.Page);
+			portal.Post("btSave", "ebReviewType=FIRE", "ebReviewDescription=", "ebReviewResult=DENY");
+			Assert.Contains("Invalid Review Result", portal.Page);
+			Assert.Equal(before, Count("SELECT COUNT(*) FROM PLANREVIEW"));
+		}
+
+		[Fact]
 		public void CorrectedApplicationNumberIsTheOneUsed()
 		{
 			portal.Launch(1);
@@ -117,6 +131,7 @@ namespace Planning.Tests
 			portal.Post("btSelect", "uccSearch_c_gReviewTypes$sel=1");
 			Assert.Contains("CreatePlanReview.aspx?id=", portal.LastUrl);
 			Assert.Contains("id=\"ebReviewType\" value=\"ZONE\"", portal.Page);
+			Assert.Contains("id=\"ebReviewDescription\" value=\"Zoning review\"", portal.Page);
 
 			// The application picker hands back the application number.
 			portal.Post("ebApplicationNumber");

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Planning.Tests
@@ -47,6 +48,12 @@ namespace Planning.Tests
 			Assert.Equal(3L, Count("SELECT PLANCOPYKEY FROM PLANCOPYREVIEW WHERE APPLANREVIEWKEY = 4"));
 			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANCOPY WHERE PLANCOPYKEY = 3 AND COPYSTATUS = 2 AND REVIEWER = 'PLANNER1' AND LOCATION = 'FRONT'"));
 			Assert.Equal(1L, Count("SELECT COUNT(*) FROM PLANCOPYLOG WHERE PLANCOPYKEY = 3 AND COPYSTATUS = 2 AND LOCATION = 'FRONT' AND REVIEWER = 'PLANNER1' AND LOGCOMMENTS = @p0 AND LOGDTTM = '2024-05-01 09:00:00'", "For the fire review"));
+
+			// Reviews 3 and 4 now hold copies 1 and 2: the picker offers the one checked-in copy left, copy 3, once.
+			portal.Launch(6, "2");
+			portal.Post("ebCopyNo");
+			Assert.Single(Regex.Matches(portal.Page, "name=\"PlanCopyGrid\\$sel\""));
+			Assert.Contains("></td><td>3</td>", portal.Page);
 
 			// Change: every other copy of the application is offered (keys 2 and 4); the second is taken.
 			portal.Launch(8, "4");

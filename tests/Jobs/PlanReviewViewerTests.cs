@@ -71,6 +71,9 @@ namespace Planning.Tests
 		[Fact]
 		public void ReviewDetailIsAddedThroughThePopupAndDeletedAndAnEditIsSaved()
 		{
+			// The planner may not delete structural (access item 10) nor heritage (21) details; PA-2024-001 gets a heritage detail.
+			portal.Scalar("UPDATE ACCESSITEM SET PATH = 'CDR/Locked/' || PATH WHERE ACCESSID IN (10, 21)");
+			portal.Scalar("INSERT INTO PLANAPDETAIL (APDETAILKEY, APPLANKEY, APDETAILTYPEKEY, APDETAILCOMMENTS) VALUES (30, 2, 3, 'Listed facade.')");
 			OpenReview3As("planner");
 			portal.Post("tpApplInfo|tpgReviewDetailsPage");
 			portal.Post("tpgReviewDetailsPage_c_gridReviewDetails|add");
@@ -81,10 +84,18 @@ namespace Planning.Tests
 			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWDETAIL WHERE APPLANREVIEWKEY = @p0 AND REVDETAILTYPEKEY = @p1", 3, 3));
 			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWDETAILLOG L JOIN PLANREVIEWDETAIL D ON D.REVIEWDETAILKEY = L.REVIEWDETAILKEY WHERE D.REVDETAILTYPEKEY = 3 AND L.LOGACTION = 'Added' AND L.LOGBY = 'PLANNER1'"));
 
-			portal.Post("tpgReviewDetailsPage_c_gridReviewDetails|delete", "tpgReviewDetailsPage_c_gridReviewDetails$sel=1");
-			Assert.DoesNotContain("Fire protection details", portal.Page);
-			Assert.DoesNotContain("wx-error", portal.Page);
+			// Of the two rows chosen, only the fire protection detail may be deleted.
+			portal.Post("tpgReviewDetailsPage_c_gridReviewDetails|delete", "tpgReviewDetailsPage_c_gridReviewDetails$sel=0", "tpgReviewDetailsPage_c_gridReviewDetails$sel=1");
+			Assert.DoesNotContain("<td>Fire protection details", portal.Page);
+			Assert.Contains("User does not have access to delete Structural details inspection details.", portal.Page);
 			Assert.Equal(0L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWDETAIL WHERE APPLANREVIEWKEY = @p0 AND REVDETAILTYPEKEY = @p1", 3, 3));
+			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWDETAIL WHERE REVIEWDETAILKEY = 2"));
+
+			// Likewise the application's zoning detail goes and its heritage detail stays.
+			portal.Post("tpApplInfo|tpgApplDetailsPage");
+			portal.Post("tpgApplDetailsPage_c_gridApplicationDetails|delete", "tpgApplDetailsPage_c_gridApplicationDetails$sel=0", "tpgApplDetailsPage_c_gridApplicationDetails$sel=1");
+			Assert.Contains("User does not have access to delete Heritage information application details.", portal.Page);
+			Assert.Equal("30", portal.Scalar("SELECT GROUP_CONCAT(APDETAILKEY) FROM PLANAPDETAIL WHERE APPLANKEY = 2"));
 
 			portal.Post("tpApplInfo|tabPage1");
 			portal.Post("btEdit");

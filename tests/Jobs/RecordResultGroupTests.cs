@@ -44,14 +44,14 @@ namespace Planning.Tests
 			Assert.DoesNotContain("IBC-1004", portal.Page);
 			Assert.Contains("ZON-4.2", portal.Page);
 
-			// The popup offers the effective codes; REV is used by review 2, so it cannot be deleted.
+			// The popup offers the effective codes; REV is used by review 2, so it cannot be deleted, nor DENY along with it.
 			portal.Post("ebRevResult");
 			Assert.Contains("PlanReviewResultCodePopup.aspx", portal.LastUrl);
 			Assert.Contains("Revisions required", portal.Page);
 			Assert.DoesNotContain("OLDAPP", portal.Page);
-			portal.Post("gReviewResult|delete", Row("gReviewResult", "REV"));
+			portal.Post("gReviewResult|delete", Row("gReviewResult", "DENY"), Row("gReviewResult", "REV"));
 			Assert.Contains("The result code cannot be deleted because it is currently in use.", portal.Page);
-			Assert.Equal(1L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWRESULT WHERE RESULT = 'REV'"));
+			Assert.Equal(2L, portal.Scalar("SELECT COUNT(*) FROM PLANREVIEWRESULT WHERE RESULT IN ('DENY', 'REV')"));
 
 			portal.Post("btSelect", Row("gReviewResult", "APPR"));
 			Assert.Contains("PlanReviewRecordResultGroup.aspx", portal.LastUrl);

@@ -85,6 +85,24 @@ namespace Planning.Tests
 		}
 
 		[Fact]
+		public void DeletesOnlyTheDetailsTheUserMayDelete()
+		{
+			// Review 6 and its application get a structural and a fire detail, a zoning and a heritage detail; the planner
+			// may not delete structural (access item 10) nor heritage (21) details.
+			portal.Scalar("INSERT INTO PLANREVIEWDETAIL (REVIEWDETAILKEY, APPLANREVIEWKEY, REVDETAILTYPEKEY, DETAILCOMMENTS) VALUES (31, 6, 2, ''), (32, 6, 3, '')");
+			portal.Scalar("INSERT INTO PLANAPDETAIL (APDETAILKEY, APPLANKEY, APDETAILTYPEKEY, APDETAILCOMMENTS) VALUES (31, 3, 2, ''), (32, 3, 3, '')");
+			portal.Scalar("UPDATE ACCESSITEM SET PATH = 'CDR/Locked/' || PATH WHERE ACCESSID IN (10, 21)");
+			portal.Launch(3, "6");
+			portal.Post("tpResultInfo|tpgReviewDetailsPage");
+			portal.Post("tpgReviewDetailsPage_c_gridReviewDetails|delete", "tpgReviewDetailsPage_c_gridReviewDetails$sel=0", "tpgReviewDetailsPage_c_gridReviewDetails$sel=1");
+			Assert.Equal("31", portal.Scalar("SELECT GROUP_CONCAT(REVIEWDETAILKEY) FROM PLANREVIEWDETAIL WHERE APPLANREVIEWKEY = 6"));
+			portal.Post("tpResultInfo|tpgApplDetailsPage");
+			portal.Post("tpgApplDetailsPage_c_gridApplicationDetails|delete", "tpgApplDetailsPage_c_gridApplicationDetails$sel=0", "tpgApplDetailsPage_c_gridApplicationDetails$sel=1");
+			Assert.Contains("User does not have access to delete Heritage information application details.", portal.Page);
+			Assert.Equal("32", portal.Scalar("SELECT GROUP_CONCAT(APDETAILKEY) FROM PLANAPDETAIL WHERE APPLANKEY = 3"));
+		}
+
+		[Fact]
 		public void CancelClosesWithoutSaving()
 		{
 			portal.Launch(3, "6");

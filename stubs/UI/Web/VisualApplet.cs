@@ -324,8 +324,7 @@ namespace Welririx.UI.Web
 				if (remove != null)
 					remove.Invoke(items, new object[] { component });
 			}
-			// The deleted keys stay: the applets' overrides call this while they enumerate them (a delete event
-			// clears them first).
+			// The deleted keys stay (a delete event clears them first).
 			gs.Refresh(true);
 			return result;
 		}

@@ -374,13 +374,6 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The id of the tab shown (the first visible one when not set).</summary>
 		public string CurrentTab { get; set; }
 
-		/// <summary>Only tab pages are kept as children (the code walks Controls as TabPages).</summary>
-		protected override void AddParsedSubObject(object obj)
-		{
-			if (obj is TabPage)
-				base.AddParsedSubObject(obj);
-		}
-
 		object IKeepsState.SaveControlState() { return CurrentTab ?? ""; }
 		void IKeepsState.LoadControlState(object state) { CurrentTab = (string)state == "" ? null : (string)state; }
 
