@@ -5,12 +5,10 @@ using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Paging;
 using Welririx.Property;
-using Welririx.Resources;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using System;
-using System.Collections;
 using System.Collections.Specialized;
 
 namespace Welririx.CDR.Planning
@@ -37,7 +35,7 @@ namespace Welririx.CDR.Planning
             }
             set
             {
-                this.SaveStateValue(PlanReviewCheckToDoListApplet.m_REV_GRID_ID, (object)value);
+                this.SaveStateValue(PlanReviewCheckToDoListApplet.m_REV_GRID_ID, value);
             }
         }
 
@@ -55,11 +53,11 @@ namespace Welririx.CDR.Planning
                         // Seeds the component list with one Review assigned to the signed-in
                         // employee. It is registered under "Review", the same name used by the
                         // page item in GetMainBusObjPageCollection.
-                        IReview component = (IReview)ServerApplication.NewComponent("Welririx.CDR.Planning.Review", (IComponent)null, this.CurrentUser);
+                        IReview component = (IReview)ServerApplication.NewComponent("Welririx.CDR.Planning.Review", null, this.CurrentUser);
                         if (component != null)
                         {
-                            ((IEmployeeBase)((IReviewBase)component).AssignedTo).EmployeeID = ((IEmployeeBase)((IAccessUserBase)this.CurrentUser).Employee).EmployeeID;
-                            this.CompList.Add((IComponent)component, PlanReviewCheckToDoListApplet.m_REV);
+                            component.AssignedTo.EmployeeID = this.CurrentUser.Employee.EmployeeID;
+                            this.CompList.Add(component, PlanReviewCheckToDoListApplet.m_REV);
                         }
                     }
                 }
@@ -86,7 +84,7 @@ namespace Welririx.CDR.Planning
         public override Result GetMainBusObjPageCollection(out BusObjPageCollection	BusObjColl)
         {
             BusObjColl = new BusObjPageCollection();
-            BusObjColl.Add((object)new BusObjPageItem("PlanReviewCheckToDoList.aspx", "Welririx.CDR.Planning", PlanReviewCheckToDoListApplet.m_REV));
+            BusObjColl.Add(new BusObjPageItem("PlanReviewCheckToDoList.aspx", "Welririx.CDR.Planning", PlanReviewCheckToDoListApplet.m_REV));
             return Result.Success;
         }
 
@@ -103,11 +101,11 @@ namespace Welririx.CDR.Planning
         public Result UpdateToDoListGrid(string gridId, GridState gstate, IAccessUser user, StringDictionary parameters)
         {
             DataTablePager table;
-            this.ReturnDataTable(((IEmployeeBase)((IAccessUserBase)user).Employee).EmployeeID, out table);
+            this.ReturnDataTable(user.Employee.EmployeeID, out table);
 
             if (gstate != null)
             {
-                gstate.AddData((object)table, false);
+                gstate.AddData(table, false);
             }
 
             return Result.Success;
@@ -122,8 +120,7 @@ namespace Welririx.CDR.Planning
 
         public Result InitializeToDoListGrid(Welririx.UI.Web.Controls.Grid grid, IAccessUser user, StringDictionary parameters)
         {
-            Welririx.UI.Web.Controls.Grid grid1 = grid;
-            ((CollectionBase)grid1.Columns).Clear();
+            grid.Columns.Clear();
             grid.UseBindForId = true;
             grid.MultiSelect = false;
             // Sorts by due date by default. "SUSPDT" must match the id of the Due Date column
@@ -131,13 +128,13 @@ namespace Welririx.CDR.Planning
             grid.SortColumn = "SUSPDT";
             // Saved so LoadDataTableToGridState can still find the grid when m_DispGridId was
             // never set.
-            this.SaveStateValue("GridID", (object)((System.Web.UI.Control)grid).ID);
+            this.SaveStateValue("GridID", grid.ID);
             
-            string employeeID = ((IEmployeeBase)((IAccessUserBase)user).Employee).EmployeeID;
-            this.SaveStateValue("ReviewerID", (object)employeeID);
+            string employeeID = user.Employee.EmployeeID;
+            this.SaveStateValue("ReviewerID", employeeID);
            
             DataTablePager table;
-            this.ReturnDataTable(((IEmployeeBase)((IAccessUserBase)user).Employee).EmployeeID, out table);
+            this.ReturnDataTable(user.Employee.EmployeeID, out table);
 
             // Each column id must match the output column from the same common ID in
             // ReturnDataTable. This key column's zoom opens the review viewer with the review key.
@@ -147,21 +144,21 @@ namespace Welririx.CDR.Planning
             gridColumn.DecimalPlaces = (short)0;
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
             gridColumn.Zoom = "Welririx.CDR.Planning.PlanReviewViewerApplet";
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             gridColumn = new GridColumn("ADDRKEY", "Address", "Review.PlanningApplication.Address");
             gridColumn.SourceMoniker = "Welririx.Property.AddressColumnsApplet";
             gridColumn.SourceMode = "Compact";
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             gridColumn = new GridColumn("REVIEWTYPE", "Review Type", "Review.ReviewType.Code");
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             gridColumn = new GridColumn("TYPENO", "#", "Review.ReviewTypeNumber");
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             gridColumn = new GridColumn("APNO", "A/P #", "Review.PlanningApplication.ApplicationNumber");
             // Zooms on the hidden APPLANKEY column instead of its own value, so the application
@@ -170,30 +167,30 @@ namespace Welririx.CDR.Planning
             gridColumn.Zoom = "Welririx.CDR.Planning.PlanApplicationViewerApplet";
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
             gridColumn.Width = System.Web.UI.WebControls.Unit.Pixel(100);
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             gridColumn = new GridColumn("APTYPE", "Application Type", "Review.PlanningApplication.ApplicationType.ApplicationType");
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             gridColumn = new GridColumn("ISSDTTM", "Issued", "Review.IssuedDateTime");
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             gridColumn = new GridColumn("SUSPDT", "Due Date", "Review.DueDate");
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             gridColumn = new GridColumn("APPLANKEY", "", "Review.PlanningApplication.PlanningApplicationKey");
             // Always hidden. It is only here to supply the key for the A/P # zoom.
             gridColumn.HideAlways = true;
             gridColumn.Moniker = "Welririx.CDR.Planning.Review";
-            grid1.Columns.Add(gridColumn);
+            grid.Columns.Add(gridColumn);
 
             // Row keys come from the review key, so SelectedKey in OnRecordResult is a review key.
             grid.KeyColumn = "APPLANREVIEWKEY";
 
-            grid.AddData((object)table);
+            grid.AddData(table);
 
             return Result.Success;
         }
@@ -223,11 +220,11 @@ namespace Welririx.CDR.Planning
 
             if (lKey > 1)
             {
-                // The child applet gets the review key. When it closes, ReloadReview2 requeries
+                // The child applet gets the review key. When it closes, ReloadReview requeries
                 // the list, so a review that now has a result no longer shows.
-                this.CallChildApplet("Welririx.CDR.Planning.PlanReviewRecordResultApplet", new EventDelegate(this.ReloadReview2), new object[1]
+                this.CallChildApplet("Welririx.CDR.Planning.PlanReviewRecordResultApplet", new EventDelegate(this.ReloadReview), new object[1]
                 {
-               (object) lKey
+               lKey
            });
             }
 
@@ -267,14 +264,14 @@ namespace Welririx.CDR.Planning
         /// Matches the EventDelegate signature for child-applet callbacks. The arguments are
         /// ignored.
         /// </summary>
-        public Result ReloadReview2(params object[] obj)
+        public Result ReloadReview(params object[] obj)
         {
             return this.ReloadReview();
         }
 
         public Result ReviewerPopupSearch()
         {
-            return this.CallChildApplet("Welririx.Resources.InspectorPopupApplet", new EventDelegate(this.SystemPopupClosed), (object)true, (object)true, "Welririx.Resources.Employee", "Employee.EmployeeID");
+            return this.CallChildApplet("Welririx.Resources.InspectorPopupApplet", new EventDelegate(this.SystemPopupClosed), true, true, "Welririx.Resources.Employee", "Employee.EmployeeID");
         }
 
         private Result LoadNotResolvedReview(string sEmployeeID)
@@ -289,7 +286,7 @@ namespace Welririx.CDR.Planning
                 bool bgridView = this.InViewPage;
 
                 if (sEmployeeID == null) {
-                    sEmployeeID = ((IEmployeeBase)((IAccessUserBase)this.CurrentUser).Employee).EmployeeID; 
+                    sEmployeeID = this.CurrentUser.Employee.EmployeeID; 
                 }
 
                 sysResult = this.ReturnDataTable(sEmployeeID, out table);
@@ -325,7 +322,7 @@ namespace Welririx.CDR.Planning
 
                 if (table != null && grid != null)
                 {
-                    sysResult = grid.AddData((object)table);
+                    sysResult = grid.AddData(table);
                 }
                 else
                 {
@@ -355,7 +352,7 @@ namespace Welririx.CDR.Planning
 
                 if (table != null && grid != null)
                 {
-                    sysResult = grid.AddData((object)table);
+                    sysResult = grid.AddData(table);
                 }
                 else
                 {
@@ -376,7 +373,7 @@ namespace Welririx.CDR.Planning
         private Result ReturnDataTable(string sEmployeeID, out DataTablePager dt)
         {
             Result sysResult = Result.Success;
-            dt = (DataTablePager)null;
+            dt = null;
            
             try
             {
@@ -384,24 +381,24 @@ namespace Welririx.CDR.Planning
                 // InitializeToDoListGrid.
                 DBOperativeCollection searchColOperativeColl = new DBOperativeCollection();
                 // Setup the Output Column 
-                searchColOperativeColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.ReviewKey"));
-                searchColOperativeColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.ReviewType.Code"));
-                searchColOperativeColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.ReviewTypeNumber"));
-                searchColOperativeColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.DueDate"));
-                searchColOperativeColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.IssuedDateTime"));
-                searchColOperativeColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.PlanningApplication.ApplicationNumber"));
-                searchColOperativeColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.PlanningApplication.ApplicationType.ApplicationType"));
-                searchColOperativeColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.PlanningApplication.PlanningApplicationKey"));
+                searchColOperativeColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewKey"));
+                searchColOperativeColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewType.Code"));
+                searchColOperativeColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewTypeNumber"));
+                searchColOperativeColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.DueDate"));
+                searchColOperativeColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.IssuedDateTime"));
+                searchColOperativeColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.PlanningApplication.ApplicationNumber"));
+                searchColOperativeColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.PlanningApplication.ApplicationType.ApplicationType"));
+                searchColOperativeColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.PlanningApplication.PlanningApplicationKey"));
 
-                IAddress address = (IAddress)ServerApplication.NewComponent("Welririx.Property.Address", (IComponent)null, (IAccessUser)this.CurrentUser);
+                IAddress address = (IAddress)ServerApplication.NewComponent("Welririx.Property.Address", null, this.CurrentUser);
                 // The address component adds its own output columns for the application address.
                 // These feed the compact address column in the grid.
-                sysResult = address.GetSearchParams("CDR.Planning", "Review.PlanningApplication.Address", searchColOperativeColl, (DBOperativeCollection)null, (DBOperativeCollection)null, false, false);
+                sysResult = address.GetSearchParams("CDR.Planning", "Review.PlanningApplication.Address", searchColOperativeColl, null, null, false, false);
                 
                 DBOperativeCollection assignedtoDBColl = new DBOperativeCollection();
-                assignedtoDBColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.AssignedTo", ComparisonOperator.Equal, sEmployeeID));
+                assignedtoDBColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.AssignedTo", ComparisonOperator.Equal, sEmployeeID));
                 // A single-space ReviewResult marks a review that has no result yet.
-                assignedtoDBColl.Add((IDOperative)new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult", ComparisonOperator.Equal, " "));
+                assignedtoDBColl.Add(new IDOperativeByCommonID("CDR.Planning", "Review.ReviewResult", ComparisonOperator.Equal, " "));
 
                 // An OR group of two tests: the application expires after today, or it has no
                 // expiry date. The group is ANDed with the assignee and result filters. An
@@ -409,15 +406,15 @@ namespace Welririx.CDR.Planning
                 DBOperativeCollection orIDOpColl = new DBOperativeCollection();
                 orIDOpColl.Add<IReview>(x => x.PlanningApplication.ExpireDateTime > ServerApplication.GetDateToday());
                 orIDOpColl.Add<IReview>(x => x.PlanningApplication.ExpireDateTime == default(DateTime?));
-                assignedtoDBColl.Add((IDOperative)new IDOpNestCollection(orIDOpColl, Concatinator.Or, Concatinator.And));
+                assignedtoDBColl.Add(new IDOpNestCollection(orIDOpColl, Concatinator.Or, Concatinator.And));
 
                 // STEP 3 -- INITIALIZE & DEFINE DATA SOURCE COLUMNS 
                 DataSource dataSource = new DataSource();
                 
                 if (dataSource != null) {
                     
-                    SchemaLoader schemaLoader = ServerApplication.GetSchemaLoader(((IReadOnlyComponent)this.CurrentUser).GetProvider());
-                    CDBSchema schema = (CDBSchema)null;
+                    SchemaLoader schemaLoader = ServerApplication.GetSchemaLoader(this.CurrentUser.GetProvider());
+                    CDBSchema schema = null;
                 
                     // Builds the schema joins the output columns need. Each step returns on
                     // failure and leaves dt null.
@@ -441,15 +438,15 @@ namespace Welririx.CDR.Planning
                     if (!sysResult.IsSuccess)
                         return sysResult;
 
-                    sysResult = dataSource.Init(schema, ((IReadOnlyComponent)this.CurrentUser).GetProvider());
+                    sysResult = dataSource.Init(schema, this.CurrentUser.GetProvider());
                 
                     if (sysResult.IsSuccess)
                     {
-                        DataSetPager dataSetPager = (DataSetPager)null;
+                        DataSetPager dataSetPager = null;
 
                         // The result comes back as a single flat table, and only its first table
                         // is used.
-                        sysResult = dataSource.Select_AsSingleTable(searchColOperativeColl, (DBOperativeCollection)assignedtoDBColl, (DBOperativeCollection)null, ref dataSetPager);
+                        sysResult = dataSource.Select_AsSingleTable(searchColOperativeColl, assignedtoDBColl, null, ref dataSetPager);
                         if (sysResult.IsSuccess)
                             dt = dataSetPager.Tables[0];
                     }

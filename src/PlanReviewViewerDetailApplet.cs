@@ -5,7 +5,6 @@ namespace Welririx.CDR.Planning
 	using System.Collections.Generic;
 	using Welririx.Core;
 	using Welririx.Core.Business;
-	using Welririx.Core.AccessControl;
 	using Welririx.Core.DAL;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
@@ -296,9 +295,9 @@ namespace Welririx.CDR.Planning
 			curPaAccess.Add(UpdateView);
 			curPaAccess.Add("Status");
 			// Throws if the detail, its review, the planning application or its status is null.
-			curPaAccess.Add(((IPlanningApplicationBase)((IReviewBase)((IReviewDetailBase)dtl).Review).PlanningApplication).PlanApplicationStatus.Code);
+			curPaAccess.Add(dtl.Review.PlanningApplication.PlanApplicationStatus.Code);
 
-			Result myRes = this.CurrentUser.GetAccessPath(((IAccessItemBase)((IReviewDetailTypeBase)((IReviewDetailBase)dtl).ReviewDetailType).AccessItem).AccessId , out accessPath);
+			Result myRes = this.CurrentUser.GetAccessPath(dtl.ReviewDetailType.AccessItem.AccessId , out accessPath);
 			if(myRes.IsSuccess)
 			{
 				// The last element of the type's access path is replaced by UpdateView. For
