@@ -143,7 +143,7 @@ namespace Welririx.CDR.Planning
                     {
                         // Only the first link row is used; the review is treated as having one
                         // current copy.
-                        currPlanCopyKey = ((IPlanCopyReview)currPlanCopyReviews[0]).PlanCopy.PlanCopyKey;
+                        currPlanCopyKey = currPlanCopyReviews[0].PlanCopy.PlanCopyKey;
                     }
 
                     // The copy already on the review is excluded; in check-out mode only
@@ -268,12 +268,12 @@ namespace Welririx.CDR.Planning
 				    {
                         // The first cell of the selected row is expected to hold the numeric plan
                         // copy key; a non-numeric value throws and goes to the error box.
-                        int susPlanCopyKey = int.Parse(theGridState.SelectedRows[0].Cells[0].Value.ToString());
+                        int selectedPlanCopyKey = int.Parse(theGridState.SelectedRows[0].Cells[0].Value.ToString());
 
                         thePlanCopy = (IPlanCopy)ServerApplication.NewComponent(PLANCOPYMONIKER, null, CurrentUser);
                             if (thePlanCopy != null)
                             {
-                                thePlanCopy.PlanCopyKey = susPlanCopyKey;
+                                thePlanCopy.PlanCopyKey = selectedPlanCopyKey;
                                 theResult = thePlanCopy.LoadByKey(); 
                             }
 
@@ -293,7 +293,7 @@ namespace Welririx.CDR.Planning
 
                             foreach (IPlanCopy planCopy in theReview.PlanningApplication.PlanCopies)
                             {
-                                if (planCopy.PlanCopyKey == susPlanCopyKey)
+                                if (planCopy.PlanCopyKey == selectedPlanCopyKey)
                                 {
                                     IPlanCopyReviewCollection planCopyReviews = (IPlanCopyReviewCollection)NewComponent("Welririx.CDR.Planning.PlanCopyReviewCollection");
 
@@ -306,9 +306,9 @@ namespace Welririx.CDR.Planning
                                         if (theResult.IsSuccess && !theResult.IsNoDataFound)
                                         {
                                             found = true;
-                                                ((IPlanCopyReview)planCopyReviews[0]).PlanCopy.PlanCopyKey = susPlanCopyKey;
+                                                planCopyReviews[0].PlanCopy.PlanCopyKey = selectedPlanCopyKey;
 
-                                            theResult = ((IPlanCopyReview)planCopyReviews[0]).Update();
+                                            theResult = planCopyReviews[0].Update();
 
                                             if (theResult.IsSuccess)
                                                 CloseModalView(planCopy.PlanCopyKey);
@@ -358,7 +358,7 @@ namespace Welririx.CDR.Planning
 
                                 if (theResult.IsSuccess && !theResult.IsNoDataFound)
                                 {
-                                    thePlanCopyReview = (IPlanCopyReview)planCopyCollection[0];
+                                    thePlanCopyReview = planCopyCollection[0];
 
                                     //moved into one if statement because this stuff needs to be done even if the assigned reviewer is already checked out
                                     if (thePlanCopyReview.PlanCopy.CopyStatus == CopyStatus.CheckedOut)
@@ -388,9 +388,9 @@ namespace Welririx.CDR.Planning
 
                                             if (theResult.IsSuccess && !theResult.IsNoDataFound)
                                             {
-                                                ((IPlanCopyReview)planCopyReviewCollection[0]).PlanCopy.PlanCopyKey = susPlanCopyKey;
+                                                planCopyReviewCollection[0].PlanCopy.PlanCopyKey = selectedPlanCopyKey;
 
-                                                theResult = ((IPlanCopyReview)planCopyReviewCollection[0]).ReassignReviewer();
+                                                theResult = planCopyReviewCollection[0].ReassignReviewer();
 
                                             }
 
@@ -411,7 +411,7 @@ namespace Welririx.CDR.Planning
                                 theResult = planCopyCollection.Load();
                                 if (theResult.IsSuccess && !theResult.IsNoDataFound)
                                 {
-                                    thePlanCopyReview = (IPlanCopyReview)planCopyCollection[0];
+                                    thePlanCopyReview = planCopyCollection[0];
                                 }
                             }
                         }

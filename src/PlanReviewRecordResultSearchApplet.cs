@@ -19,7 +19,7 @@ namespace Welririx.CDR.Planning
         {
             // The key is scoped by the applet instance, so two open instances of this applet keep
             // separate popup source entries in the shared session.
-            get { return ((Context)VContext).InstanceId + "_SOURCE"; }
+            get { return VContext.InstanceId + "_SOURCE"; }
         }
         #endregion Properties
 
@@ -151,7 +151,7 @@ namespace Welririx.CDR.Planning
             {
                 // Materialised once so the count and the first element come from the same
                 // sequence.
-                IEnumerable<int> keys = cl.Select(x => ((IReviewBase)(IReview)x).ReviewKey);
+                IEnumerable<int> keys = cl.Select(x => ((IReview)x).ReviewKey);
 
                 int[] keysarray = keys.ToArray();
                 if (keysarray.Length > 1)
@@ -170,7 +170,7 @@ namespace Welririx.CDR.Planning
         {
             Result result = Result.Success;
 
-            int[] reviewKeys = GetMultipleInspectionKeys();
+            int[] reviewKeys = GetMultipleReviewKeys();
 
             if (reviewKeys != null)
             {
@@ -218,7 +218,7 @@ namespace Welririx.CDR.Planning
 		/// Returns one review key per selected row in selection order, or null when the grid is
 		/// missing or nothing is selected. A row with no ReviewKey column leaves a 0 in its slot.
 		/// </summary>
-		private int[] GetMultipleInspectionKeys()
+		private int[] GetMultipleReviewKeys()
 		{
             int[] keys = null;
 			int nCurrentIndex = 0;

@@ -287,8 +287,7 @@ namespace Welririx.CDR.Planning
                 IReview review = (IReview)CompList.GetByID(m_Review);
                 if (review != null)
                 {
-                    int planApplTypeKey = (int)VContext.Session[SessionApplTypeKey];
-                    applicationType.ApplicationTypeKey = planApplTypeKey;
+                    applicationType.ApplicationTypeKey = (int)VContext.Session[SessionApplTypeKey];
                     applicationType.LoadByKey();
                     string appType = applicationType.ApplicationType;
                     // A row is kept if the user has either the per-type create right or the
