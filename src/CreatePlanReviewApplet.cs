@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Web.UI.WebControls;
 
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -55,7 +54,7 @@ namespace Welririx.CDR.Planning
             string strInitialAPNo = (string)GetStateValue("InitialAPNo");
             if (ebApplicationNumber != null && strInitialAPNo != null && strInitialAPNo.Length > 0)
             {
-                ((WebControl)ebApplicationNumber).Enabled = false;
+                ebApplicationNumber.Enabled = false;
             }
             
             // Cleared once it has been read, so a later load of the same view does not lock the
@@ -111,11 +110,11 @@ namespace Welririx.CDR.Planning
 
                 // A new re-review object is built on every call, but it is added only when none is
                 // stored yet.
-                IReview objReview = ServerApplication.NewComponent<IReview>(CurrentUser) as IReview;
+                IReview objReview = ServerApplication.NewComponent<IReview>(CurrentUser);
                 if (CompList.GetByID(m_PlanReReview) == null)
                     CompList.Add(objReview, m_PlanReReview);
 
-                IReviewProblem objReviewProblem = ServerApplication.NewComponent<IReviewProblem>(CurrentUser) as IReviewProblem;
+                IReviewProblem objReviewProblem = ServerApplication.NewComponent<IReviewProblem>(CurrentUser);
                 // This one is added without checking for an existing entry under the same ID.
                 if (objReviewProblem != null)
                     CompList.Add(objReviewProblem, m_PlanResolutionInfo);
@@ -185,11 +184,11 @@ namespace Welririx.CDR.Planning
                     // checked.
                     if (m_strSaveReview.CompareTo("true") != 0)
                     {
-                        string strViolationNumber = "";
-                        string strViolationText = "";
+                        string strReviewType = "";
+                        string strReviewDescription = "";
 
-                        strViolationNumber = (string)GetControlValContaining("ebReviewType");
-                        strViolationText = (string)GetControlValContaining("ebReviewDescription");
+                        strReviewType = (string)GetControlValContaining("ebReviewType");
+                        strReviewDescription = (string)GetControlValContaining("ebReviewDescription");
 
                         objPlanReview.PlanningApplication.ApplicationNumber = (string)GetControlValue("ebApplicationNumber");
                         objPlanReview.PlanningApplication.LoadByID();
@@ -198,12 +197,12 @@ namespace Welririx.CDR.Planning
                         objPlanReview.ReviewType.ApplicationType.ApplicationTypeKey = objPlanReview.PlanningApplication.ApplicationType.ApplicationTypeKey;
                         // An empty description means the type code was typed without being looked
                         // up, so the code is resolved here with a Like match.
-                        if (strViolationText == "")
+                        if (strReviewDescription == "")
                         {
                             IReviewTypeCollection objPlanReviewTypeColl = NewComponent<IReviewTypeCollection>();
                             DBOperativeCollection dbOpColl = new DBOperativeCollection();
                             dbOpColl.Add(new IDOperativeByCommonID("CDR.Planning", "ReviewType.ApplicationType", ComparisonOperator.Equal, objPlanReview.PlanningApplication.ApplicationType.ApplicationTypeKey));
-                            dbOpColl.Add(new IDOperativeByCommonID("CDR.Planning", "ReviewType.Code", ComparisonOperator.Like, strViolationNumber));
+                            dbOpColl.Add(new IDOperativeByCommonID("CDR.Planning", "ReviewType.Code", ComparisonOperator.Like, strReviewType));
                             objPlanReviewTypeColl.Load(dbOpColl);
 
                             // More than one match opens the chooser and stops the save. The user
@@ -216,7 +215,7 @@ namespace Welririx.CDR.Planning
                             else if (objPlanReviewTypeColl.Count == 1)
                             {
                                 IReviewType objPlanReviewType = NewComponent<IReviewType>();
-                                objPlanReviewType.Code = strViolationNumber;
+                                objPlanReviewType.Code = strReviewType;
                                 objPlanReviewType.ApplicationType.ApplicationTypeKey = objPlanReview.PlanningApplication.ApplicationType.ApplicationTypeKey;
                                 objPlanReviewType.Load();
                                 result += SetControlValueContaining("ebReviewDescription", objPlanReviewType.Description);
@@ -241,7 +240,7 @@ namespace Welririx.CDR.Planning
 
                             // This failure code is shown as an invalid review type on the type
                             // box. Other failures are returned as they are.
-                            if (result.HasFailed && result.Code == 3485004L)
+                            if (result.HasFailed && result.Code == ReviewType.InvalidReviewTypeCode)
                             {
                                 result += DisplayMessage("InvalidReviewType", "ebReviewType");
                             }
