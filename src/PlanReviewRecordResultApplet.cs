@@ -965,7 +965,7 @@ namespace Welririx.CDR.Planning
             IReview currReview = (IReview)CompList.GetByID(m_Review);
             if (currReview != null)
             {
-                bool bAllFluSuccess = true;
+                bool bResultCodeValid = true;
 
                 // The code is checked against the filter codes allowed for this review type. A
                 // failure only sets a flag and a message, so ValidatePageControls below still runs
@@ -978,7 +978,7 @@ namespace Welririx.CDR.Planning
                     {
                         string controlCaption = "Invalid Review Result";
                         res += SetValidationMessage(GetDecoratedName("ebReviewResult"),controlCaption);
-                        bAllFluSuccess = false;
+                        bResultCodeValid = false;
                     }
                  }
 
@@ -986,7 +986,7 @@ namespace Welririx.CDR.Planning
                 {
                     // A blank or single-space code is treated as having no result, and nothing is
                     // saved.
-                    if (bAllFluSuccess && currReview.ReviewResult.Code.Length > 0 && currReview.ReviewResult.Code.CompareTo(" ") != 0)
+                    if (bResultCodeValid && currReview.ReviewResult.Code.Length > 0 && currReview.ReviewResult.Code.CompareTo(" ") != 0)
                     {
                         // When no action value is passed, currAction stays at its default and
                         // CurrentAction in state is left from any earlier click. SaveReview reads
@@ -1162,17 +1162,17 @@ namespace Welririx.CDR.Planning
 
             // Grid states are posted under decorated names, so a key matches either the exact ID
             // or any key containing "_" plus that ID. The first GridState found wins.
-            IDictionaryEnumerator oError = VContext.ControlValues.GetEnumerator();
-            while (oError.MoveNext())
+            IDictionaryEnumerator oEnumerator = VContext.ControlValues.GetEnumerator();
+            while (oEnumerator.MoveNext())
             {
                 // Find a grid state key that is the Grid ID or ends with _<Grid_ID> ie the naming container
-                if ((oError.Key.ToString() == sGridID) ||
-                    (oError.Key.ToString().IndexOf(sNamingContainerGridID) != -1))
+                if ((oEnumerator.Key.ToString() == sGridID) ||
+                    (oEnumerator.Key.ToString().IndexOf(sNamingContainerGridID) != -1))
                 {
                     // If the entry is a GridState return it, as this will have the control coordinates
-                    if (oError.Value.GetType().FullName == "Welririx.UI.Web.Controls.GridState")
+                    if (oEnumerator.Value.GetType().FullName == "Welririx.UI.Web.Controls.GridState")
                     {
-                        return (GridState)oError.Value;
+                        return (GridState)oEnumerator.Value;
                     }
                 }
             }
@@ -1200,7 +1200,7 @@ namespace Welririx.CDR.Planning
         public Result OnAddApplicationDetail()
         {
             Result result = Result.Success;
-            IPlanningApplication application = (IPlanningApplication)((IReview)CompList.GetByID(m_Review)).PlanningApplication;
+            IPlanningApplication application = ((IReview)CompList.GetByID(m_Review)).PlanningApplication;
             if (application != null)
             {
                 VContext.Session[SessionPopupSource] = VContext.SourceID;
@@ -1272,8 +1272,8 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             int key;
 
-            GridState ogsReviewsGrid = FindGridState("gridReviewDetails");
-            if ((ogsReviewsGrid != null) && (val.Length > 2) && (val[2].ToString().Length > 0))
+            GridState ogsReviewDetailsGrid = FindGridState("gridReviewDetails");
+            if ((ogsReviewDetailsGrid != null) && (val.Length > 2) && (val[2].ToString().Length > 0))
             {
                 bool bdetailExists = false;
                 key = int.Parse(val[2].ToString());
@@ -1298,7 +1298,7 @@ namespace Welririx.CDR.Planning
                     if (result.IsSuccess)
                     {
                         review.ReviewDetails.Add(newDetail);
-                        ogsReviewsGrid.Refresh(true);
+                        ogsReviewDetailsGrid.Refresh(true);
                     }
                 }
             }
@@ -1383,9 +1383,9 @@ namespace Welririx.CDR.Planning
             {
                 bool bViewAccess = CurrentUser.HasAccess("CDR", "Planning", "Application Types", strAPTypeCode, m_Review, strRevTypeCode, "Record Review Results", "View Application Details", "View Application Details") &
                     CurrentUser.HasAccess("CDR", "Planning", "Status Codes", m_Review, "Record Review Results", "View Application Details", "View", "Status", strAPStatusCode);
-                bool bAttachDeleteAccess = CurrentUser.HasAccess("CDR", "Planning", "Application Types", strAPTypeCode, m_Review, strRevTypeCode, "Record Review Results", "View Application Details", "Delete") &
+                bool bDetailDeleteAccess = CurrentUser.HasAccess("CDR", "Planning", "Application Types", strAPTypeCode, m_Review, strRevTypeCode, "Record Review Results", "View Application Details", "Delete") &
                     CurrentUser.HasAccess("CDR", "Planning", "Status Codes", m_Review, "Record Review Results", "View Application Details", "Delete", "Status", strAPStatusCode);
-                bool bAttachAddAccess = CurrentUser.HasAccess("CDR", "Planning", "Application Types", strAPTypeCode, m_Review, strRevTypeCode, "Record Review Results", "View Application Details", "Add") &
+                bool bDetailAddAccess = CurrentUser.HasAccess("CDR", "Planning", "Application Types", strAPTypeCode, m_Review, strRevTypeCode, "Record Review Results", "View Application Details", "Add") &
                     CurrentUser.HasAccess("CDR", "Planning", "Status Codes", m_Review, "Record Review Results", "View Application Details", "Add", "Status", strAPStatusCode);
 
                 string gridName = "gridApplicationDetails";
@@ -1394,8 +1394,8 @@ namespace Welririx.CDR.Planning
                 if (grdAppDtls != null)
                 {
                     grdAppDtls.ViewAccessID = bViewAccess ? 0 : -1;
-                    grdAppDtls.DeleteAccessID = bAttachDeleteAccess ? 0 : -1;
-                    grdAppDtls.AddAccessID = bAttachAddAccess ? 0 : -1;
+                    grdAppDtls.DeleteAccessID = bDetailDeleteAccess ? 0 : -1;
+                    grdAppDtls.AddAccessID = bDetailAddAccess ? 0 : -1;
                 }
                 else
                 {
@@ -1404,8 +1404,8 @@ namespace Welririx.CDR.Planning
                     GridState gridState = GetControlValueContaining<GridState>(GetDecoratedName(gridName));
                     if (gridState != null)
                     {
-                        gridState.CanDelete = bAttachDeleteAccess;
-                        gridState.CanAdd = bAttachAddAccess;
+                        gridState.CanDelete = bDetailDeleteAccess;
+                        gridState.CanAdd = bDetailAddAccess;
 
                         result += ShowControl(GetDecoratedName(gridName) + "_Outer", bViewAccess);
                     }

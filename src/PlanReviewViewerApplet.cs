@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Web.UI;
 using Welririx.CDR.Planning;
@@ -61,11 +60,7 @@ namespace Welririx.CDR.Planning
                 IReview review = CompList.GetById<IReview>("Review");
                 if (review != null)
                 {
-                    IReview component = review;
-                    if (component != null)
-                    {
-                        nReviewKey = component.ReviewKey;
-                    }
+                    nReviewKey = review.ReviewKey;
                 }
                 return nReviewKey;
             }
@@ -129,9 +124,9 @@ namespace Welririx.CDR.Planning
                     // "ApplicationType/ReviewCode". "Residential/Structural" therefore yields
                     // "CDR/Planning/Application Types/Residential/Review/Structural/View Review/".
                     string appType = CurrentRevType.Split('/')[0];
-                    string inspType = CurrentRevType.Split('/')[1];
+                    string revType = CurrentRevType.Split('/')[1];
 
-                    return "CDR/Planning/Application Types/" + appType + "/Review/" + inspType + "/View Review/";
+                    return "CDR/Planning/Application Types/" + appType + "/Review/" + revType + "/View Review/";
                 }
 
                 return null;
@@ -215,11 +210,11 @@ namespace Welririx.CDR.Planning
 
             SaveStateValue("InOriginalInitialLoad", true);
 
-            PlanReviewViewer PageBusOrginalInit = VContext.Page as PlanReviewViewer;
+            PlanReviewViewer objViewerPage = VContext.Page as PlanReviewViewer;
 
             //Performing for Tab controls
 
-            TabPane objTabPane = (TabPane)PageBusOrginalInit.FindControl("tpApplInfo");
+            TabPane objTabPane = (TabPane)objViewerPage.FindControl("tpApplInfo");
 
             // Only tab pages bound to this applet's moniker are claimed, and they get this
             // instance id. Tab pages for other applets are left for their own applets to
@@ -870,7 +865,7 @@ namespace Welririx.CDR.Planning
                 // Grid states are refreshed and the problem grid is told to reload only when all
                 // reloads succeeded.
                 UpdateGridStates();
-                RefreshReviewCodeViolationsGrid();
+                RefreshReviewProblemsGrid();
             }
             if (result.IsSuccess)
             {
@@ -892,7 +887,7 @@ namespace Welririx.CDR.Planning
         /// Every child applet with the problem-grid moniker gets its own ReloadProblemsGrid call,
         /// so duplicate instances are all refreshed.
         /// </summary>
-        private Result RefreshReviewCodeViolationsGrid()
+        private Result RefreshReviewProblemsGrid()
         {
             Result result = Result.Success;
 
@@ -903,7 +898,7 @@ namespace Welririx.CDR.Planning
                     // A fresh context is built from this page and instance, targeted at the
                     // child's id and moniker, so the call reaches that child.
                     result += VisualApplet.CallEventProc(
-                                    new VisualContext(VContext.InstanceId, VContext.Page, (Hashtable)null, objApplet.AppletID, objApplet.Moniker, null, null),
+                                    new VisualContext(VContext.InstanceId, VContext.Page, null, objApplet.AppletID, objApplet.Moniker, null, null),
                                     "ReloadProblemsGrid",
                                     null,
                                     true);
@@ -1498,12 +1493,12 @@ namespace Welririx.CDR.Planning
                               & CurrentUser.HasAccess(new[] { "CDR", "Planning", "Status Codes", "Review", "View Review", "View Application Details", "Add", "Status", strRevStatus });
 
                 string gridName = "gridApplicationDetails";
-                Grid gridTodo = (Grid)FindControl(GetDecoratedName(gridName));
-                if (gridTodo != null)
+                Grid grid = (Grid)FindControl(GetDecoratedName(gridName));
+                if (grid != null)
                 {
-                    gridTodo.ViewAccessID = canView ? 0 : -1;
-                    gridTodo.DeleteAccessID = canDelete ? 0 : -1;
-                    gridTodo.AddAccessID = canAdd ? 0 : -1;
+                    grid.ViewAccessID = canView ? 0 : -1;
+                    grid.DeleteAccessID = canDelete ? 0 : -1;
+                    grid.AddAccessID = canAdd ? 0 : -1;
                 }
                 else
                 {
@@ -1555,12 +1550,12 @@ namespace Welririx.CDR.Planning
                               & CurrentUser.HasAccess(new[] { "CDR", "Planning", "Status Codes", "Review", "View Review", "View Review Details", "Add", "Status", strRevStatus });
 
                 string gridName = "gridReviewDetails";
-                Grid gridTodo = (Grid)FindControl(GetDecoratedName(gridName));
-                if (gridTodo != null)
+                Grid grid = (Grid)FindControl(GetDecoratedName(gridName));
+                if (grid != null)
                 {
-                    gridTodo.ViewAccessID = canView ? 0 : -1;
-                    gridTodo.DeleteAccessID = canDelete ? 0 : -1;
-                    gridTodo.AddAccessID = canAdd ? 0 : -1;
+                    grid.ViewAccessID = canView ? 0 : -1;
+                    grid.DeleteAccessID = canDelete ? 0 : -1;
+                    grid.AddAccessID = canAdd ? 0 : -1;
                 }
                 else
                 {
@@ -1610,13 +1605,13 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        private Result SetAccessGridItems(string apType, string inspType)
+        private Result SetAccessGridItems(string apType, string revType)
         {
             Result result = Result.Success;
             return result;
         }
 
-        private Result SetAccessGridItemsInOnLoad(string apType, string inspType)
+        private Result SetAccessGridItemsInOnLoad(string apType, string revType)
         {
             Result result = Result.Success;
             return result;
@@ -1746,7 +1741,7 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        private Result SetAccessOnActionButtons(string apType, string inspType)
+        private Result SetAccessOnActionButtons(string apType, string revType)
         {
             Result result = Result.Success;
 
@@ -1754,7 +1749,7 @@ namespace Welririx.CDR.Planning
             // Action-menu rights live under an "Action Menu" branch of the same application-type
             // and review-type path that the tab checks use. The Record Results item is shown only
             // when both that path and the matching status-code path grant the right.
-            string basePath = "CDR/Planning/Application Types/" + apType + "/Review/" + inspType + "/View Review/Action Menu/";
+            string basePath = "CDR/Planning/Application Types/" + apType + "/Review/" + revType + "/View Review/Action Menu/";
             bool bState = CurrentUser.HaveAccRight(basePath + "Record Results", "CDR/Planning/Status Codes/Review/View Review/Action Menu/Record Results/Status/" + objReview.PlanningApplication.PlanApplicationStatus.Code);
             result += Page.AddCommand(new CmdSetActionButtonCommandsVisibility("btAction", true, "mcPlanRecordResults", bState));
 
