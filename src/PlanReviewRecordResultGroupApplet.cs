@@ -34,7 +34,7 @@ namespace Welririx.CDR.Planning
 
         // Review
         private const string m_PlanReReview = "ReReview";
-        private const string m_PlanComplianceInfo = "ReviewProblem";
+        private const string m_PlanResolutionInfo = "ReviewProblem";
         private const string M_ReviewProblemInfo = "ReviewProblems";
 
         private const string UPDATED = "Updated";
@@ -184,8 +184,8 @@ namespace Welririx.CDR.Planning
                 if (comp_ReviewProblem != null)
                 {
                     // Holder for the resolve details that OnResolveOkay reads back under
-                    // m_PlanComplianceInfo.
-                    CompList.Add(comp_ReviewProblem, m_PlanComplianceInfo);
+                    // m_PlanResolutionInfo.
+                    CompList.Add(comp_ReviewProblem, m_PlanResolutionInfo);
                 }
 
                 IReviewProblemCollection comp_ReviewProblems = (IReviewProblemCollection)ServerApplication.NewComponent("Welririx.CDR.Planning.ReviewProblemCollection", null, CurrentUser);
@@ -196,19 +196,19 @@ namespace Welririx.CDR.Planning
                     CompList.Add(comp_ReviewProblems, M_ReviewProblemInfo);
                 }
 
-                    IReviewCollection applicationCollection = (IReviewCollection)NewComponent(REVIEWCOLLECTIONMONIKER);
-                    // firstApp is never loaded itself; it takes its type and application from the
+                    IReviewCollection reviewCollection = (IReviewCollection)NewComponent(REVIEWCOLLECTIONMONIKER);
+                    // sharedReview is never loaded itself; it takes its type and application from the
                     // first review and later holds the result the user enters for the whole group.
-                    IReview firstApp = (IReview)NewComponent(REVIEWMONIKER);
-                    if (applicationCollection != null && firstApp != null)
+                    IReview sharedReview = (IReview)NewComponent(REVIEWMONIKER);
+                    if (reviewCollection != null && sharedReview != null)
                     {
                         for (int index = 0; index < ReviewKeys.Length; index++)
                         {
-                            IReview plan = (IReview)NewComponent(REVIEWMONIKER);
-                            if (plan != null)
+                            IReview review = (IReview)NewComponent(REVIEWMONIKER);
+                            if (review != null)
                             {
-                                plan.ReviewKey = ReviewKeys[index];
-                                result = plan.LoadByKey();
+                                review.ReviewKey = ReviewKeys[index];
+                                result = review.LoadByKey();
                                 // NoDataFound counts as a failure here, so a missing key also
                                 // stops the loop. Reviews already added stay in the local
                                 // collection, but it is never registered, so the window does not
@@ -220,19 +220,19 @@ namespace Welririx.CDR.Planning
                                 }
 
                                 // Only the first review's type and planning application are
-                                // copied, so any access check on firstApp reflects that review
+                                // copied, so any access check on sharedReview reflects that review
                                 // alone.
                                 if (index == 0)
                                 {
-                                    firstApp.ReviewType = plan.ReviewType;
-                                    firstApp.PlanningApplication = plan.PlanningApplication;
+                                    sharedReview.ReviewType = review.ReviewType;
+                                    sharedReview.PlanningApplication = review.PlanningApplication;
                                 }
                                 else
                                 {
-                                    int newType = plan.ReviewType.ReviewTypeKey;
-                                    int existingType = firstApp.ReviewType.ReviewTypeKey;
+                                    int newType = review.ReviewType.ReviewTypeKey;
+                                    int existingType = sharedReview.ReviewType.ReviewTypeKey;
                                 }
-                                applicationCollection.Add(plan);
+                                reviewCollection.Add(review);
                             }
                         }
 
@@ -242,8 +242,8 @@ namespace Welririx.CDR.Planning
                         {
                             if (result.IsSuccess)
                             {
-                                CompList.Add(firstApp, REVIEW);
-                                CompList.Add(applicationCollection, REVIEWS);
+                                CompList.Add(sharedReview, REVIEW);
+                                CompList.Add(reviewCollection, REVIEWS);
                                 SaveStateValue("CurrentPage", "PlanReviewRecordResultGroup.aspx");
                                 result = OpenWindow(PagePath + "/PlanReviewRecordResultGroup.aspx", 800, 514);
                             }
@@ -386,7 +386,7 @@ namespace Welririx.CDR.Planning
 
             HashSet<string> noAccess = new HashSet<string>();
             bool bHasNoAccess = false;
-            bool bHasSuccessOperation = false;
+            bool bHasOpenProblems = false;
 
             #endregion
 
@@ -419,17 +419,16 @@ namespace Welririx.CDR.Planning
                         }
                         else if (compToUpdate.ReviewResult.ResultAction == PlanningReviewResultAction.Resolve)
                         {
-                            // Despite its name, bHasSuccessOperation only means that at least one
-                            // review still has open problems.
+                            // bHasOpenProblems means that at least one review still has open problems.
                             foreach (IReview review in collection)
                             {
                                 if (review.GetOpenProblemCount() > 0)
                                 {
-                                    bHasSuccessOperation = true;
+                                    bHasOpenProblems = true;
                                     break;
                                 }
                             }
-                            if (bHasSuccessOperation)
+                            if (bHasOpenProblems)
                             {
                                 // The resolve form is asked for only when the result gives no
                                 // auto-resolve problem code of its own and there are open
@@ -491,9 +490,9 @@ namespace Welririx.CDR.Planning
                         {
                             // HashSet ignores duplicate keys, so each review key is reported once;
                             // the order of the joined list is not defined.
-                            string[] areas = new string[noAccess.Count];
-                            noAccess.CopyTo(areas);
-                            OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", areas)));
+                            string[] reviewKeys = new string[noAccess.Count];
+                            noAccess.CopyTo(reviewKeys);
+                            OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", reviewKeys)));
                         }
 
                         if (strResults != "")
@@ -615,28 +614,28 @@ namespace Welririx.CDR.Planning
             if (ValidatePageControls())
             {
 
-                IReview compCompliance = (IReview)CompList.GetByID(m_PlanReReview);
-                if (compCompliance != null)
+                IReview compReReview = (IReview)CompList.GetByID(m_PlanReReview);
+                if (compReReview != null)
                 {
                     // IsAssigned follows whether a real employee ID was entered; an empty ID or a
                     // single space counts as unassigned.
-                    if (compCompliance.AssignedTo != null && compCompliance.AssignedTo.EmployeeID.Length > 0 && compCompliance.AssignedTo.EmployeeID.CompareTo(" ") != 0)
-                        compCompliance.IsAssigned = true;
+                    if (compReReview.AssignedTo != null && compReReview.AssignedTo.EmployeeID.Length > 0 && compReReview.AssignedTo.EmployeeID.CompareTo(" ") != 0)
+                        compReReview.IsAssigned = true;
                     else
-                        compCompliance.IsAssigned = false;
+                        compReReview.IsAssigned = false;
 
                     if (continueProcess)
                     {
-                        IReview compliance = (IReview)CompList.GetByID(REVIEW);
+                        IReview compToUpdate = (IReview)CompList.GetByID(REVIEW);
                         IReviewCollection collection = (IReviewCollection)CompList.GetByID(REVIEWS);
-                        if (compliance != null && compCompliance != null && collection != null)
+                        if (compToUpdate != null && compReReview != null && collection != null)
                         { 
                             string strResults = "";
                             foreach (IReview rv in collection)
                             {
                                 rv.ProcessCollectionsRecursively = true;
                                 if (CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, Welririx.CDR.CDRFilterCodeGroupType.ReviewResult,
-                                    rv.ReviewType.ReviewTypeKey, compliance.ReviewResult.Code, CurrentUser))
+                                    rv.ReviewType.ReviewTypeKey, compToUpdate.ReviewResult.Code, CurrentUser))
                                 {
                                     string strAppType = rv.ReviewType.ApplicationType.ApplicationType;
                                     string strRvType = rv.ReviewType.Code;
@@ -652,7 +651,7 @@ namespace Welririx.CDR.Planning
                                     }
                                     // The final true, against false on the other paths, marks this
                                     // call as the reschedule case.
-                                    result = rv.RecordReviewResult(compliance, null, compCompliance, false, true);
+                                    result = rv.RecordReviewResult(compToUpdate, null, compReReview, false, true);
                                     if (!result.IsSuccess)
                                         break;
                                 }
@@ -663,12 +662,12 @@ namespace Welririx.CDR.Planning
                             {
                                 if (bHasNoAccess)
                                 {
-                                    string[] areas = new string[noAccess.Count];
-                                    noAccess.CopyTo(areas);
-                                    OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", areas)));
+                                    string[] reviewKeys = new string[noAccess.Count];
+                                    noAccess.CopyTo(reviewKeys);
+                                    OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", reviewKeys)));
                                 }
                                 if (strResults != "")
-                                    OpenMessageBox("Following Reveiw(s) do not allow result code (" + compliance.ReviewResult.Code + ") \n\n" + strResults);
+                                    OpenMessageBox("Following Reveiw(s) do not allow result code (" + compToUpdate.ReviewResult.Code + ") \n\n" + strResults);
                                 if (result.IsSuccess)
                                 {
                                     SaveStateValue(UPDATED, true);
@@ -701,16 +700,16 @@ namespace Welririx.CDR.Planning
             if (ValidatePageControls())
             {
                 IReviewCollection collection = (IReviewCollection)CompList.GetByID(REVIEWS);
-                IReview compliance = (IReview)CompList.GetByID(REVIEW);
-                IReviewProblem compCompliance = (IReviewProblem)CompList.GetByID(m_PlanComplianceInfo);
-                if (compliance != null && collection != null && compCompliance != null)
+                IReview compToUpdate = (IReview)CompList.GetByID(REVIEW);
+                IReviewProblem compResolution = (IReviewProblem)CompList.GetByID(m_PlanResolutionInfo);
+                if (compToUpdate != null && collection != null && compResolution != null)
                 {
                     string strResults = "";
                     foreach (IReview rv in collection)
                     {
                         rv.ProcessCollectionsRecursively = true;
                         if (CDRUtils.ValidateFilterCode(CDRProductFamily.Planning, Welririx.CDR.CDRFilterCodeGroupType.ReviewResult,
-                                rv.ReviewType.ReviewTypeKey, compliance.ReviewResult.Code, CurrentUser))
+                                rv.ReviewType.ReviewTypeKey, compToUpdate.ReviewResult.Code, CurrentUser))
                         {
                             string strAppType = rv.ReviewType.ApplicationType.ApplicationType;
                             string strRvType = rv.ReviewType.Code;
@@ -726,7 +725,7 @@ namespace Welririx.CDR.Planning
                                 continue;
                             }
 
-                            result = rv.RecordReviewResult(compliance, compCompliance, null, true, false);
+                            result = rv.RecordReviewResult(compToUpdate, compResolution, null, true, false);
                             if (!result.IsSuccess)
                                 break;
                         }
@@ -736,12 +735,12 @@ namespace Welririx.CDR.Planning
                     {
                         if (bHasNoAccess)
                         {
-                            string[] areas = new string[noAccess.Count];
-                            noAccess.CopyTo(areas);
-                            OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", areas)));
+                            string[] reviewKeys = new string[noAccess.Count];
+                            noAccess.CopyTo(reviewKeys);
+                            OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", reviewKeys)));
                         }
                         if (strResults != "")
-                            OpenMessageBox("Following Reveiw(s) do not allow result code (" + compliance.ReviewResult.Code + ") \n\n" + strResults);
+                            OpenMessageBox("Following Reveiw(s) do not allow result code (" + compToUpdate.ReviewResult.Code + ") \n\n" + strResults);
                         if (result.IsSuccess)
                         {
                             SaveStateValue(UPDATED, true);
@@ -1083,8 +1082,8 @@ namespace Welririx.CDR.Planning
             if (keys.Length > 0)
             {
                 IReviewProblem cdViol = (IReviewProblem)keys[0];
-                IReview compliance = (IReview)CompList.GetByID(REVIEW);
-                foreach (IReviewProblem cdv in compliance.ReviewProblems)
+                IReview component = (IReview)CompList.GetByID(REVIEW);
+                foreach (IReviewProblem cdv in component.ReviewProblems)
                 {
                     if (cdv.ReviewProblemKey == cdViol.ReviewProblemKey)
                     {

@@ -395,7 +395,7 @@ namespace Welririx.CDR.Planning
                     if (fltGrpColl.Count > 0)
                     {
                         string linkKey = "ReviewResultGroupLink";
-                        string revResColl = "ReviewResult";
+                        string revResKey = "ReviewResult";
 
                         if (objRevResultColl != null)
                         {
@@ -418,28 +418,28 @@ namespace Welririx.CDR.Planning
                             //get the review results collection query
                             if (objRevResult != null && objRevResult.Code.Length > 0 && !objRevResult.Code.Equals(" "))
                             {
-                                dboColl.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResColl + ".Code", ComparisonOperator.Like, objRevResult.Code));
+                                dboColl.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResKey + ".Code", ComparisonOperator.Like, objRevResult.Code));
                             }
 
                             if (objRevResult.Description != null && objRevResult.Description.Length > 0 && !objRevResult.Description.Equals(" "))
                             {
-                                dboColl.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResColl + ".Description", ComparisonOperator.Like, objRevResult.Description));
+                                dboColl.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResKey + ".Description", ComparisonOperator.Like, objRevResult.Description));
                             }   
 
                             //Date effective checkbox filter
-                            string sIncludeInactive = GetDecoratedName("ckEffectiveOnly");
+                            string sEffectiveOnly = GetDecoratedName("ckEffectiveOnly");
                             // A missing checkbox counts as checked, so only effective codes are
                             // shown by default.
-                            if (sIncludeInactive == null || (bool)GetControlValue(sIncludeInactive))
+                            if (sEffectiveOnly == null || (bool)GetControlValue(sEffectiveOnly))
                             {
                                 DBOperativeCollection dboEffective = new DBOperativeCollection();
-                                dboEffective.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResColl + ".EffectiveDate", ComparisonOperator.IsNull, "null"));
-                                dboEffective.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResColl + ".EffectiveDate", ComparisonOperator.LessThanOrEqual, ServerApplication.GetDateToday()));
+                                dboEffective.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResKey + ".EffectiveDate", ComparisonOperator.IsNull, "null"));
+                                dboEffective.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResKey + ".EffectiveDate", ComparisonOperator.LessThanOrEqual, ServerApplication.GetDateToday()));
                                 dboColl.Add(new IDOpNestCollection(dboEffective, Concatinator.Or, Concatinator.None));
 
                                 DBOperativeCollection dboExpire = new DBOperativeCollection();
-                                dboExpire.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResColl + ".ExpireDate", ComparisonOperator.IsNull, "null"));
-                                dboExpire.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResColl + ".ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
+                                dboExpire.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResKey + ".ExpireDate", ComparisonOperator.IsNull, "null"));
+                                dboExpire.Add(new IDOperativeByCommonID("CDR.Planning", linkKey + "." + revResKey + ".ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
                                 dboColl.Add(new IDOpNestCollection(dboExpire, Concatinator.Or, Concatinator.None));
                             }
 
@@ -492,8 +492,8 @@ namespace Welririx.CDR.Planning
                         }   
 
                         //Date effective checkbox filter
-                        string sIncludeInactive = GetDecoratedName("ckEffectiveOnly");
-                        if (sIncludeInactive == null || (bool)GetControlValue(sIncludeInactive))
+                        string sEffectiveOnly = GetDecoratedName("ckEffectiveOnly");
+                        if (sEffectiveOnly == null || (bool)GetControlValue(sEffectiveOnly))
                         {
                             DBOperativeCollection dboEffective = new DBOperativeCollection();
                             dboEffective.Add(new IDOperativeByCommonID("CDR.Planning", "ReviewResult.EffectiveDate", ComparisonOperator.IsNull, "null"));
