@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Planning.Tests
 {
-	/// <summary>Job: find reviews awaiting a result and record them (menu 5, PlanReviewRecordResultSearchApplet on
+	/// <summary>Find reviews awaiting a result and record them (menu 5, PlanReviewRecordResultSearchApplet on
 	/// Portal/Search.aspx with PlanReviewRecordResultSearch.ascx). Seed: PLANNER1 waits on reviews 3, 4 (PA-2024-001),
 	/// 5 (PA-2024-002) and 7 (PA-2023-017); 6 waits on REVIEWER2; 2 has a result. Menu 12 hands reviews picked on the map
 	/// to the applet's OnRecordResultFromGIS.</summary>

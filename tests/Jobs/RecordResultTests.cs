@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Planning.Tests
 {
-	/// <summary>Job: record one review's result (PlanReviewRecordResult.aspx, its re-review and resolution pages).</summary>
+	/// <summary>Record one review's result (PlanReviewRecordResult.aspx, its re-review and resolution pages).</summary>
 	public class RecordResultTests : IClassFixture<Portal>
 	{
 		const string ResultBox = "tpgResults_c_ebReviewResult";
